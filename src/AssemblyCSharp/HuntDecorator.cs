@@ -1,0 +1,9 @@
+namespace AssemblyCSharp
+{
+    public class HuntDecorator
+    {
+        public HuntDecorator()
+        {
+        }
+    }
+}

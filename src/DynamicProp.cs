@@ -1,0 +1,7 @@
+using UnityEngine;
+using BehaviorDesigner.Runtime.Tasks;
+using Peekaboo;
+
+public class DynamicProp : BoolDecorator
+{
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+using DG.Tweening;
+
+public class HuntManager : MonoBehaviour {
+	
+	void Update () 
+	{
+		
+	}
+
+    private void recoverEnergy()
+    {
+        
+    }
+}

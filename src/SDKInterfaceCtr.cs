@@ -1,0 +1,10 @@
+using UnityEngine;
+using LitJson;
+
+
+public class SDKInterfaceCtr : MonoBehaviour {
+
+
+
+
+}
