@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using protobuf;
 
 public class ChangeFactionHintBanner : MonoBehaviour {
     private Text hint1;

@@ -12,7 +12,7 @@ public class CheckDayAndnight : BoolDecorator
 
     public override void DoExecute()
     {
-        if (GameManager.getInstance().getCurrentDayNight() == GAMEDAYNIGHT.GAMEDAY)
+        if (GameManager.getInstance().getCurrentDayNight() == DayOrNight.Day)
         {
             value = true;
         }

@@ -2,7 +2,6 @@ using UnityEngine;
 using Pathfinding;
 using BehaviorDesigner.Runtime.Tasks;
 using BehaviorDesigner.Runtime;
-using Pathfinding.RVO;
 
 /// <summary>
 /// 吃道具狩猎

@@ -1,11 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Protocol;
 using System;
-using Common.BuildDelegate;
-using PeekabooUtils;
 using Peekaboo;
-using Peekaboo.Platform;
 using Pathfinding;
 
 public class FindTargerManager : MonoBehaviour

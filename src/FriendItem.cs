@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Photon;
 
 public class FriendItem : MonoBehaviour
 {
@@ -83,8 +82,8 @@ public class FriendItem : MonoBehaviour
         {
             bgImage.sprite = UIResourceManager.GetInstance().GetFriendsItemBg(data.state);
         }
-        stateText.text = data.state == FriendState.OffLine ? "离线" : "在线";
-        infoBtnGo.SetActive(((!showInvite || data.state == FriendState.OffLine && !showInvite)) && data.friend);
+        stateText.text = data.state == FriendState.Offline ? "离线" : "在线";
+        infoBtnGo.SetActive(((!showInvite || data.state == FriendState.Offline && !showInvite)) && data.friend);
         inviteBtnGo.SetActive(showInvite && data.state == FriendState.Online && !checkIsOnFriendRoom() && !isInvite);
         addBtnGo.SetActive(!data.friend);
         refuseBtnGo.SetActive(!data.friend);
@@ -105,7 +104,7 @@ public class FriendItem : MonoBehaviour
         {
             Text_Level.text = fd.level.ToString();
         }
-        if (data.friend && data.state == FriendState.OffLine)
+        if (data.friend && data.state == FriendState.Offline)
         {
             inviteBtnGo.transform.GetComponent<Button>().enabled = false;
             Debug.Log("SET  OUT ");

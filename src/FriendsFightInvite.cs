@@ -64,6 +64,13 @@ public class FriendsFightInvite : UIBaseWindow {
 
 
 
+		if (gamemode == GameMode.teamFriend) {
+			PhotonNetworkManager.friendTeamRoomId = roomId;
+		} else if (gamemode == GameMode.huntFriend) {
+			PhotonNetworkManager.friendHuntRoomId = roomId;
+		} else {
+			PhotonNetworkManager.friendSingleRoomId = roomId;
+		}
 		PhotonNetworkManager.FriendsFightInvite = true;
 		UIWindowManager.GetInstance().GetWindow(UIType.Matching).GetComponent<Matching>().enterFriendRoom(isTeamInvite, gamemode);
 	}

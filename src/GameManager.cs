@@ -1,10 +1,7 @@
 using UnityEngine;
-using SocketClient;
 using PathologicalGames;
 using Pathfinding;
-using garrovel;
 using System.Collections.Generic;
-using protobuf;
 using Peekaboo;
 using System;
 

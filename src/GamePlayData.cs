@@ -9,12 +9,10 @@ using LitJson;
 using Peekaboo;
 
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 using DG.Tweening;
 
-using Anima2D;
 
 using BehaviorDesigner.Runtime;
 
@@ -93,18 +91,22 @@ public class GamePlayData {
 					mapsSingle.Add(map.name, map.map_name);
 					mapsPolymorphSingle.Add(map.name, map.polymorph_type);
 					mapIndexsSingle.Add(map.name);
+					safePointsSingle[map.name] = safeList;
 				} else if("2".Equals(mode)) {
 					mapsTeam.Add(map.name, map.map_name);
 					mapsPolymorphTeam.Add(map.name, map.polymorph_type);
 					mapIndexsTeam.Add(map.name);
+					safePointsTeam[map.name] = safeList;
 				} else if("3".Equals(mode)) {
 					mapsSurvival.Add(map.name, map.map_name);
 					mapsPolymorphSurvival.Add(map.name, map.polymorph_type);
 					mapIndexsSurvival.Add(map.name);
+					safePointsSurvival[map.name] = safeList;
 				} else if("5".Equals(mode)) {
 					mapsHunt.Add(map.name, map.map_name);
 					mapsPolymorphHunt.Add(map.name, map.polymorph_type);
 					mapIndexsHunt.Add(map.name);
+					safePointsHunt[map.name] = safeList;
 				}
 			}
 		}
@@ -657,7 +659,7 @@ public class GamePlayData {
 				break;
 			}
 
-			roleInfo.price = int.Parse(priceString);
+			int.TryParse(priceString, out roleInfo.price);
 
 			if (roleInfo.tag == "crown") {//皇室角色
 				GetCrownRoleList.Add(roleInfo);

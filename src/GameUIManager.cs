@@ -155,7 +155,7 @@ public class GameUIManager : MonoBehaviour
         {
             foreach (KeyValuePair<int, Player> player in PlayerManager.getInstance().getPlayers())
             {
-                if(player.Value.getPlayerTeam() == Team.A)
+                if(player.Value.getPlayerTeam() == Team.left)
                 {
                     teamATotalHpf += player.Value.getHp();
                 }
@@ -356,7 +356,7 @@ public class GameUIManager : MonoBehaviour
             {
                 RoleInfo roleInfo = GamePlayData.GetInstance().AllRoleInfoDic[player.Value.getPlayerInfo().selectedPlayerID];
 
-                if(player.Value.getPlayerTeam() == Team.A)
+                if(player.Value.getPlayerTeam() == Team.left)
                 {
                     Debug.LogWarning("kv.Value.getPlayerInfo().selectedPlayerID"+ player.Value.getPlayerInfo().selectedPlayerID);
                     currentADuctHp += roleInfo.addInitalHp[player.Value.getPlayerInfo().selectedRoleLevel];
@@ -510,7 +510,7 @@ public class GameUIManager : MonoBehaviour
         switch (gameMode)
         {
             case GameMode.team:
-                if (player.getPlayerTeam() == Team.A)
+                if (player.getPlayerTeam() == Team.left)
                 {
                     teammateInfoSelf.addPlayerInfo(player);
                 }
@@ -526,7 +526,7 @@ public class GameUIManager : MonoBehaviour
                 teammateInfoRival.addPlayerInfo(player);
                 break;
             case GameMode.teamFriend:
-                if (player.getPlayerTeam() == Team.A)
+                if (player.getPlayerTeam() == Team.left)
                 {
                     teammateInfoSelf.addPlayerInfo(player);
                 }
@@ -584,7 +584,7 @@ public class GameUIManager : MonoBehaviour
     /// </summary>
     public void addFlash(Team team, int num)
     {
-        if (team == Team.A)
+        if (team == Team.left)
         {
             teammateInfoSelf.addFlash(num);
         }
@@ -598,7 +598,7 @@ public class GameUIManager : MonoBehaviour
     /// </summary>
     public void clearFlash(Team team)
     {
-        if (team == Team.A)
+        if (team == Team.left)
         {
             teammateInfoSelf.clearFlash();
         }
@@ -637,7 +637,7 @@ public class GameUIManager : MonoBehaviour
         if (gameMode == GameMode.hunt || gameMode == GameMode.huntFriend)
         {
             //停止观察者复活的计时器
-            StopCoroutine("ResurrectionCountDown");
+            GameUtility.FindDeepChild<PlayerResurrectionPanel>(gameObject, "PlayerResurrectionPanel").StopCoroutine("ResurrectionCountDown");
 
             PlayerResurrectionPanel script = GameUtility.FindDeepChild<PlayerResurrectionPanel>(gameObject, "PlayerResurrectionPanel");
             script.gameObject.SetActive(true);

@@ -1,6 +1,4 @@
 using UnityEngine;
-using AppBox;
-using MDLibrary;
 using UnityEngine.UI;
 using DG.Tweening;
 using BrareRa;

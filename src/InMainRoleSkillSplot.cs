@@ -54,7 +54,7 @@ public class InMainRoleSkillSplot : MonoBehaviour
         {
             if (i < itemPlayerID.roleInfo.skillList.Count && itemPlayerID.roleInfo.skillList[i] == SkillType.Lock)
             {
-                itemPlayerID.roleInfo.skillList[i] = SkillType.Null;
+                itemPlayerID.roleInfo.skillList[i] = SkillType.None;
             }
         }
         for (int i = 0; i < roleSkillList.Count; i++)
@@ -73,7 +73,7 @@ public class InMainRoleSkillSplot : MonoBehaviour
         {
             skillSplot.gameObject.SetActive(false);
         }
-        else if (skillType == SkillType.Null)
+        else if (skillType == SkillType.None)
         {
             skillSplot.gameObject.SetActive(false);
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AppBox;
 using UnityEngine.UI;
 using DG.Tweening;
 using UnityEngine.EventSystems;

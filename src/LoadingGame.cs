@@ -48,6 +48,7 @@ public class LoadingGame : MonoBehaviour
         currentStep = 0;
         HttpHelper.isLoad = false;
         LoadingOnce.isFirstIn = true;
+		StopCoroutine("LoadingStep");
 		StartCoroutine("LoadingStep");
 		GamePlayData.GetInstance().IsLogin = true;
 	}
@@ -123,7 +124,7 @@ public class LoadingGame : MonoBehaviour
     }
 	IEnumerator GetServerCloseInfo()
 	{
-		string url = "http://mcdn.gamestudio.example/20160715/tfgg.txt";
+		string url = Utils.GenFullUrl("/20160715/tfgg.txt");
 		WWW www = new WWW(url);
 		yield return www;
 		string content = www.text;
@@ -173,7 +174,7 @@ public class LoadingGame : MonoBehaviour
 
 		    HTTPRequest request = new HTTPRequest(new Uri(url), (req, resp) =>
 		    {
-			    if (resp.IsSuccess)
+			    if (resp != null && resp.IsSuccess)
 			    {
 				    File.WriteAllBytes(GameDataBase.DBFile(),  resp.Data);
 					GameUtility.GetInstance().DelayTime(0.1f, () =>
@@ -182,10 +183,26 @@ public class LoadingGame : MonoBehaviour
 					});
 
 				}
+				else
+				{
+					ShowRetryTip();
+				}
 				
 		    });
 		    request.Send();
 	    }
+	}
+
+	//网络或数据库出错：提示后重新加载
+	void ShowRetryTip()
+	{
+		loadingUIRootSpt.Push(UIType.Tip, true);
+		Tip t = UIWindowManager.GetInstance().GetWindow(UIType.Tip).GetComponent<Tip>();
+		t.Init("网络异常，请连接网络后点击确认重试", () =>
+		{
+			loadingUIRootSpt.Pop(true);
+			StartLoading();
+		});
 	}
 
     void LoadGamePlayData()
@@ -251,6 +268,11 @@ public class LoadingGame : MonoBehaviour
         }
         LoadingSlider.instance.UpdateLoadingSlider(currentStep);
 		LoadingOnce.instance.ReadDbFromLocalDB();
+        if (LoadingOnce.instance.GetdbManager() == null)
+        {
+            ShowRetryTip();
+            yield break;
+        }
         while (currentStep != 6)
         {
             yield return 0;

@@ -58,6 +58,7 @@ public class LoadingOnce : MonoBehaviour
         }
         catch (System.Exception err)
         {
+            dbManager = null;
             Debug.Log(err);
         }
     }

@@ -4,10 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using Spine.Unity;
-using KTPlay;
 using System.IO.Compression;
 using BrareRa;
-using DataAnalysis;
 
 public class MainInterface : UIBaseWindow, EventListener
 {

@@ -152,6 +152,10 @@ public class Matching : UIBaseWindow
         topTimePosition = realWaitingTimeImage.GetComponent<RectTransform>().anchoredPosition;
         tipsDownPosition = tips_Single.GetComponent<RectTransform>().anchoredPosition;
         matchingEndPosition = Matching_End_Single.GetComponent<RectTransform>().anchoredPosition;
+        tips_Team = GameUtility.FindDeepChild(gameObject, "Tips_Team").gameObject;
+        realWaitingTimeImageTeam = GameUtility.FindDeepChild(gameObject, "Image-RealWaitingTime_Team_New").gameObject;
+        topTimePosition_Team = realWaitingTimeImageTeam.GetComponent<RectTransform>().anchoredPosition;
+        tipsDownPosition_Team = tips_Team.GetComponent<RectTransform>().anchoredPosition;
 
 
         matching_Ing_Team_New = GameUtility.FindDeepChild(matching_team, "Matching_Ing_Team_New").gameObject;
@@ -768,7 +772,7 @@ public class Matching : UIBaseWindow
         countDownTime++;
         if (countDownTime >= exitTime)
         {
-            closeBtn.gameObject.SetActive(false);
+            closeBtn.gameObject.SetActive(true);
         }
         realWaitingTime = ChangeIntTimeIntoString(countDownTime);
         StartCoroutine("CountDownCoroutine");

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Photon;
 using ExitGames.Client.Photon;
 using System.Collections;
 using System;
@@ -107,6 +106,16 @@ public class MatchingHuntRoom : MonoBehaviour
 			mapScrollViewBG.SetActive (false);
 		};
 
+		EventTriggerListener.Get (currentmapImage.gameObject).onClick = delegate (GameObject go, int index) {
+			if (PhotonNetwork.isMasterClient) {
+				foreach (RoomItem item in listRoomItem) {
+					if (MapScrollView.activeSelf) item.CloseChoseeMapAnim(); else item.startChoseeMapAnim();
+				}
+				MapScrollView.SetActive (!MapScrollView.activeSelf);
+				mapScrollViewBG.SetActive (MapScrollView.activeSelf);
+			}
+		};
+
 		EventTriggerListener.Get (sendBt).onClick = delegate(GameObject go, int index) {
 			Debug.Log("testSend");
 			
@@ -161,7 +170,7 @@ public class MatchingHuntRoom : MonoBehaviour
 		mapContent.GetComponent<RectTransform>().anchoredPosition = new Vector2(-4,-1452);
 		mapContent.GetComponent<GridLayoutGroup>().constraintCount = GamePlayData.GetInstance().mapIndexsTeam.Count + 1;
 
-		for(int i = 0 ; i< GamePlayData.GetInstance().mapIndexsTeam.Count ; i++){
+		for(int i = 0 ; i< GamePlayData.GetInstance().mapIndexsTeam.Count + 1 ; i++){
 			GameObject s = GameObject.Instantiate(mapItem) as GameObject;
 			s.transform.SetParent(mapContent.transform ,false);
 			if(i == 0 ){
@@ -517,16 +526,18 @@ public class MatchingHuntRoom : MonoBehaviour
 
 		if(isAllReady && playerinfos.Count > 1){
 			if(currentMapIndex == -1){
-				currentMapIndex = UnityEngine.Random.Range(0,GamePlayData.GetInstance().mapIndexsTeam.Count -1);
+				currentMapIndex = UnityEngine.Random.Range(0,GamePlayData.GetInstance().mapIndexsTeam.Count);
 				Debug.LogError(GamePlayData.GetInstance().mapIndexsTeam[GamePlayData.GetInstance().mapIndexsTeam.Count - 1]);
 			}
 			PhotonNetworkManager.startFriendHuntGame(GamePlayData.GetInstance().mapIndexsTeam[currentMapIndex]);
 			startGameBtn.GetComponent<Button>().enabled = false;
 		}else{
-			Hint.text = "当前玩家不足两人";
+			if(playerinfos.Count <= 1){
+				Hint.text = "当前玩家不足两人";
+			}
+			return;
 		}
 
-		PhotonNetworkManager.startFriendHuntGame (GamePlayData.GetInstance().mapIndexsTeam[0]);
 		if (IsRoomMaster)
 		{
 			PhotonNetwork.room.SetCustomProperties(LoadingOnce.pnmpbInstance.GenerateCustomRoomProperties(GameMode.hunt), null, false);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Game;
 using UnityEngine;
 using UnityEngine.UI;
 /// <summary>
@@ -242,7 +241,7 @@ public class Matching_InGame : UIBaseWindow
         countDownTime++;
         if (countDownTime >= exitTime)
         {
-            closeBtn.gameObject.SetActive(false);
+            closeBtn.gameObject.SetActive(true);
         }
         realWaitingTime = ChangeIntTimeIntoString(countDownTime);
         TurnNumnerToImage(int.Parse(realWaitingTime), listRealWaitingTmage);

@@ -2,7 +2,6 @@ using DG.Tweening;
 using BrareRa;
 using System;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 /// <summary>
 /// 无奖励窗口提示

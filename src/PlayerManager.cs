@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Runtime.Remoting.Channels;
 using Peekaboo;
 
 public class PlayerManager

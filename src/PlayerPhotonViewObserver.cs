@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 using ExitGames.Client.Photon;
-using Misatro.Util;
 using Peekaboo;
-using FollowThisTip;
 using Spine.Unity;
 
 /// <summary>
@@ -279,6 +277,7 @@ public class PlayerPhotonViewObserver : Photon.MonoBehaviour
 
 
             player.setPlayerTeam((Team)(int)photonView.instantiationData[2]);
+            if (playerId == PhotonNetwork.player.ID) PlayerManager.getInstance().SetGetSelfTeam = player.getPlayerTeam();
             player.setPlayerInfo (pi);
 		}
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using Misatro.Util;
-using FollowThisTip;
 
 // 道具样版
 public class PropPhotonViewObserver : Photon.MonoBehaviour

@@ -7,10 +7,8 @@ using Spine.Unity;
 using Debug = UnityEngine.Debug;
 using Random = UnityEngine.Random;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 public class Role : UIBaseWindow
 {

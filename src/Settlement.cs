@@ -702,7 +702,7 @@ public class Settlement : UIBaseWindow
 
             playOnlyOne = true;
             winnerTeam = team;
-            imageTeamIcon.sprite = UIResourceManager.GetInstance().GetTeamIcon(winnerTeam == Team.Team_A ? true : false);
+            imageTeamIcon.sprite = UIResourceManager.GetInstance().GetTeamIcon(winnerTeam == Team.left ? true : false);
             Tweener scaleTween=imageTeamIcon.transform.DOScale(Vector3.one, teamIconDuration);
             scaleTween.SetAutoKill(true);
             scaleTween.SetLoops(0);

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections.Generic;
 using System;
 using DG.Tweening;
-using DataAnalysis;
 
 public class Shop : UIBaseWindow {
 	

@@ -1,7 +1,6 @@
 using DG.Tweening;
 using BrareRa;
 using UnityEngine;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using UMP;
 using UnityEngine.UI;
 
 public class SplashManager : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using DG.Tweening;
-using UMP;
 using UnityEngine.UI;
 using System.Collections.Generic;
 

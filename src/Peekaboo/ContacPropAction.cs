@@ -128,7 +128,7 @@ namespace Peekaboo
 
                         foreach (var item in p.path)
                         {
-                            int findIndex = item.NodeIndex;
+                            int findIndex = item.NodeIndex % (int)(MapUtils.getMapData().width * MapUtils.getMapData().height);
                             int mapIndex = MapUtils.findIndexToCurrentMapIndex(findIndex);
                             MapUtils.MapPos mp = MapUtils.MapIndex2TiledMapPos(mapIndex);
                             paths.Add(mp);

@@ -8,7 +8,6 @@ using DG.Tweening;
 using Spine;
 using UnityEngine;
 using Spine.Unity;
-using Assets.Scripts.Utils;
 using UnityEngine.UI;
 
 namespace Peekaboo
@@ -95,7 +94,7 @@ namespace Peekaboo
         private GameObject ghost;
         private Image teamNameImage;
         private GameObject AddExpHintHub;
-        public MapUtils.MapPos lastPathTilemapPos = null;//路点:最后一次搜索路径的地图位置
+        public MapUtils.MapPos lastPathTilemapPos;//路点:最后一次搜索路径的地图位置
         public Player lasterPursuePlayer = null;
         public float lasterPursuePlayerTime = 0;
 
@@ -232,7 +231,7 @@ namespace Peekaboo
                 if (value && isSelf)
                 {
                     AudioManager.instance.PlayEffect(SoundType.Sound_PlayerDie);
-                    EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent(EventEnum.event_player_is_died.ToString());
+                    EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent(EGameEvent.event_player_is_died.ToString());
                 }
                 if (value) AudioManager.instance.PlayEffect(SoundType.Sound_ghost_die);
             }
@@ -777,7 +776,7 @@ namespace Peekaboo
 
 
                 teamNameImage.enabled = true;
-                if (getPlayerTeam() == Team.TeamA)
+                if (getPlayerTeam() == Team.left)
                 {
                     teamNameImage.sprite = LoadResourceUtils.PlayerTeamAImage;
                 }
@@ -1484,7 +1483,7 @@ namespace Peekaboo
         {
             if (isGhosthack && index > 0)
             {
-                Player player = FindTargerManager.checkLamster(this, 2);
+                Player player = FindTargerManager.checkLamster(this, 2) as Player;
                 if (player != null)
                 {
                     if (ghostHackSkeAnima.AnimationName == "daiji")
@@ -3140,7 +3139,7 @@ namespace Peekaboo
             {
                 maps = GamePlayData.GetInstance().mapsPolymorphTeam[MapUtils.currentMapName];
             }
-            else if (gamemode == GameMode.hunt)
+            else if (gamemode == GameMode.hunt || gamemode == GameMode.huntFriend)
             {
                 maps = GamePlayData.GetInstance().mapsPolymorphHunt[MapUtils.currentMapName];
 
@@ -3195,7 +3194,7 @@ namespace Peekaboo
             HideSpeedUpSprites();
         }
 
-        private void PlayHackAnimaAndChangePlayerskin(AnimationState.CompleteDelegate complete)
+        private void PlayHackAnimaAndChangePlayerskin(Spine.AnimationState.CompleteDelegate complete)
         {
 
             if (ghostHackGO.activeSelf)
@@ -3404,7 +3403,7 @@ namespace Peekaboo
             showMpBar();
 
 
-            if (gamemode == GameMode.hunt)
+            if (gamemode == GameMode.hunt || gamemode == GameMode.huntFriend)
             {
                 playerLevel.showLevel();
             }

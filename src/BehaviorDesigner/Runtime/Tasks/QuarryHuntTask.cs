@@ -444,7 +444,7 @@ namespace BehaviorDesigner.Runtime.Tasks
 					paths.Clear();
 					foreach (GraphNode node in p.path)
 					{
-						int index = MapUtils.findIndexToCurrentMapIndex(node.NodeIndex);
+						int index = MapUtils.findIndexToCurrentMapIndex(node.NodeIndex - (int)(MapUtils.getMapData().width * MapUtils.getMapData().height));
 						MapUtils.MapPos pos1 = MapUtils.MapIndex2TiledMapPos(index);
 						paths.Add(pos1);
 					}

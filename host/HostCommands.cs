@@ -1,0 +1,176 @@
+// The player's commands, shared by the host's standard input loop and by tests: click, type, toggle, stick, wait, show, quit.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+public static class HostCommands
+{
+    /// <summary>The error of the last command (null when it went well).</summary>
+    public static string LastError { get; private set; }
+
+    /// <summary>Runs one command line; writes its answer (and errors) to output. Returns false for `quit`.</summary>
+    public static bool Run(string line, TextWriter output)
+    {
+        LastError = null;
+        line = (line ?? "").Trim();
+        if (line.Length == 0 || line.StartsWith("#")) return true;
+        int sp = line.IndexOf(' ');
+        string verb = (sp < 0 ? line : line.Substring(0, sp)).ToLowerInvariant();
+        string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+        try
+        {
+            switch (verb)
+            {
+                case "quit":
+                case "exit":
+                    Application.Quit();
+                    return false;
+                case "click": Click(rest); break;
+                case "type": Type(rest); break;
+                case "toggle": Toggle(rest); break;
+                case "stick": Stick(rest); break;
+                case "wait": Wait(rest); break;
+                case "show": output.Write(Show(rest)); break;
+                default: Fail("unknown command '" + verb + "' (click PATH, type PATH TEXT, toggle PATH, stick X Y, wait SECONDS, show [PATH], quit)"); break;
+            }
+        }
+        catch (CommandException e)
+        {
+            LastError = e.Message;
+        }
+        if (LastError != null) output.WriteLine("error: " + LastError);
+        return true;
+    }
+
+    class CommandException : Exception
+    {
+        public CommandException(string message) : base(message) { }
+    }
+
+    static void Fail(string message) { throw new CommandException(message); }
+
+    /// <summary>The object at a '/'-separated path from a root object (existing objects only; active ones first).</summary>
+    public static GameObject Find(string path)
+    {
+        string[] parts = (path ?? "").Trim().Trim('/').Split('/');
+        if (parts.Length == 0 || parts[0].Length == 0) return null;
+        GameObject inactive = null;
+        foreach (GameObject root in StubEngine.RootObjects.Where(g => g.name == parts[0]))
+        {
+            GameObject found = Walk(root.transform, parts, 1);
+            if (found == null) continue;
+            if (found.activeInHierarchy) return found;
+            if (inactive == null) inactive = found;
+        }
+        return inactive;
+    }
+
+    static GameObject Walk(Transform t, string[] parts, int index)
+    {
+        if (index == parts.Length) return t.gameObject;
+        GameObject inactive = null;
+        foreach (Transform child in t)
+        {
+            if (child.name != parts[index]) continue;
+            GameObject found = Walk(child, parts, index + 1);
+            if (found == null) continue;
+            if (found.activeInHierarchy) return found;
+            if (inactive == null) inactive = found;
+        }
+        return inactive;
+    }
+
+    // what the object carries (no component is built here, unlike GetComponent on an asset object)
+    static T Get<T>(GameObject go) where T : class { return go.GetComponents<T>().FirstOrDefault(); }
+
+    static GameObject Target(string path)
+    {
+        if (path.Length == 0) Fail("a path is needed");
+        GameObject go = Find(path);
+        if (go == null) Fail("no object at '" + path + "'");
+        if (!go.activeInHierarchy) Fail("'" + path + "' is not active");
+        return go;
+    }
+
+    // a tap: the pointer events go to the handler interfaces as the EventSystem sends them (StubInput, engine-ui)
+    static void Click(string path)
+    {
+        GameObject go = Target(path);
+        if (!StubInput.Click(go)) Fail("nothing on '" + path + "' takes a click");
+    }
+
+    static void Type(string rest)
+    {
+        int sp = rest.IndexOf(' ');
+        string path = sp < 0 ? rest : rest.Substring(0, sp);
+        string text = sp < 0 ? "" : rest.Substring(sp + 1);
+        GameObject go = Target(path);
+        if (!StubInput.Type(go, text)) Fail("no active InputField on '" + path + "'");
+    }
+
+    static void Toggle(string path)
+    {
+        GameObject go = Target(path);
+        if (Get<UnityEngine.UI.Toggle>(go) == null) Fail("no Toggle on '" + path + "'");
+        if (!StubInput.Toggle(go)) Fail("the Toggle on '" + path + "' does not take the tap");
+    }
+
+    static float Number(string s)
+    {
+        float v;
+        if (!float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out v)) Fail("'" + s + "' is not a number");
+        return v;
+    }
+
+    static void Stick(string rest)
+    {
+        string[] p = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        if (p.Length != 2) Fail("stick X Y");
+        ETCJoystick.HostAxis = new Vector2(Number(p[0]), Number(p[1]));
+    }
+
+    static void Wait(string rest)
+    {
+        float s = Number(rest.Length == 0 ? "0" : rest);
+        if (s < 0) Fail("negative time");
+        StubEngine.RunFor(s);
+    }
+
+    /// <summary>The active objects under the path (or all roots), indented, with their texts.</summary>
+    public static string Show(string path)
+    {
+        StringBuilder sb = new StringBuilder();
+        path = (path ?? "").Trim();
+        if (path.Length == 0)
+        {
+            foreach (GameObject root in StubEngine.RootObjects.Where(g => g.activeInHierarchy)) Describe(root.transform, 0, sb);
+        }
+        else
+        {
+            GameObject go = Target(path);
+            Describe(go.transform, 0, sb);
+        }
+        return sb.ToString();
+    }
+
+    static void Describe(Transform t, int depth, StringBuilder sb)
+    {
+        GameObject go = t.gameObject;
+        if (!go.activeInHierarchy) return;
+        sb.Append(' ', depth * 2).Append(go.name);
+        InputField field = Get<InputField>(go);
+        if (field != null) sb.Append(" [input \"").Append(field.text).Append("\"]");
+        foreach (Text text in go.GetComponents<Text>())
+            if (text.enabled && !string.IsNullOrEmpty(text.text)) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+        UnityEngine.UI.Toggle toggle = Get<UnityEngine.UI.Toggle>(go);
+        if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
+        sb.Append('\n');
+        foreach (Transform child in t) Describe(child, depth + 1, sb);
+    }
+}

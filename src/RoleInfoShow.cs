@@ -1,0 +1,172 @@
+using System.Collections.Generic;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// 角色界面里正在显示的角色信息（RoleInfoShow）：人物模型（未拥有为黑色）、名字、描述、星级、
+/// 升级需要的符文、获得方式，五项属性的雷达图（Role.ChangePentacleOfRoleItem）；属性按钮打开角色属性界面
+/// </summary>
+public class RoleInfoShow : MonoBehaviour
+{
+    public static RoleInfoShow instacne;
+
+    [HideInInspector]
+    public SkeletonAnimation player_Self;
+
+    private Role rolePanel;
+    private RoleItem showRoleItem;
+
+    private Text roleNameTxt;
+    private Text roleDesTxt;
+    private Text getWayTxt;
+    private Image costTypeImage;
+    private Image runeImage;
+    private Text runeNumTxt;
+    private Transform starParent;
+    private List<Image> roleLevelStarList = new List<Image>();
+    private GameObject attributeBtn;
+
+    void Awake()
+    {
+        instacne = this;
+        player_Self = GameUtility.FindDeepChild<SkeletonAnimation>(gameObject, "Player_Self");
+        roleNameTxt = GameUtility.FindDeepChild<Text>(gameObject, "Text-RoleName");
+        roleDesTxt = GameUtility.FindDeepChild<Text>(gameObject, "Text-RoleDes");
+        getWayTxt = GameUtility.FindDeepChild<Text>(gameObject, "Text-GetWay");
+        costTypeImage = GameUtility.FindDeepChild<Image>(gameObject, "Image-CostType");
+        runeImage = GameUtility.FindDeepChild<Image>(gameObject, "Image-Rune");
+        runeNumTxt = GameUtility.FindDeepChild<Text>(gameObject, "Text-RuneNum");
+        starParent = GameUtility.FindDeepChild(gameObject, "RoleLevelStar");
+        foreach (Transform star in starParent)
+        {
+            roleLevelStarList.Add(star.GetComponent<Image>());
+        }
+        attributeBtn = GameUtility.FindDeepChild(gameObject, "Button-Attribute").gameObject;
+        EventTriggerListener.OnClickAddListener(attributeBtn, OnClickAttributeBtn);
+    }
+
+    void OnDestroy()
+    {
+        if (instacne == this)
+        {
+            instacne = null;
+        }
+    }
+
+    public void Init(Role rolePanel, RoleItem roleItem)
+    {
+        this.rolePanel = rolePanel;
+        ChangeSelectedRole(roleItem.roleInfo.id, roleItem);
+    }
+
+    /// <summary>
+    /// 显示角色
+    /// </summary>
+    public void ChangeSelectedRole(int roleId, RoleItem roleItem)
+    {
+        showRoleItem = roleItem;
+        RoleInfo roleInfo = roleItem.roleInfo;
+
+        roleNameTxt.text = roleInfo.human_name;
+        roleDesTxt.text = roleInfo.describute;
+
+        //人物模型
+        player_Self.skeletonDataAsset = UIResourceManager.GetInstance().GetRoleSkeletonDataAsset(roleInfo.name);
+        player_Self.gameObject.GetComponent<Renderer>().material = UIResourceManager.GetInstance().GetRoleMaterial(roleInfo.name);
+        player_Self.initialSkinName = UIResourceManager.GetInstance().GetRoleSkeletonDataAssetSkinName(roleInfo.name);
+        player_Self.Initialize(true);
+        SetMaterialColor();
+
+        ShowGetWay();
+        UpdateRuneThings();
+        rolePanel.ChangePentacleOfRoleItem(roleItem);
+    }
+
+    //获得方式：已拥有；金币、钻石购买（价格、解锁等级）；其它方式
+    void ShowGetWay()
+    {
+        RoleInfo roleInfo = showRoleItem.roleInfo;
+        costTypeImage.gameObject.SetActive(false);
+        if (showRoleItem.IsBought)
+        {
+            getWayTxt.text = "已拥有";
+            return;
+        }
+        if (roleInfo.buyRoleCostType == ShopItemType.Coin || roleInfo.buyRoleCostType == ShopItemType.Diamond)
+        {
+            costTypeImage.gameObject.SetActive(true);
+            costTypeImage.sprite = UIResourceManager.GetInstance().GetCurrencyTypeSprite(roleInfo.buyRoleCostType);
+            getWayTxt.text = roleInfo.price.ToString();
+            if (roleInfo.unlockLevel > GamePlayData.GetInstance().PlayerLevel)
+            {
+                getWayTxt.text += "\n" + roleInfo.unlockLevel + "级解锁";
+            }
+            return;
+        }
+        getWayTxt.text = "未拥有";
+    }
+
+    /// <summary>
+    /// 星级和升级需要的符文（角色升级、得到符文后刷新）
+    /// </summary>
+    public void UpdateRuneThings()
+    {
+        if (showRoleItem == null)
+        {
+            return;
+        }
+        RoleInfo roleInfo = showRoleItem.roleInfo;
+        for (int i = 0; i < roleLevelStarList.Count; i++)
+        {
+            roleLevelStarList[i].gameObject.SetActive(i < roleInfo.roleLevel);
+        }
+
+        runeImage.sprite = UIResourceManager.GetInstance().GetKnapsackItemSprite("Rune" + roleInfo.roleType);
+        int runeNum = RoleManager.GetInstance().GetRuneNumOfRoleType(roleInfo.roleType);
+        if (roleInfo.roleLevel >= 3)
+        {
+            runeNumTxt.text = "已满级";
+        }
+        else
+        {
+            runeNumTxt.text = runeNum + "/" + GetLevelUpNeedRuneNum(roleInfo);
+        }
+    }
+
+    int GetLevelUpNeedRuneNum(RoleInfo roleInfo)
+    {
+        switch (roleInfo.roleLevel)
+        {
+            case 0:
+                return roleInfo.runeOne;
+            case 1:
+                return roleInfo.runeTwo;
+            default:
+                return roleInfo.runeThree;
+        }
+    }
+
+    /// <summary>
+    /// 人物颜色：已拥有为原色，未拥有为黑色
+    /// </summary>
+    public void SetMaterialColor()
+    {
+        if (showRoleItem == null)
+        {
+            return;
+        }
+        Color color = showRoleItem.IsBought ? Color.white : Color.black;
+        foreach (Material material in player_Self.gameObject.GetComponent<Renderer>().materials)
+        {
+            material.SetColor("_Color", color);
+        }
+    }
+
+    void OnClickAttributeBtn()
+    {
+        AudioManager.instance.PlayEffect(SoundType.Button);
+        UIMainController.GetInstance().Push(UIType.RoleSkillInfoShow);
+        UIWindowManager.GetInstance().GetWindow(UIType.RoleSkillInfoShow).GetComponent<RoleSkillInfoShow>().Init(showRoleItem);
+    }
+}

@@ -1,0 +1,69 @@
+using UnityEngine;
+
+/// <summary>
+/// 大厅场景（UI）的窗口栈，挂在场景根物体"UI"上；不在大厅场景时GetInstance为null。
+/// 进入场景时：从加载场景第一次进来显示登录（有保存的账号时自动登录界面），否则显示GamePlayData.GetUIJumpTo()（大厅）。
+/// </summary>
+public class UIMainController : UIRoot
+{
+    private static UIMainController instance;
+
+    public static UIMainController GetInstance()
+    {
+        return instance;
+    }
+
+    protected override void Awake()
+    {
+        base.Awake();
+        instance = this;
+    }
+
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        if (instance == this)
+        {
+            instance = null;
+        }
+    }
+
+    void Start()
+    {
+        if (windowStack.Count > 0)
+        {
+            return;
+        }
+        if (LoadingOnce.isFirstIn)
+        {
+            if (LoginManager.GetInstance().GetAllUserName().Count > 0)
+            {
+                Push(UIType.LoginAuto);
+            }
+            else
+            {
+                Push(UIType.Login);
+            }
+        }
+        else
+        {
+            Push(GamePlayData.GetInstance().GetUIJumpTo());
+        }
+    }
+
+    /// <summary>
+    /// 入栈显示窗口，被盖住的窗口继续显示
+    /// </summary>
+    public void Push(UIType uiType)
+    {
+        Push(uiType, true);
+    }
+
+    /// <summary>
+    /// 最上面的窗口出栈，下面的窗口回到最上面
+    /// </summary>
+    public void Pop()
+    {
+        Pop(true);
+    }
+}

@@ -1,0 +1,329 @@
+// Stand-in for the game's HTTP server (not available): an HttpListener on 127.0.0.1 answering the routes that
+// BrareRa.HttpHelper, LoginManager, FriendsManager and KFSocketIOManager call, from the accounts it holds and the game
+// data of data/*.sql (from which it also builds the PK.db that the game downloads). Requests and answers are AES
+// encrypted as the game's BrareRa.AesEncryptor does.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using System.Threading.Tasks;
+using GameServerStandIn;
+
+/// <summary>The game server stand-in. The host starts it unless PEEKABOO_SERVER names a running one.</summary>
+public static class GameServer
+{
+    static readonly object startLock = new object();
+    static ServerCore core;
+
+    /// <summary>Folder of the game data SQL files (default: PEEKABOO_GAME_DATA, else the data folder found upward from
+    /// the working directory, the program's folder or the folder this server was compiled from).</summary>
+    public static string DataFolder;
+
+    /// <summary>File where the accounts and the message board are kept between runs (default: PEEKABOO_SERVER_STATE,
+    /// else GameServer/state.json under Application.persistentDataPath). Empty string: kept in memory only.</summary>
+    public static string StateFile;
+
+    /// <summary>Photon address handed out by /api/server/address (default: PEEKABOO_PHOTON).</summary>
+    public static string PhotonAddress;
+
+    /// <summary>Maintenance notice; when set the server reports maintenance (address route) and closed (910, version check).</summary>
+    public static string Maintenance;
+
+    /// <summary>Lowest client version that may play; older ones get 506 with DownloadUrl.</summary>
+    public static string MinVersion = "1.0.0";
+    public static string DownloadUrl = "http://127.0.0.1/peekaboo.apk";
+
+    /// <summary>Starts listening on 127.0.0.1 (port 0 = a free port) and returns the base URL ("http://127.0.0.1:port").
+    /// A second call returns the running server's URL.</summary>
+    public static string Start(int port = 0)
+    {
+        lock (startLock)
+        {
+            if (core != null) return core.BaseUrl;
+            ServerCore c = new ServerCore();
+            c.Start(port);
+            core = c;
+            return core.BaseUrl;
+        }
+    }
+
+    public static void Stop()
+    {
+        lock (startLock)
+        {
+            if (core == null) return;
+            core.Stop();
+            core = null;
+        }
+    }
+
+    /// <summary>The base URL, null when stopped.</summary>
+    public static string BaseUrl
+    {
+        get { lock (startLock) return core == null ? null : core.BaseUrl; }
+    }
+
+    internal static string ResolveDataFolder()
+    {
+        if (!string.IsNullOrEmpty(DataFolder)) return DataFolder;
+        string env = Environment.GetEnvironmentVariable("PEEKABOO_GAME_DATA");
+        if (!string.IsNullOrEmpty(env)) return env;
+        foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory, SourceFolder() })
+        {
+            DirectoryInfo d = new DirectoryInfo(start);
+            while (d != null)
+            {
+                string candidate = Path.Combine(d.FullName, "data");
+                if (Directory.Exists(candidate) && Directory.GetFiles(candidate, "*.sql").Length > 0) return candidate;
+                d = d.Parent;
+            }
+        }
+        return null;
+    }
+
+    // the folder of this file when it was compiled: the data folder of the checkout that built the server
+    static string SourceFolder([System.Runtime.CompilerServices.CallerFilePath] string file = "")
+    {
+        return string.IsNullOrEmpty(file) ? Directory.GetCurrentDirectory() : Path.GetDirectoryName(file);
+    }
+
+    internal static string ResolveStateFile()
+    {
+        if (StateFile != null) return StateFile;
+        string env = Environment.GetEnvironmentVariable("PEEKABOO_SERVER_STATE");
+        if (!string.IsNullOrEmpty(env)) return env;
+        return Path.Combine(UnityEngine.Application.persistentDataPath, "GameServer", "state.json");
+    }
+}
+
+namespace GameServerStandIn
+{
+    /// <summary>The AES of the game's BrareRa.AesEncryptor: AES-128-CBC, PKCS7, UTF-8 key and IV, Base64 text.</summary>
+    internal static class Crypto
+    {
+        const string KeyString = "YOUR_AES_KEY_16B";
+        const string IvString = "YOUR_AES_IV_16B_";
+
+        static Aes Create()
+        {
+            Aes aes = Aes.Create();
+            aes.Key = Encoding.UTF8.GetBytes(KeyString);
+            aes.IV = Encoding.UTF8.GetBytes(IvString);
+            aes.Mode = CipherMode.CBC;
+            aes.Padding = PaddingMode.PKCS7;
+            return aes;
+        }
+
+        public static string Encrypt(string text)
+        {
+            using (Aes aes = Create())
+            using (ICryptoTransform t = aes.CreateEncryptor())
+            {
+                byte[] b = Encoding.UTF8.GetBytes(text);
+                return Convert.ToBase64String(t.TransformFinalBlock(b, 0, b.Length));
+            }
+        }
+
+        public static string Decrypt(string text)
+        {
+            using (Aes aes = Create())
+            using (ICryptoTransform t = aes.CreateDecryptor())
+            {
+                byte[] b = Convert.FromBase64String(text.Trim());
+                return Encoding.UTF8.GetString(t.TransformFinalBlock(b, 0, b.Length));
+            }
+        }
+    }
+
+    /// <summary>The parameters of a request (the decrypted JSON object).</summary>
+    internal sealed class Req
+    {
+        readonly Dictionary<string, JsonElement> values = new Dictionary<string, JsonElement>();
+        public Account Account;     // set when the token is valid
+        public string Token;
+
+        public Req(string json)
+        {
+            if (string.IsNullOrWhiteSpace(json)) return;
+            using (JsonDocument doc = JsonDocument.Parse(json))
+            {
+                if (doc.RootElement.ValueKind != JsonValueKind.Object) return;
+                foreach (JsonProperty p in doc.RootElement.EnumerateObject()) values[p.Name] = p.Value.Clone();
+            }
+        }
+
+        public string Str(string key)
+        {
+            JsonElement e;
+            if (!values.TryGetValue(key, out e)) return null;
+            switch (e.ValueKind)
+            {
+                case JsonValueKind.String: return e.GetString();
+                case JsonValueKind.Null: return null;
+                default: return e.GetRawText();
+            }
+        }
+
+        public int Int(string key, int def = 0)
+        {
+            JsonElement e;
+            if (!values.TryGetValue(key, out e)) return def;
+            double d;
+            if (e.ValueKind == JsonValueKind.Number && e.TryGetDouble(out d)) return (int)d;
+            int i;
+            if (e.ValueKind == JsonValueKind.String && int.TryParse(e.GetString(), out i)) return i;
+            return def;
+        }
+
+        public bool Bool(string key)
+        {
+            JsonElement e;
+            return values.TryGetValue(key, out e) && e.ValueKind == JsonValueKind.True;
+        }
+    }
+
+    /// <summary>An answer: {"code": code, "data": {...}}.</summary>
+    internal sealed class Res
+    {
+        public int Code;
+        public Dictionary<string, object> Data = new Dictionary<string, object>();
+
+        public Res(int code) { Code = code; }
+
+        public Res Set(string key, object value) { Data[key] = value; return this; }
+
+        public static Res Msg(int code, string msg) { return new Res(code).Set("msg", msg); }
+    }
+
+    internal sealed partial class ServerCore
+    {
+        HttpListener listener;
+        volatile bool stopping;
+        public string BaseUrl { get; private set; }
+        public readonly object Sync = new object();
+        public GameTables Tables;
+        public State State;
+
+        public void Start(int port)
+        {
+            Tables = GameTables.Build(GameServer.ResolveDataFolder());
+            State = State.Load(GameServer.ResolveStateFile());
+            for (int attempt = 0; ; attempt++)
+            {
+                int p = port == 0 ? FreePort() : port;
+                HttpListener l = new HttpListener();
+                l.Prefixes.Add("http://127.0.0.1:" + p + "/");
+                try
+                {
+                    l.Start();
+                }
+                catch (HttpListenerException)
+                {
+                    l.Close();
+                    if (port != 0 || attempt > 10) throw;
+                    continue;
+                }
+                listener = l;
+                BaseUrl = "http://127.0.0.1:" + p;
+                break;
+            }
+            Thread t = new Thread(AcceptLoop) { IsBackground = true, Name = "GameServerAccept" };
+            t.Start();
+        }
+
+        static int FreePort()
+        {
+            TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int p = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return p;
+        }
+
+        public void Stop()
+        {
+            stopping = true;
+            lock (Sync)
+            {
+                foreach (Session s in State.Sessions.Values) s.Wake();
+            }
+            try { listener.Stop(); listener.Close(); } catch { }
+        }
+
+        void AcceptLoop()
+        {
+            while (!stopping)
+            {
+                HttpListenerContext ctx;
+                try { ctx = listener.GetContext(); }
+                catch (Exception) { if (stopping) return; continue; }
+                Task.Run(() => Handle(ctx));
+            }
+        }
+
+        void Handle(HttpListenerContext ctx)
+        {
+            try
+            {
+                string path = ctx.Request.Url.AbsolutePath;
+                if (path == "/api/gameplay/sqlite/download")
+                {
+                    byte[] db = File.ReadAllBytes(Tables.DbFile);
+                    ctx.Response.ContentType = "application/octet-stream";
+                    ctx.Response.ContentLength64 = db.Length;
+                    ctx.Response.OutputStream.Write(db, 0, db.Length);
+                    ctx.Response.Close();
+                    return;
+                }
+                if (path == "/20160715/tfgg.txt")
+                {
+                    // the maintenance notice the loader shows on 910 (the game's CDN file)
+                    Reply(ctx, 200, GameServer.Maintenance ?? string.Empty);
+                    return;
+                }
+                string body;
+                using (StreamReader r = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = r.ReadToEnd();
+                Req req;
+                try { req = new Req(body.Length == 0 ? "{}" : Crypto.Decrypt(body)); }
+                catch (Exception) { Reply(ctx, 400, "bad request"); return; }
+
+                Res res = Dispatch(path, req);
+                if (res == null) { Reply(ctx, 404, "no route " + path); return; }
+                Dictionary<string, object> answer = new Dictionary<string, object> { { "code", res.Code }, { "data", res.Data } };
+                string json = JsonSerializer.Serialize(answer, JsonOptions);
+                Reply(ctx, 200, Crypto.Encrypt(json));
+            }
+            catch (Exception e)
+            {
+                Log("error: " + e);
+                try { Reply(ctx, 500, e.Message); } catch { }
+            }
+        }
+
+        static readonly JsonSerializerOptions JsonOptions = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+        internal static string ToJson(object value) { return JsonSerializer.Serialize(value, JsonOptions); }
+
+        static void Reply(HttpListenerContext ctx, int status, string text)
+        {
+            byte[] b = Encoding.UTF8.GetBytes(text);
+            ctx.Response.StatusCode = status;
+            ctx.Response.ContentType = "text/plain; charset=utf-8";
+            ctx.Response.ContentLength64 = b.Length;
+            ctx.Response.OutputStream.Write(b, 0, b.Length);
+            ctx.Response.Close();
+        }
+
+        internal static void Log(string s)
+        {
+            if (Environment.GetEnvironmentVariable("PEEKABOO_SERVER_LOG") == "1") Console.Error.WriteLine("[GameServer] " + s);
+        }
+
+        internal static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+    }
+}

@@ -1,0 +1,524 @@
+// Stand-in for the game server's HTTP routes (not available): one handler per route that the game's HttpHelper,
+// LoginManager, FriendsManager and KFSocketIOManager call, answering with the codes the game's callers handle.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+
+namespace GameServerStandIn
+{
+    internal sealed partial class ServerCore
+    {
+        static readonly Random rng = new Random();
+        const int LoginInvalid = 909;
+        const int MaxFailedLogins = 5;
+        const int LockSeconds = 600;
+        const int FriendLimit = 30;
+
+        Res Dispatch(string path, Req req)
+        {
+            if (path == "/socket.io/poll") return Poll(req);
+            lock (Sync)
+            {
+                req.Token = req.Str("tk");
+                Session session;
+                if (!string.IsNullOrEmpty(req.Token) && State.Sessions.TryGetValue(req.Token, out session))
+                {
+                    req.Account = State.ById(session.AccountId);
+                    session.LastSeen = DateTime.UtcNow;
+                }
+                Res res = Route(path, req);
+                if (res != null && res.Code != LoginInvalid) State.Save();
+                return res;
+            }
+        }
+
+        Res Route(string path, Req req)
+        {
+            switch (path)
+            {
+                case "/api/server/address":
+                    return new Res(500).Set("mt", GameServer.Maintenance != null).Set("mta", GameServer.Maintenance ?? string.Empty)
+                        .Set("sa", BaseUrl).Set("sb", GameServer.PhotonAddress ?? Environment.GetEnvironmentVariable("PEEKABOO_PHOTON") ?? string.Empty);
+                case "/api/version/check": return VersionCheck(req);
+                case "/api/gameplay/sqlite/md5":
+                    if (req.Bool("login") && req.Account == null) return new Res(LoginInvalid);
+                    return new Res(req.Str("md5") == Tables.Md5 ? 502 : 503);
+                case "/api/network/check": return new Res(200);
+                case "/api/account/register": return Register(req);
+                case "/api/account/login": return Login(req);
+                case "/api/account/guest": return GuestLogin(req);
+            }
+            if (req.Account == null) return new Res(LoginInvalid);
+            Account a = req.Account;
+            switch (path)
+            {
+                case "/api/player/data": return new Res(500).Merge(PlayerData(a));
+                case "/api/player/gamedata": return GameData(a);
+                case "/api/player/info": return new Res(500).Merge(Wallet(a)).Set("lv", a.lv).Set("exp", a.exp);
+                case "/api/player/nickname": return Nickname(a, req.Str("nn"));
+                case "/api/player/guide": a.guide = req.Int("step"); return new Res(500);
+                case "/api/player/role/select": return SelectRole(a, req.Int("role"));
+                case "/api/player/role/skill": return EquipSkill(a, req.Int("role"), req.Int("skill"), req.Int("slot"));
+                case "/api/player/position": return new Res(500);
+                case "/api/store/buy": return Buy(a, req.Int("id"));
+                case "/api/knapsack/expcard": return UseExpCard(a, req.Int("item"));
+                case "/api/knapsack/resurrection":
+                    if (Count(a, 103) < 1) return Res.Msg(302, "无损复活卡不足");
+                    Add(a, 103, -1);
+                    return new Res(301).Set("knapsack", KnapsackJson(a));
+                case "/api/knapsack/box": return OpenBox(a, req.Int("item"));
+                case "/api/rune": return Rune(a, req.Int("rune"), req.Int("num"), req.Int("type"));
+                case "/api/lottery": return Lottery(a, req.Str("type"));
+                case "/api/mission/test":
+                    if (a.inside != 1) return Res.Msg(302, "只有内测账号可以使用");
+                    TodayMissions(a);
+                    a.missions[req.Int("id")] = (a.missions.ContainsKey(req.Int("id")) ? a.missions[req.Int("id")] : 0) + req.Int("num");
+                    return new Res(500).Set("missions", ToJson(a.missions));
+                case "/api/rank": return Rank(a);
+                case "/api/friend/list": return new Res(500).Set("friends", FriendsJson(a));
+                case "/api/friend/search":
+                    {
+                        Account f = State.ByNickname(req.Str("nn"));
+                        return f == null || f.id == a.id ? new Res(509) : new Res(508).Set("id", f.id);
+                    }
+                case "/api/friend/info":
+                    {
+                        Account f = State.ById(req.Int("id"));
+                        if (f == null) return new Res(509);
+                        return new Res(500).Set("pg", f.pg).Set("pw", f.pw).Set("pr", RankOf(f, x => x.ps)).Set("tg", f.tg).Set("tw", f.tw)
+                            .Set("tr", RankOf(f, x => x.ts)).Set("ps", f.ps).Set("ts", f.ts).Set("level", f.lv).Set("hg", f.hg).Set("hw", f.hw)
+                            .Set("hk", f.hk).Set("hr", RankOf(f, x => x.hk));
+                    }
+                case "/api/invite/install":
+                    if (a.inviter == 0 && State.ById(req.Int("inviter")) != null && req.Int("inviter") != a.id) a.inviter = req.Int("inviter");
+                    return new Res(500);
+                case "/api/invite/replacement": return InviteReplacement(a, req.Str("name"), req.Str("phone"));
+                case "/api/share": a.shares++; return new Res(500);
+                case "/api/ios/rate": return Res.Msg(302, "未评分");
+                case "/api/ios/verify": return Res.Msg(302, "支付凭证无效");
+                case "/socket.io/open": return SocketOpen(req);
+                case "/socket.io/close": return SocketClose(req);
+                case "/socket.io/emit": return Emit(a, req);
+            }
+            return null;
+        }
+
+        #region accounts
+        static bool Newer(string a, string b)
+        {
+            Version va, vb;
+            if (!Version.TryParse(a ?? "0", out va) || !Version.TryParse(b ?? "0", out vb)) return false;
+            return va > vb;
+        }
+
+        Res VersionCheck(Req req)
+        {
+            if (GameServer.Maintenance != null) return Res.Msg(910, GameServer.Maintenance);
+            if (Newer(GameServer.MinVersion, req.Str("version"))) return new Res(506).Set("url", GameServer.DownloadUrl);
+            return new Res(507);
+        }
+
+        Account NewAccount(string name, string pwd, bool guest)
+        {
+            Account a = new Account { id = State.nextId++, name = name, pwd = pwd, guest = guest };
+            if (a.name == null) a.name = a.pwd = "guest" + a.id;
+            a.nn = "玩家" + a.id;
+            foreach (int r in Tables.DefaultRoles()) a.roles[r] = new RoleState();
+            a.rid = a.roles.Keys.Min();
+            a.knapsack[102] = 1;
+            a.knapsack[103] = 1;
+            State.accounts.Add(a);
+            return a;
+        }
+
+        string NewSession(Account a)
+        {
+            foreach (string old in State.Sessions.Where(kv => kv.Value.AccountId == a.id).Select(kv => kv.Key).ToList())
+            {
+                State.Sessions[old].Wake();
+                State.Sessions.Remove(old);
+            }
+            string tk = Guid.NewGuid().ToString("N");
+            State.Sessions[tk] = new Session { Token = tk, AccountId = a.id };
+            return tk;
+        }
+
+        static string LockText(Account a)
+        {
+            return DateTimeOffset.FromUnixTimeSeconds(a.lockUntil).ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss");
+        }
+
+        Res Register(Req req)
+        {
+            string name = req.Str("name"), pwd = req.Str("pwd");
+            if (name == null || !Regex.IsMatch(name, @"^[A-Za-z0-9_]{6,16}$")) return new Res(904);
+            if (pwd == null || !Regex.IsMatch(pwd, @"^[A-Za-z0-9]{6,16}$")) return new Res(903);
+            if (State.ByName(name) != null) return Res.Msg(205, "该用户名已被注册");
+            Account a = NewAccount(name, pwd, false);
+            return new Res(101).Set("tk", NewSession(a)).Set("name", a.name).Set("new", true);
+        }
+
+        Res Login(Req req)
+        {
+            Account a = State.ByName(req.Str("name"));
+            if (a == null) return Res.Msg(202, "该用户不存在");
+            if (a.lockUntil > Now) return new Res(204).Set("time", LockText(a));
+            if (a.pwd != req.Str("pwd"))
+            {
+                a.failCount++;
+                if (a.failCount >= MaxFailedLogins)
+                {
+                    a.failCount = 0;
+                    a.lockUntil = Now + LockSeconds;
+                    return new Res(204).Set("time", LockText(a));
+                }
+                return Res.Msg(203, "密码错误，还可以尝试" + (MaxFailedLogins - a.failCount) + "次");
+            }
+            a.failCount = 0;
+            return new Res(201).Set("tk", NewSession(a)).Set("name", a.name).Set("new", !a.nnSet);
+        }
+
+        Res GuestLogin(Req req)
+        {
+            Account a = State.ByName(req.Str("name"));
+            if (a == null || !a.guest)
+            {
+                a = NewAccount(null, null, true);
+                return new Res(101).Set("tk", NewSession(a)).Set("name", a.name).Set("new", true);
+            }
+            if (a.lockUntil > Now) return new Res(204).Set("time", LockText(a));
+            return new Res(201).Set("tk", NewSession(a)).Set("name", a.name).Set("new", !a.nnSet);
+        }
+
+        Res Nickname(Account a, string nn)
+        {
+            if (nn == null || !Regex.IsMatch(nn, @"^[\u4e00-\u9fa5A-Za-z0-9_]{1,12}$")) return new Res(907);
+            Account other = State.ByNickname(nn);
+            if (other != null && other.id != a.id) return Res.Msg(907, "该昵称已被使用");
+            if (!a.nnSet)
+            {
+                a.nn = nn;
+                a.nnSet = true;
+                return new Res(301);
+            }
+            if (Count(a, 101) < 1) return new Res(705);
+            Add(a, 101, -1);
+            a.nn = nn;
+            return new Res(301).Set("knapsack", KnapsackJson(a));
+        }
+        #endregion
+
+        #region player data
+        Dictionary<string, object> Wallet(Account a)
+        {
+            return new Dictionary<string, object> { { "coin", a.coin }, { "diamond", a.diamond }, { "knapsack", KnapsackJson(a) } };
+        }
+
+        Dictionary<string, object> PlayerData(Account a)
+        {
+            string month = DateTime.Now.ToString("yyyy-M");
+            if (a.signMonth != month) { a.signMonth = month; a.signDays.Clear(); }
+            RoleState sel;
+            a.roles.TryGetValue(a.rid, out sel);
+            Dictionary<string, object> d = new Dictionary<string, object>
+            {
+                { "time", Now }, { "id", a.id }, { "nn", a.nn }, { "lv", a.lv }, { "exp", a.exp }, { "coin", a.coin }, { "diamond", a.diamond },
+                { "rid", a.rid }, { "rlv", sel == null ? 0 : sel.lv }, { "sk", sel == null ? new int[0] : sel.sk },
+                { "country", a.country }, { "region", a.region }, { "inside", a.inside }, { "ct", 1 }, { "guide", a.guide }, { "dc", string.Empty },
+                { "fl", FriendLimit },
+                { "pg", a.pg }, { "pwin", a.pwin }, { "pw", a.pw }, { "ps", a.ps }, { "pr", RankOf(a, x => x.ps) },
+                { "tg", a.tg }, { "tw", a.tw }, { "ts", a.ts }, { "tr", RankOf(a, x => x.ts) },
+                { "hg", a.hg }, { "hw", a.hw }, { "hk", a.hk }, { "hr", RankOf(a, x => x.hk) },
+                { "ldid", a.ldid }, { "ldst", a.ldst }, { "lldid", a.lldid }, { "lldst", a.lldst }, { "ldr", RankOf(a, x => x.ldid * 100 + x.ldst) },
+                { "pts", a.pts }, { "fbc", a.pts == 0 }, { "cbc", false },
+                { "f600", true }, { "f3000", true }, { "f9800", true }, { "f19800", true }, { "f32800", true }, { "f64800", true },
+                { "gr", new int[0] }, { "gp", new int[0] },
+                { "lts", Lotterys(a) }, { "nlt", a.nlt }, { "slt", SuperTimesToday(a) },
+                { "il", BaseUrl + "/invite?uid=" + a.id }, { "ipn", a.ipn }, { "rci", a.rci }, { "iiqr", string.Empty },
+                { "be", false }, { "bp", a.phone != null }, { "ba", false },
+                { "hv", string.Empty }, { "tv", string.Empty }, { "lcv", string.Empty }, { "ios", false },
+                { "exp2r", a.exp2r }, { "exp2t", a.exp2t }, { "liv", Liveness(a) },
+                { "sd", a.signDays }, { "knapsack", KnapsackJson(a) }
+            };
+            return d;
+        }
+
+        Res GameData(Account a)
+        {
+            TodayMissions(a);
+            List<Dictionary<string, object>> board = State.board.Select(BoardEvent).ToList();
+            return new Res(500).Set("knapsack", KnapsackJson(a)).Set("roles", RolesJson(a)).Set("missions", ToJson(a.missions))
+                .Set("liveness", ToJson(a.liveness)).Set("board", board);
+        }
+
+        void TodayMissions(Account a)
+        {
+            string today = DateTime.Now.ToString("yyyy-MM-dd");
+            if (a.missionDay == today) return;
+            a.missionDay = today;
+            a.missions.Clear();
+            a.liveness.Clear();
+            for (int i = 1; i <= 6; i++) a.missions[i] = 0;
+            for (int i = 1; i <= 4; i++) a.liveness[i] = 0;
+        }
+
+        int Liveness(Account a)
+        {
+            TodayMissions(a);
+            return 0;
+        }
+
+        int SuperTimesToday(Account a)
+        {
+            string today = DateTime.Now.ToString("yyyy-MM-dd");
+            if (a.sltDay != today) { a.sltDay = today; a.slt = 0; }
+            return a.slt;
+        }
+
+        /// <summary>The item of each lucky wheel slot: role slots show roles the player has not got yet.</summary>
+        List<int> Lotterys(Account a)
+        {
+            List<int> candidates = Tables.Roles.Values.Where(r => (r.CostType == 1 || r.CostType == 2) && !a.roles.ContainsKey(r.Id)).Select(r => r.Id).OrderBy(i => i).ToList();
+            if (candidates.Count == 0) candidates = Tables.Roles.Keys.OrderBy(i => i).ToList();
+            List<int> lts = new List<int>();
+            int n = 0;
+            foreach (LotteryRow row in Tables.Lottery)
+            {
+                if (row.Item == 2) lts.Add(candidates.Count == 0 ? 0 : candidates[(n++ + a.id) % candidates.Count]);
+                else lts.Add(row.Item);
+            }
+            a.lts = lts;
+            return lts;
+        }
+
+        int RankOf(Account a, Func<Account, int> score)
+        {
+            int s = score(a);
+            return 1 + State.accounts.Count(x => score(x) > s);
+        }
+
+        static int Count(Account a, int item) { int n; return a.knapsack.TryGetValue(item, out n) ? n : 0; }
+        static void Add(Account a, int item, int n) { a.knapsack[item] = Count(a, item) + n; if (a.knapsack[item] <= 0) a.knapsack.Remove(item); }
+
+        static string KnapsackJson(Account a)
+        {
+            return ToJson(a.knapsack.Where(kv => kv.Value > 0).ToDictionary(kv => kv.Key.ToString(), kv => kv.Value));
+        }
+
+        static string RolesJson(Account a)
+        {
+            return ToJson(a.roles.ToDictionary(kv => kv.Key.ToString(), kv => new Dictionary<string, object> { { "lv", kv.Value.lv }, { "sk", kv.Value.sk } }));
+        }
+
+        Res SelectRole(Account a, int role)
+        {
+            RoleState rs;
+            if (!a.roles.TryGetValue(role, out rs)) return Res.Msg(302, "未拥有该角色");
+            a.rid = role;
+            return new Res(301).Set("rlv", rs.lv).Set("sk", rs.sk);
+        }
+
+        Res EquipSkill(Account a, int role, int skill, int slot)
+        {
+            RoleState rs;
+            if (!a.roles.TryGetValue(role, out rs) || slot < 0 || slot >= rs.sk.Length || rs.sk[slot] < 0) return Res.Msg(302, "技能槽未解锁");
+            SkillRow row;
+            if (skill != 0)
+            {
+                if (!Tables.Skills.TryGetValue(skill, out row)) return Res.Msg(302, "没有该技能");
+                int levels = row.Roles.Sum(r => a.roles.ContainsKey(r) ? a.roles[r].lv : 0);
+                if (levels < 9) return Res.Msg(302, "技能未解锁");
+                for (int i = 0; i < rs.sk.Length; i++) if (rs.sk[i] == skill) rs.sk[i] = 0;
+            }
+            rs.sk[slot] = skill;
+            return new Res(301).Set("roles", RolesJson(a));
+        }
+        #endregion
+
+        #region store, knapsack, lottery
+        /// <summary>Takes the price; null when paid, else the answer 701 / 702.</summary>
+        static Res Pay(Account a, int currency, int price)
+        {
+            if (currency == 1)
+            {
+                if (a.coin < price) return new Res(701);
+                a.coin -= price;
+            }
+            else if (currency == 2)
+            {
+                if (a.diamond < price) return new Res(702);
+                a.diamond -= price;
+            }
+            else return Res.Msg(302, "该商品需要充值购买");
+            return null;
+        }
+
+        Res Buy(Account a, int id)
+        {
+            StoreRow row;
+            if (!Tables.Store.TryGetValue(id, out row) || row.ForSale != 1) return Res.Msg(302, "该商品不在售");
+            Res refused = Pay(a, row.Currency, row.Price);
+            if (refused != null) return refused;
+            if (row.GetItem == 1) a.coin += row.GetNum;
+            else Add(a, row.GetItem, row.GetNum);
+            return new Res(700).Merge(Wallet(a));
+        }
+
+        Res UseExpCard(Account a, int item)
+        {
+            if (Count(a, item) < 1) return Res.Msg(302, "没有该双倍经验卡");
+            Add(a, item, -1);
+            if (item == 106) a.exp2r += 5;
+            else a.exp2t = Math.Max(a.exp2t, Now) + (item == 105 ? 7 : 3) * 86400;
+            return new Res(301).Set("exp2r", a.exp2r).Set("exp2t", a.exp2t).Set("knapsack", KnapsackJson(a));
+        }
+
+        int RandomNewRole(Account a)
+        {
+            List<int> ids = Tables.Roles.Values.Where(r => (r.CostType == 1 || r.CostType == 2) && !a.roles.ContainsKey(r.Id)).Select(r => r.Id).ToList();
+            return ids.Count == 0 ? 0 : ids[rng.Next(ids.Count)];
+        }
+
+        Res OpenBox(Account a, int item)
+        {
+            if (item < 121 || item > 124 || Count(a, item) < 1) return Res.Msg(302, "没有该宝箱");
+            Add(a, item, -1);
+            int[] r = new int[6];    // A B C D R S
+            int role = 0;
+            switch (item)
+            {
+                case 121: r[0] = rng.Next(2, 5); r[1] = rng.Next(1, 3); break;
+                case 122: r[0] = rng.Next(3, 6); r[1] = rng.Next(2, 4); r[2] = rng.Next(1, 3); r[3] = 1; break;
+                case 123: r[0] = rng.Next(4, 8); r[1] = rng.Next(3, 6); r[2] = rng.Next(2, 4); r[3] = rng.Next(1, 3); r[4] = rng.Next(0, 2); if (rng.Next(10) == 0) role = RandomNewRole(a); break;
+                case 124: r[2] = rng.Next(2, 4); r[3] = rng.Next(2, 4); r[4] = 1; r[5] = rng.Next(1, 3); if (rng.Next(5) == 0) role = RandomNewRole(a); break;
+            }
+            for (int i = 0; i < 6; i++) if (r[i] > 0) Add(a, 111 + i, r[i]);
+            if (role != 0) a.roles[role] = new RoleState();
+            Dictionary<string, object> contents = new Dictionary<string, object>
+            { { "ra", r[0] }, { "rb", r[1] }, { "rc", r[2] }, { "rd", r[3] }, { "rr", r[4] }, { "rs", r[5] }, { "role", role } };
+            return new Res(500).Set("contents", ToJson(contents)).Set("knapsack", KnapsackJson(a));
+        }
+
+        Res Rune(Account a, int rune, int num, int type)
+        {
+            int[] data;
+            if (!Tables.Runes.TryGetValue(rune, out data) || num < 1) return Res.Msg(302, "没有该符文");
+            if (type == 0)
+            {
+                if (Count(a, rune) < num) return Res.Msg(302, "符文不足");
+                Add(a, rune, -num);
+                Add(a, 117, num * data[0]);
+            }
+            else
+            {
+                if (Count(a, 117) < num * data[1]) return Res.Msg(302, "印记碎片不足");
+                Add(a, 117, -num * data[1]);
+                Add(a, rune, num);
+            }
+            return new Res(301).Set("knapsack", KnapsackJson(a));
+        }
+
+        static int RuneOfQuality(string q)
+        {
+            switch (q) { case "A": return 111; case "B": return 112; case "C": return 113; case "D": return 114; case "R": return 115; case "S": return 116; }
+            return 111;
+        }
+
+        Res Lottery(Account a, string type)
+        {
+            bool super = type == "super";
+            int draws = super ? 3 : 1;
+            if (!super)
+            {
+                if (a.nlt > 0) a.nlt--;
+                else if (Count(a, 131) > 0) Add(a, 131, -1);
+                else
+                {
+                    StoreRow price;
+                    Tables.Store.TryGetValue(24, out price);
+                    Res refused = Pay(a, price == null ? 1 : price.Currency, price == null ? 1000 : price.Price);
+                    if (refused != null) return refused;
+                }
+            }
+            else
+            {
+                if (Count(a, 132) > 0) Add(a, 132, -1);
+                else
+                {
+                    int times = SuperTimesToday(a) + 1;
+                    int cost = 0;
+                    foreach (KeyValuePair<int, int> kv in Tables.SuperLotteryCost) if (kv.Key <= times) cost = kv.Value;
+                    Res refused = Pay(a, 2, cost);
+                    if (refused != null) return refused;
+                    a.slt = times;
+                }
+            }
+            List<int> lts = Lotterys(a);
+            List<int> rewards = new List<int>();
+            List<int> extra = new List<int>();
+            int total = Tables.Lottery.Sum(r => Math.Max(0, r.Chance));
+            for (int n = 0; n < draws && total > 0; n++)
+            {
+                int pick = rng.Next(total);
+                LotteryRow row = Tables.Lottery.First(r => (pick -= Math.Max(0, r.Chance)) < 0);
+                rewards.Add(row.Id);
+                if (row.Item == 2)
+                {
+                    int role = lts[Tables.Lottery.IndexOf(row)];
+                    if (a.roles.ContainsKey(role))
+                    {
+                        extra.Add(role);
+                        RoleRow rr;
+                        if (Tables.Roles.TryGetValue(role, out rr)) Add(a, RuneOfQuality(rr.Quality), rr.RuneReturn);
+                    }
+                    else a.roles[role] = new RoleState();
+                }
+                else Add(a, row.Item, row.Num);
+            }
+            return new Res(500).Set("rewards", ToJson(rewards)).Set("extra_roles", extra).Merge(Wallet(a)).Set("nlt", a.nlt).Set("slt", a.slt);
+        }
+        #endregion
+
+        #region rank, invite
+        Res Rank(Account a)
+        {
+            Func<Func<Account, int>, string> list = score =>
+                "[" + string.Join(", ", State.accounts.Where(x => x.nnSet).OrderByDescending(score).Take(50)
+                    .Select(x => "[\"" + x.nn + "\", \"" + x.country + "\", \"" + x.region + "\", " + score(x) + "]")) + "]";
+            string ladder = "[" + string.Join(", ", State.accounts.Where(x => x.nnSet).OrderByDescending(x => x.ldid * 100 + x.ldst).Take(50)
+                .Select(x => "[\"" + x.nn + "\", \"" + x.country + "\", \"" + x.region + "\", " + x.ldid + ", " + x.ldst + "]")) + "]";
+            Dictionary<string, object> rank = new Dictionary<string, object>
+            {
+                { "p", RankOf(a, x => x.ps) }, { "t", RankOf(a, x => x.ts) }, { "h", RankOf(a, x => x.hk) }, { "l", RankOf(a, x => x.ldid * 100 + x.ldst) },
+                { "time", 60 }, { "title", "排行榜" },
+                { "pmr", list(x => x.ps) }, { "tmr", list(x => x.ts) }, { "hmr", list(x => x.hk) }, { "ldr", ladder }
+            };
+            return new Res(500).Set("rank", ToJson(rank));
+        }
+
+        Res InviteReplacement(Account a, string name, string phone)
+        {
+            Account inviter = State.ByName(name);
+            if (inviter == null || inviter.id == a.id || (inviter.phone != null && inviter.phone != phone)) return new Res(1101);
+            if (a.invited) return new Res(1102);
+            const int reward = 500;
+            a.invited = true;
+            a.inviter = inviter.id;
+            a.coin += reward;
+            a.rci += reward;
+            inviter.ipn++;
+            return new Res(1100).Set("coin", a.coin).Set("rewards", a.rci).Set("msg", "领取成功，获得" + reward + "金币");
+        }
+        #endregion
+    }
+
+    internal static class ResExtensions
+    {
+        public static Res Merge(this Res r, Dictionary<string, object> d)
+        {
+            foreach (KeyValuePair<string, object> kv in d) r.Data[kv.Key] = kv.Value;
+            return r;
+        }
+    }
+}

@@ -1,0 +1,48 @@
+// Stand-in for Lovatto's Scene Loader and Loading Effect (bl_SceneLoader, bl_SceneLoaderUtils, bl_LoadingEffect,
+// bl_LoadingUtils; asset not available): LoadLevel loads the scene through SceneManager.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class bl_SceneLoader : MonoBehaviour
+{
+    public void LoadLevel(string level)
+    {
+        SceneManager.LoadScene(level);
+    }
+}
+
+public static class bl_SceneLoaderUtils
+{
+    // The scene's loader; one is made (kept across scenes) when the scene has none.
+    public static bl_SceneLoader GetLoader
+    {
+        get
+        {
+            bl_SceneLoader loader = Object.FindObjectOfType<bl_SceneLoader>();
+            if (loader == null)
+            {
+                GameObject go = new GameObject("SceneLoader");
+                Object.DontDestroyOnLoad(go);
+                loader = go.AddComponent<bl_SceneLoader>();
+            }
+            return loader;
+        }
+    }
+}
+
+public class bl_LoadingEffect : MonoBehaviour
+{
+    public int LoadingID;
+    public bool isLoading;
+}
+
+public static class bl_LoadingUtils
+{
+    // The loading effect of the scene with that ID, or null.
+    public static bl_LoadingEffect GetLoading(int id)
+    {
+        foreach (bl_LoadingEffect e in Object.FindObjectsOfType<bl_LoadingEffect>())
+            if (e.LoadingID == id) return e;
+        return null;
+    }
+}
