@@ -4,6 +4,7 @@
 // these objects are built on lookup (the prefab rule of the engine stand-in).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 
@@ -30,9 +31,22 @@ public static class Scenes
         }
     }
 
+    // the map files ship with the game: installed into the device's MapDic folder, where MapUtils reads them
+    static void InstallMaps()
+    {
+        string maps = Path.Combine("data", "maps");
+        for (string dir = Directory.GetCurrentDirectory(); dir != null; dir = Path.GetDirectoryName(dir))
+            if (Directory.Exists(Path.Combine(dir, maps))) { maps = Path.Combine(dir, maps); break; }
+        if (!Directory.Exists(maps)) return;
+        Directory.CreateDirectory(GameDataBase.MapPath());
+        foreach (string f in Directory.GetFiles(maps, "*.json"))
+            File.Copy(f, Path.Combine(GameDataBase.MapPath(), Path.GetFileName(f)), true);
+    }
+
     public static void Register()
     {
         StartServers();
+        InstallMaps();
         StubEngine.SceneBuilder = Build;
         Type[] game = typeof(GamePlayData).Assembly.GetTypes();
         foreach (KeyValuePair<UIType, string> w in UIResourceDefines.windowPrefabPathDic)
@@ -53,6 +67,7 @@ public static class Scenes
             Child(go, "AllRoles");
             Child(go, "NetworkScript", typeof(PhotonNetworkManagerPunBehaviour));
             Child(go, "GameUtility", typeof(GameUtility));
+            Child(go, "AudioManager", typeof(AudioManager));
         };
         StubEngine.Prefabs["Common/NetworkScript"] = typeof(PhotonNetworkManagerPunBehaviour);
         StubEngine.Prefabs["Game/GameUI"] = typeof(GameUIManager);

@@ -30,6 +30,12 @@ public class AndroidDownload : UIBaseWindow
         UnityEngine.Debug.LogError(url);
         this.downloadOperation = new WWW(url2);
         yield return this.downloadOperation;
+        if (this.downloadOperation.error != null)
+        {
+            this.ReDownload.SetActive(true);
+            this.DownloadErro.SetActive(true);
+            yield break;
+        }
         byte[] bytes = this.downloadOperation.bytes;
         File.WriteAllBytes(localPath, bytes);
     }
@@ -37,6 +43,7 @@ public class AndroidDownload : UIBaseWindow
     public void Download(string downloadUrl)
     {
         this.downurl = downloadUrl;
+        this.isinstall = false;
         this.ReDownload = GameUtility.FindDeepChild(base.gameObject, "ReDownload").gameObject;
         this.DownloadErro = GameUtility.FindDeepChild(base.gameObject, "DownloadError").gameObject;
         this.downCoroutine = base.StartCoroutine(this.DownloadAPK(downloadUrl, this.ItemLocalFile));
@@ -118,7 +125,7 @@ public class AndroidDownload : UIBaseWindow
                 this.DownloadErro.SetActive(true);
             }
         }
-        if ((this.downloadOperation != null) && this.downloadOperation.isDone)
+        if ((this.downloadOperation != null) && this.downloadOperation.isDone && (this.downloadOperation.error == null))
         {
             if (this.ProgressText != null)
             {

@@ -1869,6 +1869,7 @@ public class GamePlayData {
 			levelData.Add(levelItemData.level, levelItemData.exp);
 			levelDataDic.Add(levelItemData.level, levelItemData);
 		}
+		query.Release();
 	}
 
 	private void LoadLottery() {
@@ -1885,6 +1886,7 @@ public class GamePlayData {
 			lotteryDatas.Add(lotteryData);
 			LotteryDataDic.Add(lotteryData.id, lotteryData);
 		}
+		query.Release();
 	}
 
 	private void LoadsuperLotteryCost() {
@@ -1899,6 +1901,7 @@ public class GamePlayData {
 			SuperLotteryCostDatas.Add(superLotteryCostData);
 			SuperLotteryCostDataDic.Add(superLotteryCostData.times, superLotteryCostData);
 		}
+		query.Release();
 	}
 
 	private void LoadSkill() {
@@ -1925,7 +1928,7 @@ public class GamePlayData {
 
 			SkillDic.Add(tempSkillData.id, tempSkillData);
 		}
-
+		query.Release();
 	}
 
 	private void LoadHuntLevel() {

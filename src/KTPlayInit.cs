@@ -5,14 +5,16 @@ using BrareRa;
 
 public class KTPlayInit : MonoBehaviour {
 
-	bool m_isRating = false;
-	long m_rateStartTimeStamp = 0;
+	static bool m_isRating = false;
+	static long m_rateStartTimeStamp = 0;
 
 
 	private static KTPlay.KTPlayDeepLinkDelegate deepLinkDelegate = delegate(string linkScheme) {
 		
 		UnityEngine.Debug.LogError("linkScheme: " + linkScheme);
 		if (linkScheme.Equals("AppStore.Rate")) {
+			m_isRating = true;
+			m_rateStartTimeStamp = GetTimeStamp();
 		}
 	};
 

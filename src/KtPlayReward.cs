@@ -43,6 +43,9 @@ public class KtPlayReward : UIBaseWindow
     }
     public void Init(int add_coin,int add_diamond,List<int> roleList, SortedList knapsackitemTonum,Action callBack = null)
     {
+        isAddRoleList = false;
+        isExtroleList = false;
+        this.extroleList = null;
         this.add_Coin = add_coin;
         this.add_Diamond = add_diamond;
         this.addRoleList = roleList;

@@ -179,7 +179,6 @@ public class Login : UIBaseWindow
                                 {
 
                                     string[] Datas = tempInviteData.Split(new char[] { '@' });
-                                    int _inviterUserId = int.Parse(Datas[0]);
                                     int _inviterUid = int.Parse(Datas[1]);
                                     Debug.Log("安装完成以后向服务器发送" + tempInviteData);
                                     HttpHelper.InviteInstall(_inviterUid);

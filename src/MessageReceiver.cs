@@ -49,10 +49,6 @@ public class MessageReceiver : MonoBehaviour
     /// </summary>
     public string GetInviteData()
     {
-        if (!IsAndroid)
-        {
-            return string.Empty;
-        }
         string data = GetActivity().Call<string>("GetInviteData");
         return data ?? string.Empty;
     }

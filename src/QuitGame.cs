@@ -17,7 +17,10 @@ public class QuitGame : UIBaseWindow
 
         EventTriggerListener.OnClickAddListener(sureBtn, () =>
         {
-            Application.Quit();
+            AudioManager.instance.PauseBackgroundMusic();
+            DataAnalysisHelper.LogOut();
+            KFSocketIOManager.getInstance().Close();
+            LoadingScenesManager.GetInstance.QuitGame();
         });
        
     }

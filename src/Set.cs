@@ -64,10 +64,7 @@ public class Set : UIBaseWindow
     public void OnClickQuitBtn()                            //退出游戏
     {
         AudioManager.instance.PlayEffect(SoundType.Button);
-        AudioManager.instance.PauseBackgroundMusic();
-        DataAnalysisHelper.LogOut();
-        LoadingScenesManager.GetInstance.QuitGame();
-        KFSocketIOManager.getInstance().Close();
+        UIMainController.GetInstance().Push(UIType.QuitGame);
     }
 
     public void OnClickCustomServerBtn()

@@ -50,6 +50,12 @@ public class UIGameController : UIRoot
         }
     }
 
+    //游戏开始后栈里没有窗口，显示的是战斗界面（GameManager创建的GameUI）
+    protected override UIType EmptyUIType
+    {
+        get { return UIType.GameUI; }
+    }
+
     /// <summary>
     /// 入栈显示窗口，被盖住的窗口继续显示
     /// </summary>

@@ -51,6 +51,12 @@ public class UIMainController : UIRoot
         }
     }
 
+    //栈里没有窗口时是大厅
+    protected override UIType EmptyUIType
+    {
+        get { return UIType.MainInterface; }
+    }
+
     /// <summary>
     /// 入栈显示窗口，被盖住的窗口继续显示
     /// </summary>

@@ -142,15 +142,21 @@ public class UIRoot : MonoBehaviour
     }
 
     /// <summary>
-    /// 最上面的窗口类型（栈为空时为默认值）
+    /// 最上面的窗口类型（栈为空时为EmptyUIType）
     /// </summary>
     public UIType GetCurrentUIType()
     {
         if (windowStack.Count == 0)
         {
-            return default(UIType);
+            return EmptyUIType;
         }
         return windowStack[windowStack.Count - 1];
+    }
+
+    //栈里没有窗口时显示的界面
+    protected virtual UIType EmptyUIType
+    {
+        get { return default(UIType); }
     }
 
     /// <summary>

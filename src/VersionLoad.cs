@@ -41,7 +41,7 @@ public class VersionLoad : UIBaseWindow
         
         if (!isClickDowndLoad)
         {
-        
+            isClickDowndLoad = true;
             LoadingGame.loadingUIRootSpt.Push(UIType.AndroidDownloadNewVersion, true);
         
             UIWindowManager.GetInstance().GetWindow(UIType.AndroidDownloadNewVersion).GetComponent<AndroidDownload>().Download(downloadUrl);

@@ -43,23 +43,23 @@ public class ZipHelper : MonoBehaviour
 
                 //经过修改,存在多层目录,可读取文件
 
-                if (directoryName != " ")
+                if (directoryName != "")
                 {
 
-                    if (!Directory.Exists(fileDir + "/" + directoryName))
+                    createDir = fileDir + "/" + directoryName;
+                    if (!Directory.Exists(createDir))
                     {
-                        createDir = fileDir + "/" + directoryName;
                         Directory.CreateDirectory(createDir);
                     }
                 }
-                else if (directoryName == " " && fileName != string.Empty)
+                else if (directoryName == "" && fileName != string.Empty)
                 {
                     //跟目录下文件
                     createDir = fileDir;
 
                     rootFile = fileName;
                 }
-                else if (directoryName != " " && fileName != string.Empty && directoryName.IndexOf("/") > 0)
+                else if (directoryName != "" && fileName != string.Empty && directoryName.IndexOf("/") > 0)
                 {
                     createDir = fileDir + "/" + directoryName;
                 }

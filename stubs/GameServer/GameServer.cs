@@ -31,12 +31,20 @@ public static class GameServer
     /// <summary>Photon address handed out by /api/server/address (default: PEEKABOO_PHOTON).</summary>
     public static string PhotonAddress;
 
-    /// <summary>Maintenance notice; when set the server reports maintenance (address route) and closed (910, version check).</summary>
-    public static string Maintenance;
+    /// <summary>Maintenance notice; when set the server reports maintenance (address route) and closed (910, version check).
+    /// Default: PEEKABOO_MAINTENANCE.</summary>
+    public static string Maintenance = Environment.GetEnvironmentVariable("PEEKABOO_MAINTENANCE");
 
-    /// <summary>Lowest client version that may play; older ones get 506 with DownloadUrl.</summary>
-    public static string MinVersion = "1.0.0";
-    public static string DownloadUrl = "http://127.0.0.1/peekaboo.apk";
+    /// <summary>Lowest client version that may play (default: PEEKABOO_MIN_VERSION, else 1.0.0); older ones get 506 with
+    /// DownloadUrl (default: PEEKABOO_DOWNLOAD_URL, else the new version's package that this server serves at /peekaboo.apk).</summary>
+    public static string MinVersion = Environment.GetEnvironmentVariable("PEEKABOO_MIN_VERSION") ?? "1.0.0";
+    public static string DownloadUrl = Environment.GetEnvironmentVariable("PEEKABOO_DOWNLOAD_URL");
+
+    /// <summary>The SMS code last sent to a phone (what the player reads on the phone).</summary>
+    public static string SmsCode(string phone)
+    {
+        lock (startLock) return core == null ? null : core.SmsCode(phone);
+    }
 
     /// <summary>Starts listening on 127.0.0.1 (port 0 = a free port) and returns the base URL ("http://127.0.0.1:port").
     /// A second call returns the running server's URL.</summary>
@@ -278,6 +286,12 @@ namespace GameServerStandIn
                     ctx.Response.ContentLength64 = db.Length;
                     ctx.Response.OutputStream.Write(db, 0, db.Length);
                     ctx.Response.Close();
+                    return;
+                }
+                if (path == "/peekaboo.apk")
+                {
+                    // the new version's package (its content does not matter here)
+                    Reply(ctx, 200, "PK-apk " + GameServer.MinVersion);
                     return;
                 }
                 if (path == "/20160715/tfgg.txt")

@@ -45,6 +45,8 @@ namespace GameServerStandIn
                     if (req.Bool("login") && req.Account == null) return new Res(LoginInvalid);
                     return new Res(req.Str("md5") == Tables.Md5 ? 502 : 503);
                 case "/api/network/check": return new Res(200);
+                case "/api/sms/get": return SmsGet(req.Str("phone"));
+                case "/api/sms/post": return SmsPost(req.Str("phone"), req.Str("code"));
                 case "/api/account/register": return Register(req);
                 case "/api/account/login": return Login(req);
                 case "/api/account/guest": return GuestLogin(req);
@@ -115,8 +117,47 @@ namespace GameServerStandIn
         Res VersionCheck(Req req)
         {
             if (GameServer.Maintenance != null) return Res.Msg(910, GameServer.Maintenance);
-            if (Newer(GameServer.MinVersion, req.Str("version"))) return new Res(506).Set("url", GameServer.DownloadUrl);
+            if (Newer(GameServer.MinVersion, req.Str("version"))) return new Res(506).Set("url", GameServer.DownloadUrl ?? BaseUrl + "/peekaboo.apk");
             return new Res(507);
+        }
+
+        // SMS codes (MobTech SMSSDK codes: 457 bad number, 462 too many per minute, 466 empty code, 467 three wrong
+        // codes, code void, 468 wrong code); the code goes to the phone, here the server log
+        readonly Dictionary<string, string> smsCodes = new Dictionary<string, string>();
+        readonly Dictionary<string, long> smsSent = new Dictionary<string, long>();
+        readonly Dictionary<string, int> smsWrong = new Dictionary<string, int>();
+
+        internal string SmsCode(string phone)
+        {
+            lock (Sync) { string c; return smsCodes.TryGetValue(phone ?? "", out c) ? c : null; }
+        }
+
+        Res SmsGet(string phone)
+        {
+            if (phone == null || !Regex.IsMatch(phone, "^1[0-9]{10}$")) return new Res(457);
+            long sent;
+            if (smsSent.TryGetValue(phone, out sent) && Now - sent < 60) return new Res(462);
+            smsSent[phone] = Now;
+            smsCodes[phone] = rng.Next(1000, 10000).ToString();
+            smsWrong[phone] = 0;
+            Log("SMS to " + phone + ": " + smsCodes[phone]);
+            return new Res(500);
+        }
+
+        Res SmsPost(string phone, string code)
+        {
+            if (string.IsNullOrEmpty(code)) return new Res(466);
+            string expected;
+            if (phone == null || !smsCodes.TryGetValue(phone, out expected)) return new Res(468);
+            if (code != expected)
+            {
+                smsWrong[phone] = smsWrong[phone] + 1;
+                if (smsWrong[phone] < 3) return new Res(468);
+                smsCodes.Remove(phone);
+                return new Res(467);
+            }
+            smsCodes.Remove(phone);
+            return new Res(500);
         }
 
         Account NewAccount(string name, string pwd, bool guest)

@@ -88,6 +88,7 @@ namespace UnityEngine
         {
             if (StubEngine.QuitRequested) return;
             StubEngine.QuitRequested = true;
+            Debug.Log("Application.Quit");
             StubEngine.Broadcast("OnApplicationQuit", null);
         }
 

@@ -59,7 +59,7 @@ namespace UnityEngine
 
         public bool IsLogTypeAllowed(LogType logType)
         {
-            if (!logEnabled) return false;
+            if (!logEnabled && !StubEngine.LogIgnoresSwitch) return false;
             if (logType == LogType.Exception) return true;
             if (filterLogType == LogType.Exception) return false;
             return logType <= filterLogType;
@@ -76,8 +76,8 @@ namespace UnityEngine
         public void LogError(string tag, object message) { Log(LogType.Error, tag, message); }
         public void LogFormat(LogType logType, string format, params object[] args) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, null, format, args); }
         public void LogFormat(LogType logType, Object context, string format, params object[] args) { if (IsLogTypeAllowed(logType)) logHandler.LogFormat(logType, context, format, args); }
-        public void LogException(Exception exception) { if (logEnabled) logHandler.LogException(exception, null); }
-        public void LogException(Exception exception, Object context) { if (logEnabled) logHandler.LogException(exception, context); }
+        public void LogException(Exception exception) { if (logEnabled || StubEngine.LogIgnoresSwitch) logHandler.LogException(exception, null); }
+        public void LogException(Exception exception, Object context) { if (logEnabled || StubEngine.LogIgnoresSwitch) logHandler.LogException(exception, context); }
     }
 
     public static class Debug
@@ -144,6 +144,9 @@ namespace UnityEngine
 
         /// <summary>The least important log type written (Log writes all; from the setting PEEKABOO_LOG: log, warning, error, none).</summary>
         public static LogType LogLevel = ReadLogLevel();
+
+        /// <summary>Logs go out even after the game sets Debug.logger.logEnabled = false (PEEKABOO_LOG=all).</summary>
+        public static bool LogIgnoresSwitch = (Environment.GetEnvironmentVariable("PEEKABOO_LOG") ?? "").Trim().ToLowerInvariant() == "all";
 
         static LogType ReadLogLevel()
         {

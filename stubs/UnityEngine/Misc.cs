@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Animator / ParticleSystem / immediate-mode GUI / Android bridge classes (engine not
 // available): animators and particles keep their state and timing; GUI holds its skin (OnGUI is not called by the host);
-// Java calls do nothing.
+// Java calls do nothing, except those of the game's own activity (AndroidActivity).
 using System;
 
 namespace UnityEngine
@@ -215,7 +215,7 @@ namespace UnityEngine
     // ---------------- Android bridge: there is no Java VM here ----------------
 
     /// <summary>Calls do nothing; a result is the type's default, and a Java object result is a blank object whose
-    /// calls do nothing too.</summary>
+    /// calls do nothing too. The game's activity (its class's "currentActivity") answers through AndroidActivity.</summary>
     public class AndroidJavaObject : IDisposable
     {
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
@@ -228,13 +228,21 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) { return Result<T>(); }
+        public void Call(string methodName, params object[] args) { if (className == AndroidActivity.ClassName) AndroidActivity.Call(methodName, args); }
+        public T Call<T>(string methodName, params object[] args)
+        {
+            if (className == AndroidActivity.ClassName && AndroidActivity.Call(methodName, args) is T answer) return answer;
+            return Result<T>();
+        }
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) { return Result<T>(); }
         public T Get<T>(string fieldName) { return Result<T>(); }
         public void Set<T>(string fieldName, T val) { }
-        public T GetStatic<T>(string fieldName) { return Result<T>(); }
+        public T GetStatic<T>(string fieldName)
+        {
+            if (fieldName == "currentActivity" && className == AndroidActivity.ClassName) return (T)(object)new AndroidJavaObject(className);
+            return Result<T>();
+        }
         public void SetStatic<T>(string fieldName, T val) { }
         public void Dispose() { }
     }

@@ -392,7 +392,8 @@ namespace UnityEngine
         internal static void ReportException(Exception e)
         {
             lock (Exceptions) Exceptions.Add(e);
-            Debug.LogException(e);
+            // shown even when the game has switched its logger off (Debug.logger.logEnabled = false)
+            Debug.Emit(LogType.Exception, e.GetType().Name + ": " + e.Message, e.StackTrace ?? "");
         }
 
         internal static IEnumerator InvokeForEnumerator(MonoBehaviour mb, string methodName, object value)
