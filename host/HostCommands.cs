@@ -75,6 +75,13 @@ public static class HostCommands
     {
         if (index == parts.Length) return t.gameObject;
         GameObject inactive = null;
+        // NAME#N: the N-th active child of that name (cards built from one prefab share a name)
+        int hash = parts[index].LastIndexOf('#'), nth;
+        if (hash > 0 && int.TryParse(parts[index].Substring(hash + 1), out nth))
+        {
+            Transform pick = t.Cast<Transform>().Where(c => c.name == parts[index].Substring(0, hash) && c.gameObject.activeSelf).Skip(nth - 1).FirstOrDefault();
+            return pick == null ? null : Walk(pick, parts, index + 1);
+        }
         foreach (Transform child in t)
         {
             if (child.name != parts[index]) continue;

@@ -27,7 +27,11 @@ public static class Scenes
         {
             MatchServer.Start();
             GameServer.PhotonAddress = MatchServer.Address;
+            Environment.SetEnvironmentVariable("PEEKABOO_PHOTON", MatchServer.Address);
             Environment.SetEnvironmentVariable("PEEKABOO_SERVER", GameServer.Start());
+            // a second host joins these servers with PEEKABOO_SERVER and PEEKABOO_PHOTON set to these
+            Console.WriteLine("server: " + Environment.GetEnvironmentVariable("PEEKABOO_SERVER"));
+            Console.WriteLine("photon: " + MatchServer.Address);
         }
     }
 
@@ -58,8 +62,22 @@ public static class Scenes
                 script = game.FirstOrDefault(t => t.Name == w.Key.ToString() && typeof(Component).IsAssignableFrom(t))
                       ?? game.FirstOrDefault(t => t.Name == last && typeof(Component).IsAssignableFrom(t));
             }
+            if (script == null && w.Key.ToString().StartsWith("Guidancedialog")) script = typeof(Guidancedialog);
             if (script != null) StubEngine.Prefabs[UIResourceDefines.GetUIPrefabPath(w.Key)] = script;
         }
+        // MainInterface hides the KTPlay button's parent when KTPlay is off
+        // and carries the player's card and the coin and diamond counters
+        StubEngine.PrefabBuilders["UIInterface/MainInterface/MainInterface"] = go =>
+        {
+            Child(Child(go, "KTPlay"), "Button-KTPlay");
+            Child(go, "PlayerInfo", typeof(PlayerInfoShow));
+            Child(go, "AssetCoin", typeof(AssetCoin));
+            Child(go, "AssetDiamond", typeof(AssetDiamond));
+            Child(go, "BuyBoxTips", typeof(BuyBoxTips)); // the "box bought" toast (BuyBoxTips.instance, shown by ShopItem)
+        };
+        StubEngine.Prefabs["Game/VoiceChat/VoiceChat"] = typeof(VoiceChat);
+        StubEngine.Prefabs["UIInterface/Tip/DoMoveTips"] = typeof(DoMoveTips);
+        StubEngine.Prefabs["UIInterface/Settlement/FireWorkPrafab/FireWork"] = typeof(DestroyObj);
         StubEngine.Prefabs["Common/LoadingOnce"] = typeof(LoadingOnce);
         StubEngine.PrefabBuilders["Common/LoadingOnce"] = go =>
         {
@@ -73,7 +91,9 @@ public static class Scenes
         StubEngine.Prefabs["Game/GameUI"] = typeof(GameUIManager);
         StubEngine.Prefabs["Game/GameUITeam"] = typeof(GameUIManager);
         StubEngine.Prefabs["Game/GameUIHunt"] = typeof(GameUIManager);
-        foreach (string ui in new[] { "Game/GameUI", "Game/GameUITeam", "Game/GameUIHunt" })
+        foreach (string hudPath in new[] { "Game/GameUI", "Game/GameUITeam", "Game/GameUIHunt" })
+        {
+            string ui = hudPath;
             StubEngine.PrefabBuilders[ui] = go =>
             {
                 go.AddComponent<Canvas>();
@@ -84,7 +104,67 @@ public static class Scenes
                 etc.onMoveStart.AddListener(joy.onMoveStart);
                 etc.onMove.AddListener(joy.onMove);
                 etc.onMoveEnd.AddListener(joy.onMoveEnd);
+                // the HUD parts the prefab wires into GameUIManager's fields
+                GameUIManager hud = go.GetComponent<GameUIManager>();
+                hud.gameHintBanner = Child(go, "GameHintBanner", typeof(GameHintBanner)).GetComponent<GameHintBanner>();
+                hud.changeHintbanner = Child(go, "ChangeFactionHintBanner", typeof(ChangeFactionHintBanner)).GetComponent<ChangeFactionHintBanner>();
+                hud.changeHintbanner_Angle = Child(go, "ChangeFactionHintBanner_Angle", typeof(ChangeFactionHintBanner)).GetComponent<ChangeFactionHintBanner>();
+                hud.teammateInfoSelf = Child(go, "TeammateInfoSelf", typeof(TeammateInfoSelf)).GetComponent<TeammateInfoSelf>();
+                hud.teammateInfoRival = Child(go, "TeammateInfoRival", typeof(TeammateInfoRival)).GetComponent<TeammateInfoRival>();
+                hud.currentProp = Child(go, "CurrentProp", typeof(UnityEngine.UI.Image), typeof(CurrentProp)).GetComponent<CurrentProp>();
+                hud.m_blood = Child(go, "Blood", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
+                hud.speedUp = Child(go, "SpeedUpBtn", typeof(UnityEngine.UI.Image), typeof(SpeedUp)).GetComponent<SpeedUp>();
+                hud.mapName = Child(go, "MapName", typeof(MapName)).GetComponent<MapName>();
+                Child(go, "CountTime", typeof(GameAllotCountTime));
+                Child(go, "VoiceChatControl", typeof(VoiceChatControl));
+                if (ui == "Game/GameUIHunt") Child(go, "HuntGameModePanel", typeof(HuntGameModePanel));
             };
+        }
+        // the iOS update help's slides, set on the prefab
+        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.IOSDownLoadHelp)] = go =>
+            go.GetComponent<IOSDownHelp>().images = new List<Sprite> { Resources.Load<Sprite>("IOSDownHelp/Step1"), Resources.Load<Sprite>("IOSDownHelp/Step2") };
+        // the role screen's 7 band tabs (all roles, 1-6, 7-12, 13-18, 19-24, special, 25-30) and its two tab templates
+        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.Role)] = go =>
+        {
+            GameObject bands = Child(go, "LevelClassificationToggleParents");
+            UnityEngine.UI.ToggleGroup bandGroup = bands.AddComponent<UnityEngine.UI.ToggleGroup>();
+            foreach (string band in new[] { "AllRole", "Level1", "Level7", "Level13", "Level19", "Special", "Level25" })
+                RoleTab(bands, "Toggle_" + band).GetComponent<UnityEngine.UI.Toggle>().group = bandGroup;
+            RoleTab(go, "RoleTogglePrefab").SetActive(false);
+            RoleTab(go, "RoleTogglePrefab_AllRole").SetActive(false);
+        };
+        // the shop's tabs, in the order Shop.Awake types them (Diamond, Coin, Prop, Box), one group
+        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.Shop)] = go =>
+        {
+            GameObject tabs = Child(go, "ShopItemTypePanel");
+            UnityEngine.UI.ToggleGroup group = tabs.AddComponent<UnityEngine.UI.ToggleGroup>();
+            foreach (string tab in new[] { "Toggle-Diamond", "Toggle-Coin", "Toggle-Prop", "Toggle-Box" })
+                Child(tabs, tab, typeof(UnityEngine.UI.Toggle), typeof(ShopItemTypeToggle)).GetComponent<UnityEngine.UI.Toggle>().group = group;
+        };
+        StubEngine.Prefabs["UIInterface/Knapsack/knapsackItem"] = typeof(KnapsackItem);
+        // the knapsack's tabs, in the order Knapsack.Awake types them (All, Prop, Box, Rune), one group
+        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.Knapsack)] = go =>
+        {
+            GameObject tabs = Child(go, "KnapsackPropTypePanel");
+            UnityEngine.UI.ToggleGroup group = tabs.AddComponent<UnityEngine.UI.ToggleGroup>();
+            foreach (string tab in new[] { "Toggle-All", "Toggle-Prop", "Toggle-Box", "Toggle-Rune" })
+                Child(tabs, tab, typeof(UnityEngine.UI.Toggle), typeof(KnapsackPropTypeToggle)).GetComponent<UnityEngine.UI.Toggle>().group = group;
+        };
+        // the lobby's background pictures (MainBG picks one; the hunt loading screen shows the same one)
+        StubEngine.ResourceFolders["UIInterface/MainInterface/BG"] = new[] { "BG1", "BG2", "BG3" };
+        // the matching window's waiting time: five digit images (m m : s s) under the third child of each clock
+        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.Matching_InGame)] = go =>
+        {
+            foreach (string clock in new[] { "Image-RealWaitingTime_New", "Image-RealWaitingTime_Team_New" })
+            {
+                GameObject c = Child(go, clock);
+                Child(c, "Child0");
+                Child(c, "Child1");
+                GameObject digits = Child(c, "Digits");
+                for (int i = 0; i < 5; i++) Child(digits, "Digit" + i, typeof(UnityEngine.UI.Image));
+            }
+        };
+        StubEngine.ResourceFolders["UIInterface/Matching/MatchingNumber"] = Enumerable.Range(0, 11).Select(i => i.ToString()).ToArray();
         StubEngine.ResourceFolders["Music"] = Enum.GetNames(typeof(SoundType)).Concat(Enum.GetNames(typeof(MusicType))).ToArray();
     }
 
@@ -104,6 +184,16 @@ public static class Scenes
         StubEngine.MarkAsset(go);
         foreach (Type t in scripts) go.AddComponent(t);
         return go;
+    }
+
+    // a RoleToggle tab: a Toggle with a selected and an unselected image, each with its label
+    static GameObject RoleTab(GameObject parent, string name)
+    {
+        GameObject tab = Child(parent, name, typeof(UnityEngine.UI.Toggle));
+        Child(Child(tab, "Image_Selected", typeof(UnityEngine.UI.Image)), "Text", typeof(UnityEngine.UI.Text));
+        Child(Child(tab, "Image_UnSelected", typeof(UnityEngine.UI.Image)), "Text", typeof(UnityEngine.UI.Text));
+        tab.AddComponent<RoleToggle>();
+        return tab;
     }
 
     static void Camera(string name, bool main = false)
@@ -145,6 +235,14 @@ public static class Scenes
                 Root("FlashEffect", typeof(FlashEffect));
                 Root("UI", typeof(Canvas), typeof(UIGameController));
                 Root("GameManager", typeof(GameManager));
+                Root("StartGameLoading", typeof(StartGameLoading));
+                Root("NotifyManaget", typeof(NotifyManaget));
+                // a player's prefab per role of the game's role table: the Player script and its network observer at the root
+                foreach (RoleInfo role in GamePlayData.GetInstance().AllRoleInfoDic.Values)
+                {
+                    StubEngine.Prefabs["Player/" + role.name] = typeof(Peekaboo.Player);
+                    StubEngine.PrefabBuilders["Player/" + role.name] = go => go.AddComponent<PlayerPhotonViewObserver>();
+                }
                 break;
         }
     }

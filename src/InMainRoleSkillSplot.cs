@@ -16,6 +16,7 @@ public class InMainRoleSkillSplot : MonoBehaviour
         foreach (Transform item in RoleSkillSplot.transform)
         {
             roleSkillList.Add(item.gameObject);
+            EventTriggerListener.Get(item.gameObject).onClick = OnClickSkillSplotBtn;
             i++;
         }
     }

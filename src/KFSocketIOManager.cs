@@ -3,7 +3,7 @@ using BrareRa;
 using UnityEngine;
 
 /// <summary>
-/// 好友与聊天的长连接（socket.io 的HTTP长轮询方式，地址为游戏服务器的 /socket.io/）：
+/// 好友与聊天的连接（socket.io 的HTTP轮询方式，地址为游戏服务器的 /socket.io/）：
 /// 发送好友请求、同意、拒绝、删除，好友约战邀请与回复，世界留言，房间聊天；
 /// 收到的事件在主线程里处理：刷新好友列表（event_FriendList_Update）、弹出约战邀请、加入留言板、房间聊天
 /// </summary>
@@ -27,7 +27,7 @@ public class KFSocketIOManager
     private bool isOpen;
 
     /// <summary>
-    /// 登录后打开连接：服务器标记在线并通知好友，然后开始轮询事件
+    /// 登录后打开连接：服务器标记在线并通知好友，然后取好友列表（大厅的好友请求数）并开始轮询事件
     /// </summary>
     public void Open()
     {
@@ -42,6 +42,7 @@ public class KFSocketIOManager
             }
             if (r_data.code == 500)
             {
+                FriendsManager.defaultManager.GetFriends(null, false);
                 Poll(current);
             }
             else
@@ -65,6 +66,11 @@ public class KFSocketIOManager
         FriendsManager.defaultManager.Clear();
     }
 
+    /// <summary>
+    /// 轮询间隔（秒）：服务器有事件就返回，没有就立即返回空列表，隔一会再问
+    /// </summary>
+    private const float PollInterval = 1f;
+
     private void Poll(int current)
     {
         HttpHelper.Post("/socket.io/poll", null, r_data =>
@@ -83,7 +89,7 @@ public class KFSocketIOManager
                         OnEvent(item as Hashtable);
                     }
                 }
-                Poll(current);
+                HttpHelper.StartCoroutine(PollLater(current));
             }
             else if (r_data.code == 909)
             {
@@ -105,9 +111,18 @@ public class KFSocketIOManager
         HttpHelper.StartCoroutine(ReconnectLater(current));
     }
 
+    private IEnumerator PollLater(int current)
+    {
+        yield return new WaitForSecondsRealtime(PollInterval);
+        if (current == connection && isOpen)
+        {
+            Poll(current);
+        }
+    }
+
     private IEnumerator ReconnectLater(int current)
     {
-        yield return new WaitForSeconds(2f);
+        yield return new WaitForSecondsRealtime(2f);
         if (current == connection && isOpen)
         {
             Open();

@@ -253,7 +253,15 @@ public class LoadingGame : MonoBehaviour
          
         LoadingSlider.instance.UpdateLoadingSlider(currentStep);
         yield return 0;
-        currentStep = 3;
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            //苹果内购初始化，完成后进入下一步
+            IOSNativeManager.getInstance().init();
+        }
+        else
+        {
+            currentStep = 3;
+        }
 		while (currentStep != 3)
         {
             yield return 0;

@@ -108,6 +108,7 @@ public class MatchingSingleRoom : MonoBehaviour {
         EventTriggerListener.OnClickAddListener(prePareBtn, OnClickPrePare);
         EventTriggerListener.OnClickAddListener(quitPrePareBtn, OnClickQuitPrePare);
         EventTriggerListener.OnClickAddListener(startGameBtn, OnClickStartGame);
+        EventTriggerListener.OnClickAddListener(GameUtility.FindDeepChild(gameObject, "Button_InviteFriend").gameObject, OnClickInviteFriend);
         sendInfo.onValueChanged.AddListener(OnChangeString);
         EventTriggerListener.Get(BG).onClick = delegate (GameObject go, int index)
         {

@@ -38,7 +38,12 @@ public class VersionLoad : UIBaseWindow
 
 	void downNewVersion(string downloadUrl)
 	{
-        
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            LoadingGame.loadingUIRootSpt.Push(UIType.IOSDownLoadHelp, true);
+            UIWindowManager.GetInstance().GetWindow(UIType.IOSDownLoadHelp).GetComponent<IOSDownHelp>().initUrl(downloadUrl);
+            return;
+        }
         if (!isClickDowndLoad)
         {
             isClickDowndLoad = true;

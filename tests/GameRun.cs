@@ -27,6 +27,7 @@ public static class GameRun
                     MatchServer.MapFolder = Path.Combine(Root, "data", "maps");
                     MatchServer.Start();
                     GameServer.DataFolder = Path.Combine(Root, "data");
+                    GameServer.StateFile = ""; // accounts in memory: each test run starts with none
                     GameServer.PhotonAddress = MatchServer.Address;
                     server = GameServer.Start();
                 }
@@ -52,6 +53,7 @@ public static class GameRun
         psi.RedirectStandardOutput = true;
         psi.RedirectStandardError = true;
         psi.Environment["PEEKABOO_SERVER"] = Server;
+        psi.Environment["PEEKABOO_PHOTON"] = MatchServer.Address;
         psi.Environment["PEEKABOO_DATA"] = device;
         using (Process p = Process.Start(psi))
         {
@@ -63,5 +65,82 @@ public static class GameRun
             if (!p.WaitForExit(180000)) { p.Kill(true); throw new TimeoutException(string.Join("; ", commands)); }
             return output.Result + err.Result;
         }
+    }
+
+    /// <summary>Starts the host on the device and keeps it running (for two players at once); see LiveHost.</summary>
+    public static LiveHost Start(string device)
+    {
+        return new LiveHost(device);
+    }
+}
+
+/// <summary>A host process that stays up: commands are sent a batch at a time, the frame loop runs in real time between.</summary>
+public sealed class LiveHost : IDisposable
+{
+    readonly Process p;
+    readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
+    int read, marks;
+
+    public LiveHost(string device)
+    {
+        ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\"");
+        psi.WorkingDirectory = GameRun.Root;
+        psi.RedirectStandardInput = true;
+        psi.RedirectStandardOutput = true;
+        psi.RedirectStandardError = true;
+        psi.Environment["PEEKABOO_SERVER"] = GameRun.Server;
+        psi.Environment["PEEKABOO_PHOTON"] = MatchServer.Address;
+        psi.Environment["PEEKABOO_DATA"] = device;
+        p = new Process { StartInfo = psi };
+        p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+        p.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+        p.Start();
+        p.BeginOutputReadLine();
+        p.BeginErrorReadLine();
+    }
+
+    /// <summary>Everything the host printed so far.</summary>
+    public string Output { get { lock (output) return output.ToString(); } }
+
+    /// <summary>Runs the commands and returns what the host printed since the last Send, once it has run them all.</summary>
+    public string Send(params string[] commands)
+    {
+        string mark = "no object at 'sync-" + (++marks) + "'";
+        foreach (string c in commands) p.StandardInput.WriteLine(c);
+        p.StandardInput.WriteLine("show sync-" + marks);
+        p.StandardInput.Flush();
+        if (!WaitFor(mark, 180)) throw new TimeoutException(string.Join("; ", commands));
+        lock (output)
+        {
+            string all = output.ToString();
+            string since = all.Substring(read, all.IndexOf(mark, read) - read);
+            read = all.Length;
+            return since;
+        }
+    }
+
+    /// <summary>Waits (real time) until the host has printed the text after the last Send.</summary>
+    public bool WaitFor(string text, int seconds = 30)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < seconds)
+        {
+            lock (output) if (output.ToString().IndexOf(text, read, StringComparison.Ordinal) >= 0) return true;
+            if (p.HasExited) return false;
+            System.Threading.Thread.Sleep(50);
+        }
+        return false;
+    }
+
+    public void Dispose()
+    {
+        try
+        {
+            p.StandardInput.WriteLine("quit");
+            p.StandardInput.Close();
+            if (!p.WaitForExit(10000)) p.Kill(true);
+        }
+        catch (Exception) { }
+        p.Dispose();
     }
 }

@@ -27,6 +27,7 @@ namespace BestHTTP
 
         public HTTPRequest Send()
         {
+            StubEngine.BeginWork(); // the game's time waits for the answer, as it would on a device
             System.Threading.Tasks.Task.Run(async () =>
             {
                 HTTPResponse response = null;
@@ -47,6 +48,7 @@ namespace BestHTTP
                     if (response == null) Debug.LogError("BestHTTP: request to " + Uri + " failed: " + (exception == null ? "" : exception.Message));
                     if (callback != null) callback(this, response);
                 });
+                StubEngine.EndWork();
             });
             return this;
         }

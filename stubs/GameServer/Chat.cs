@@ -36,7 +36,8 @@ namespace GameServerStandIn
             foreach (int f in a.friends) State.Push(f, Event(name).With("id", a.id));
         }
 
-        /// <summary>Waits (outside the lock) until an event is queued for the session or the poll time is over.</summary>
+        /// <summary>Answers the queued events; with none queued, waits (outside the lock) up to "wait" ms (long polling,
+        /// at most PollMilliseconds) for one.</summary>
         Res Poll(Req req)
         {
             Session s;
@@ -49,7 +50,7 @@ namespace GameServerStandIn
                 s.LastSeen = DateTime.UtcNow;
                 if (s.Events.Count > 0) return TakeEvents(s);
             }
-            s.Wait(PollMilliseconds);
+            s.Wait(Math.Max(0, Math.Min(PollMilliseconds, req.Int("wait", 0))));
             lock (Sync)
             {
                 s.Polling = false;

@@ -46,6 +46,25 @@ public static class GameServer
         lock (startLock) return core == null ? null : core.SmsCode(phone);
     }
 
+    /// <summary>Sets the account level of the player with the nickname (a seasoned player, e.g. for the level-locked
+    /// friend mode); false when no player has that nickname.</summary>
+    public static bool SetLevel(string nickname, int level)
+    {
+        lock (startLock)
+        {
+            if (core == null) return false;
+            lock (core.Sync)
+            {
+                Account a = core.State.ByNickname(nickname);
+                if (a == null) return false;
+                a.lv = level;
+                a.exp = 0;
+                core.State.Save();
+                return true;
+            }
+        }
+    }
+
     /// <summary>Starts listening on 127.0.0.1 (port 0 = a free port) and returns the base URL ("http://127.0.0.1:port").
     /// A second call returns the running server's URL.</summary>
     public static string Start(int port = 0)

@@ -415,10 +415,11 @@ namespace GameServerStandIn
             return new Res(301).Set("exp2r", a.exp2r).Set("exp2t", a.exp2t).Set("knapsack", KnapsackJson(a));
         }
 
-        int RandomNewRole(Account a)
+        // a role of the shop's roles (owned ones too: the box then gives its runes); -1 when there is none
+        int RandomBoxRole()
         {
-            List<int> ids = Tables.Roles.Values.Where(r => (r.CostType == 1 || r.CostType == 2) && !a.roles.ContainsKey(r.Id)).Select(r => r.Id).ToList();
-            return ids.Count == 0 ? 0 : ids[rng.Next(ids.Count)];
+            List<int> ids = Tables.Roles.Values.Where(r => r.CostType == 1 || r.CostType == 2).Select(r => r.Id).ToList();
+            return ids.Count == 0 ? -1 : ids[rng.Next(ids.Count)];
         }
 
         Res OpenBox(Account a, int item)
@@ -426,16 +427,18 @@ namespace GameServerStandIn
             if (item < 121 || item > 124 || Count(a, item) < 1) return Res.Msg(302, "没有该宝箱");
             Add(a, item, -1);
             int[] r = new int[6];    // A B C D R S
-            int role = 0;
+            int role = -1;
             switch (item)
             {
                 case 121: r[0] = rng.Next(2, 5); r[1] = rng.Next(1, 3); break;
                 case 122: r[0] = rng.Next(3, 6); r[1] = rng.Next(2, 4); r[2] = rng.Next(1, 3); r[3] = 1; break;
-                case 123: r[0] = rng.Next(4, 8); r[1] = rng.Next(3, 6); r[2] = rng.Next(2, 4); r[3] = rng.Next(1, 3); r[4] = rng.Next(0, 2); if (rng.Next(10) == 0) role = RandomNewRole(a); break;
-                case 124: r[2] = rng.Next(2, 4); r[3] = rng.Next(2, 4); r[4] = 1; r[5] = rng.Next(1, 3); if (rng.Next(5) == 0) role = RandomNewRole(a); break;
+                case 123: r[0] = rng.Next(4, 8); r[1] = rng.Next(3, 6); r[2] = rng.Next(2, 4); r[3] = rng.Next(1, 3); r[4] = rng.Next(0, 2); if (rng.Next(10) == 0) role = RandomBoxRole(); break;
+                case 124: r[2] = rng.Next(2, 4); r[3] = rng.Next(2, 4); r[4] = 1; r[5] = rng.Next(1, 3); if (rng.Next(5) == 0) role = RandomBoxRole(); break;
             }
             for (int i = 0; i < 6; i++) if (r[i] > 0) Add(a, 111 + i, r[i]);
-            if (role != 0) a.roles[role] = new RoleState();
+            RoleRow boxRole;
+            if (a.roles.ContainsKey(role) && Tables.Roles.TryGetValue(role, out boxRole)) Add(a, RuneOfQuality(boxRole.Quality), boxRole.RuneReturn);
+            else if (role > 0) a.roles[role] = new RoleState();
             Dictionary<string, object> contents = new Dictionary<string, object>
             { { "ra", r[0] }, { "rb", r[1] }, { "rc", r[2] }, { "rd", r[3] }, { "rr", r[4] }, { "rs", r[5] }, { "role", role } };
             return new Res(500).Set("contents", ToJson(contents)).Set("knapsack", KnapsackJson(a));

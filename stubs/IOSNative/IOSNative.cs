@@ -1,7 +1,7 @@
 // Stand-in for Stan's Assets IOS Native store kit (IOSInAppPurchaseManager, IOSNativeSettings, IOSNativeUtility,
-// IOSProductTemplate, IOSStoreKitResult, InAppPurchaseState, SA.Common.*; plug-in not available). There is no App Store
-// here: LoadStore answers that the store could not be loaded, and nothing is ever bought. Only a test may make the
-// store load (IOSInAppPurchaseManager.TestStoreAvailable) to reach the product list.
+// IOSProductTemplate, IOSStoreKitResult, InAppPurchaseState, SA.Common.*; plug-in not available). On an iOS device
+// (Application.platform) LoadStore lists the products asked for, elsewhere it answers that the store could not be
+// loaded (a test may make it load: IOSInAppPurchaseManager.TestStoreAvailable); nothing is ever bought.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -132,7 +132,7 @@ public class IOSInAppPurchaseManager : SA.Common.Pattern.Singleton<IOSInAppPurch
         StubEngine.Post(() =>
         {
             SA.Common.Models.Result result;
-            if (TestStoreAvailable)
+            if (TestStoreAvailable || Application.platform == RuntimePlatform.IPhonePlayer)
             {
                 products.Clear();
                 foreach (string id in productIds) products.Add(new IOSProductTemplate { Id = id, DisplayName = id, Description = "", LocalizedPrice = "", CurrencySymbol = "", CurrencyCode = "" });

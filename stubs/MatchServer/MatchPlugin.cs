@@ -92,7 +92,7 @@ namespace PhotonStub.Server
         public MatchPlugin(Room room)
         {
             this.room = room;
-            createdAt = room.Core.Now;
+            createdAt = Now;
         }
 
         float Now { get { return Core.Now * Math.Max(0.01f, MatchServer.GameSpeed); } }
@@ -331,7 +331,7 @@ namespace PhotonStub.Server
                     {
                         int max = room.MaxPlayers > 0 ? room.MaxPlayers : (int)rules["PlayerNum"];
                         float wait = MatchServer.MatchWaitSeconds >= 0 ? MatchServer.MatchWaitSeconds : rules["WaitngTime"];
-                        if (Humans.Count() >= max || realNow - createdAt >= wait) StartMatch(null);
+                        if (Humans.Count() >= max || now - createdAt >= wait) StartMatch(null);
                     }
                     break;
                 case MatchState.Loading:

@@ -168,7 +168,7 @@ namespace PhotonStub.Server
             {
                 case Op.Auth:
                     p.UserId = (string)m[0] ?? Guid.NewGuid().ToString();
-                    p.Send(new Message(Op.Connected));
+                    p.Send(new Message(Op.Connected, MatchServer.GameSpeed));
                     break;
                 case Op.JoinRandom:
                     JoinRandom(p, (Hashtable)m[0], (byte)m[1], (Hashtable)m[2]);

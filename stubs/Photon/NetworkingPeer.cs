@@ -322,6 +322,10 @@ public class NetworkingPeer : PhotonPeer
         switch (msg.Code)
         {
             case Op.Connected:
+                // the server's clock speed: from now on simulated time does not run ahead of it (see Pace)
+                paceSpeed = msg[0] is float ? Math.Max(0.01f, (float)msg[0]) : 1f;
+                paceReal = clock.Elapsed.TotalSeconds;
+                paceSim = Time.unscaledTime;
                 PeerState = PeerStateValue.Connected;
                 State = ClientState.ConnectedToMaster;
                 initialConnect = false;
@@ -656,9 +660,22 @@ public class NetworkingPeer : PhotonPeer
 
     #region per-frame work: serialize ticks and ping
 
+    // the match server runs on the real clock (times its speed): while connected, a quick `wait` of the host may not
+    // run the game's clock ahead of the server's, or the two would not agree on the match's times
+    float paceSpeed = 1f;
+    double paceReal;
+    float paceSim;
+
+    void Pace()
+    {
+        double ahead = (Time.unscaledTime - paceSim) / paceSpeed - (clock.Elapsed.TotalSeconds - paceReal);
+        if (ahead > 0) Thread.Sleep(TimeSpan.FromSeconds(Math.Min(ahead, 1.0)));
+    }
+
     void OnFrame()
     {
         if (!IsConnected) return;
+        Pace();
         float step = StubEngine.FixedStep;
         pingTimer += step;
         if (pingTimer >= 1f)

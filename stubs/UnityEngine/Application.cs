@@ -59,7 +59,15 @@ namespace UnityEngine
         public static string dataPath { get { return Path.Combine(Directory.GetCurrentDirectory(), "Assets"); } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
-        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        /// <summary>The device the game runs on: the setting PEEKABOO_PLATFORM (a RuntimePlatform name), else LinuxPlayer.</summary>
+        public static RuntimePlatform platform
+        {
+            get
+            {
+                RuntimePlatform p;
+                return Enum.TryParse(Environment.GetEnvironmentVariable("PEEKABOO_PLATFORM"), out p) ? p : RuntimePlatform.LinuxPlayer;
+            }
+        }
         public static bool isMobilePlatform { get { return false; } }
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }

@@ -17,6 +17,7 @@ namespace UnityEngine
         // prefab rule (DESIGN.md): objects of an asset (Resources.Load, their copies, scene objects the host marks)
         // build a child looked up by path and a concrete component fetched with GetComponent on that lookup/fetch
         internal bool fromAsset;
+        internal bool builtOnLookup; // made by the prefab rule, not by the asset's own layout
         // true for the template objects Resources.Load hands out (never in a scene, no messages)
         internal bool isPrefabTemplate;
         internal bool dontDestroyOnLoad;

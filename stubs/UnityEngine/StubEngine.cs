@@ -208,9 +208,25 @@ namespace UnityEngine
         }
 
         // a child looked up by path on an asset object, built on that lookup (prefab rule)
+        static Transform FindLaid(Transform parent, string childName)
+        {
+            foreach (Transform c in parent)
+            {
+                if (c.gameObjectRef.builtOnLookup) continue;
+                if (c.gameObjectRef.name == childName) return c;
+                Transform deeper = FindLaid(c, childName);
+                if (deeper != null) return deeper;
+            }
+            return null;
+        }
+
         internal static Transform BuildAssetChild(Transform parent, string childName)
         {
+            // the asset's layout (what the host built) may hold the child deeper: a lookup by name means that one
+            Transform laid = FindLaid(parent, childName);
+            if (laid != null) return laid;
             GameObject child = new GameObject(childName, true, parent.gameObjectRef.isPrefabTemplate);
+            child.builtOnLookup = true;
             child.transform.SetParent(parent, false);
             return child.transform;
         }

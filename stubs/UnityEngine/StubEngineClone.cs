@@ -70,6 +70,7 @@ namespace UnityEngine
         {
             GameObject sg = source.gameObjectRef;
             GameObject g = new GameObject(sg.name, sg.fromAsset, false);
+            g.builtOnLookup = sg.builtOnLookup;
             if (source is RectTransform && !(g.transformComponent is RectTransform)) EnsureRectTransform(g);
             Transform t = g.transform;
             map[sg] = g;
