@@ -1,4 +1,4 @@
--- Store: get_item = knapsack item id (1 = coins), get_num how many; currency 1 coin 2 diamond, price; for_sale 1 sold in the shop; store_type coin / prop / box / rune / lottery. Fixed ids used by the game: 1 rename card, 2 small horn, 8 resurrection card, 10-15 runes, 16-19 boxes, 20-22 exp cards, 23 rune dust, 24 and 25 lottery tickets (24: price of a normal draw).
+-- Store: get_item = knapsack item id (1 = coins), get_num how many; currency 1 coin 2 diamond, price; for_sale 1 sold in the shop; store_type coin / prop / box (runes, rune dust and lottery tickets are props not for sale: the game maps their item ids to store ids from the prop and box rows). Fixed ids used by the game: 1 rename card, 2 small horn, 8 resurrection card, 10-15 runes, 16-19 boxes, 20-22 exp cards, 23 rune dust, 24 and 25 lottery tickets (24: price of a normal draw).
 CREATE TABLE Store (
   id INTEGER PRIMARY KEY,
   item TEXT,
@@ -23,12 +23,12 @@ INSERT INTO Store (id, item, get_item, name, get_num, currency, price, "index", 
   (7, 'Coin140000', 1, '140000金币', 140000, 2, 1000, 5, '用1000钻石购买140000金币', 'Coin5', 1, 'coin'),
   (8, 'ResurrectionCard', 103, '无损复活卡', 1, 2, 20, 3, '狩猎模式中原地复活', 'ResurrectionCard', 1, 'prop'),
   (9, 'ResurrectionCard5', 103, '无损复活卡x5', 5, 2, 90, 4, '狩猎模式中原地复活（5张）', 'ResurrectionCard', 1, 'prop'),
-  (10, 'RuneA', 111, '符文A', 1, 2, 0, 10, '用于提升A品质角色的等级', 'RuneA', 0, 'rune'),
-  (11, 'RuneB', 112, '符文B', 1, 2, 0, 11, '用于提升B品质角色的等级', 'RuneB', 0, 'rune'),
-  (12, 'RuneC', 113, '符文C', 1, 2, 0, 12, '用于提升C品质角色的等级', 'RuneC', 0, 'rune'),
-  (13, 'RuneD', 114, '符文D', 1, 2, 0, 13, '用于提升D品质角色的等级', 'RuneD', 0, 'rune'),
-  (14, 'RuneR', 115, '符文R', 1, 2, 0, 14, '用于提升R品质角色的等级', 'RuneR', 0, 'rune'),
-  (15, 'RuneS', 116, '符文S', 1, 2, 0, 15, '用于提升S品质角色的等级', 'RuneS', 0, 'rune'),
+  (10, 'RuneA', 111, '符文A', 1, 2, 0, 10, '用于提升A品质角色的等级', 'RuneA', 0, 'prop'),
+  (11, 'RuneB', 112, '符文B', 1, 2, 0, 11, '用于提升B品质角色的等级', 'RuneB', 0, 'prop'),
+  (12, 'RuneC', 113, '符文C', 1, 2, 0, 12, '用于提升C品质角色的等级', 'RuneC', 0, 'prop'),
+  (13, 'RuneD', 114, '符文D', 1, 2, 0, 13, '用于提升D品质角色的等级', 'RuneD', 0, 'prop'),
+  (14, 'RuneR', 115, '符文R', 1, 2, 0, 14, '用于提升R品质角色的等级', 'RuneR', 0, 'prop'),
+  (15, 'RuneS', 116, '符文S', 1, 2, 0, 15, '用于提升S品质角色的等级', 'RuneS', 0, 'prop'),
   (16, 'Bronze_Box', 121, '青铜宝箱', 1, 1, 2000, 1, '随机获得符文', 'Bronze_Box', 1, 'box'),
   (17, 'Silver_Box', 122, '白银宝箱', 1, 2, 60, 2, '随机获得较多符文', 'Silver_Box', 1, 'box'),
   (18, 'Gold_Box', 123, '黄金宝箱', 1, 2, 180, 3, '随机获得大量符文，有机会获得角色', 'Gold_Box', 1, 'box'),
@@ -36,9 +36,9 @@ INSERT INTO Store (id, item, get_item, name, get_num, currency, price, "index", 
   (20, 'DoubleExp_Day3', 104, '双倍经验卡（3天）', 1, 2, 50, 5, '3天内对局经验翻倍', 'DoubleExp_Day3', 1, 'prop'),
   (21, 'DoubleExp_Day7', 105, '双倍经验卡（7天）', 1, 2, 100, 6, '7天内对局经验翻倍', 'DoubleExp_Day7', 1, 'prop'),
   (22, 'DoubleExp_Times', 106, '双倍经验卡（5局）', 1, 1, 1000, 7, '之后5局对局经验翻倍', 'DoubleExp_Times', 1, 'prop'),
-  (23, 'RuneDusty', 117, '符文尘', 1, 2, 0, 16, '分解符文获得，用于合成符文', 'RuneDusty', 0, 'rune'),
-  (24, 'CommonRaffleTickets', 131, '普通抽奖券', 1, 1, 1000, 17, '普通转盘抽奖一次', 'CommonRaffleTickets', 0, 'lottery'),
-  (25, 'SupperRaffleTickets', 132, '终极抽奖券', 1, 2, 100, 18, '终极转盘抽奖一次', 'SupperRaffleTickets', 0, 'lottery');
+  (23, 'RuneDusty', 117, '符文尘', 1, 2, 0, 16, '分解符文获得，用于合成符文', 'RuneDusty', 0, 'prop'),
+  (24, 'CommonRaffleTickets', 131, '普通抽奖券', 1, 1, 1000, 17, '普通转盘抽奖一次', 'CommonRaffleTickets', 0, 'prop'),
+  (25, 'SupperRaffleTickets', 132, '终极抽奖券', 1, 2, 100, 18, '终极转盘抽奖一次', 'SupperRaffleTickets', 0, 'prop');
 
 -- Lucky wheel slots: item 2 = a role (which one is in the player data "lts"), else a knapsack item id; num how many; chance = weight of the draw.
 CREATE TABLE lottery (

@@ -74,6 +74,15 @@ public static class Scenes
             Child(go, "AssetCoin", typeof(AssetCoin));
             Child(go, "AssetDiamond", typeof(AssetDiamond));
             Child(go, "BuyBoxTips", typeof(BuyBoxTips)); // the "box bought" toast (BuyBoxTips.instance, shown by ShopItem)
+            // the selected role's 3 skill slots: a lock and the skill's icon
+            GameObject slots = Child(go, "InMainRoleSkillSplot");
+            for (int i = 1; i <= 3; i++)
+            {
+                GameObject slot = Child(slots, "SkillSplot" + i, typeof(UnityEngine.UI.Image));
+                Child(slot, "Image_Lock", typeof(UnityEngine.UI.Image));
+                Child(slot, "Image_Skill", typeof(UnityEngine.UI.Image));
+            }
+            slots.AddComponent<InMainRoleSkillSplot>();
         };
         StubEngine.Prefabs["Game/VoiceChat/VoiceChat"] = typeof(VoiceChat);
         StubEngine.Prefabs["UIInterface/Tip/DoMoveTips"] = typeof(DoMoveTips);
@@ -106,6 +115,7 @@ public static class Scenes
                 etc.onMoveEnd.AddListener(joy.onMoveEnd);
                 // the HUD parts the prefab wires into GameUIManager's fields
                 GameUIManager hud = go.GetComponent<GameUIManager>();
+                if (ui == "Game/GameUIHunt") Child(go, "HuntGameModePanel", typeof(HuntGameModePanel));
                 hud.gameHintBanner = Child(go, "GameHintBanner", typeof(GameHintBanner)).GetComponent<GameHintBanner>();
                 hud.changeHintbanner = Child(go, "ChangeFactionHintBanner", typeof(ChangeFactionHintBanner)).GetComponent<ChangeFactionHintBanner>();
                 hud.changeHintbanner_Angle = Child(go, "ChangeFactionHintBanner_Angle", typeof(ChangeFactionHintBanner)).GetComponent<ChangeFactionHintBanner>();
@@ -117,7 +127,6 @@ public static class Scenes
                 hud.mapName = Child(go, "MapName", typeof(MapName)).GetComponent<MapName>();
                 Child(go, "CountTime", typeof(GameAllotCountTime));
                 Child(go, "VoiceChatControl", typeof(VoiceChatControl));
-                if (ui == "Game/GameUIHunt") Child(go, "HuntGameModePanel", typeof(HuntGameModePanel));
             };
         }
         // the iOS update help's slides, set on the prefab
@@ -132,6 +141,30 @@ public static class Scenes
                 RoleTab(bands, "Toggle_" + band).GetComponent<UnityEngine.UI.Toggle>().group = bandGroup;
             RoleTab(go, "RoleTogglePrefab").SetActive(false);
             RoleTab(go, "RoleTogglePrefab_AllRole").SetActive(false);
+            Stars(Child(go, "RoleInfoShow", typeof(RoleInfoShow)), typeof(UnityEngine.UI.Image));
+        };
+        // a role card's 3 level stars
+        StubEngine.PrefabBuilders["UIInterface/Role/RoleItem"] = go => Stars(go, typeof(SpriteRenderer));
+        // the role level-up result: stars, one particle per level, each attribute's now / next value and arrow
+        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.RoleLevelUp)] = go =>
+        {
+            Stars(go, typeof(DG.Tweening.DOTweenAnimation));
+            GameObject particles = Child(go, "levelUpParticle");
+            for (int i = 1; i <= 3; i++) Child(particles, "Particle" + i, typeof(ParticleSystem));
+            foreach (string a in new[] { "Hp", "Energy", "Endurance", "Box", "Face" })
+            {
+                GameObject attribute = Child(go, a);
+                Child(attribute, "Text_Now", typeof(UnityEngine.UI.Text));
+                Child(attribute, "Text_Next", typeof(UnityEngine.UI.Text));
+                Child(attribute, "Image_Arrow", typeof(UnityEngine.UI.Image));
+            }
+        };
+        // the role attribute viewer: stars and each attribute's value
+        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.RoleSkillInfoShow)] = go =>
+        {
+            Stars(go, typeof(UnityEngine.UI.Image));
+            foreach (string a in new[] { "Hp", "Energy", "Endurance", "Box", "Face" })
+                Child(Child(go, a), "Text_Value", typeof(UnityEngine.UI.Text));
         };
         // the shop's tabs, in the order Shop.Awake types them (Diamond, Coin, Prop, Box), one group
         StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.Shop)] = go =>
@@ -142,6 +175,20 @@ public static class Scenes
                 Child(tabs, tab, typeof(UnityEngine.UI.Toggle), typeof(ShopItemTypeToggle)).GetComponent<UnityEngine.UI.Toggle>().group = group;
         };
         StubEngine.Prefabs["UIInterface/Knapsack/knapsackItem"] = typeof(KnapsackItem);
+        // the lucky wheel: a cell per row of the lottery table (picture, unselected mask, text) and three prize slots
+        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.Turnplate)] = go =>
+        {
+            GameObject cells = Child(go, "Content");
+            for (int i = 1; i <= 12; i++)
+            {
+                GameObject cell = Child(cells, "Cell" + i);
+                Child(cell, "details", typeof(UnityEngine.UI.Image));
+                Child(cell, "UnSelect", typeof(UnityEngine.UI.Image));
+                Child(cell, "detailsText", typeof(UnityEngine.UI.Text));
+            }
+            GameObject awards = Child(go, "Awards");
+            for (int i = 1; i <= 3; i++) Child(Child(awards, "Award" + i), "Icon", typeof(UnityEngine.UI.Image));
+        };
         // the knapsack's tabs, in the order Knapsack.Awake types them (All, Prop, Box, Rune), one group
         StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.Knapsack)] = go =>
         {
@@ -152,6 +199,18 @@ public static class Scenes
         };
         // the lobby's background pictures (MainBG picks one; the hunt loading screen shows the same one)
         StubEngine.ResourceFolders["UIInterface/MainInterface/BG"] = new[] { "BG1", "BG2", "BG3" };
+        // the lobby's matching window: the friend rooms' seats (the single room's list is wired on the prefab, the hunt room
+        // reads the children of its seat parent)
+        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.Matching)] = go =>
+        {
+            GameObject singleRoom = Child(go, "Matching_IngNewRoom", typeof(UnityEngine.UI.Image), typeof(MatchingSingleRoom));
+            GameObject seats = Child(singleRoom, "RoomItemParents");
+            MatchingSingleRoom room = singleRoom.GetComponent<MatchingSingleRoom>();
+            room.listRoomItem = new List<RoomItem>();
+            for (int i = 0; i < 5; i++) room.listRoomItem.Add(Child(seats, "RoomItem" + i, typeof(RoomItem)).GetComponent<RoomItem>());
+            GameObject huntSeats = Child(Child(go, "Matching_IngHuntRoom", typeof(UnityEngine.UI.Image), typeof(MatchingHuntRoom)), "RoomItemParents");
+            for (int i = 0; i < 10; i++) Child(huntSeats, "RoomItem" + i, typeof(RoomItem));
+        };
         // the matching window's waiting time: five digit images (m m : s s) under the third child of each clock
         StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.Matching_InGame)] = go =>
         {
@@ -184,6 +243,13 @@ public static class Scenes
         StubEngine.MarkAsset(go);
         foreach (Type t in scripts) go.AddComponent(t);
         return go;
+    }
+
+    // a "RoleLevelStar" holder with the 3 level stars
+    static void Stars(GameObject parent, Type star)
+    {
+        GameObject stars = Child(parent, "RoleLevelStar");
+        for (int i = 1; i <= 3; i++) Child(stars, "Star" + i, star);
     }
 
     // a RoleToggle tab: a Toggle with a selected and an unselected image, each with its label

@@ -19,7 +19,7 @@ public class CheckLamster : BoolDecorator
     {
         base.OnStart();
         player = gameObject.GetComponent<Player>();
-        if (GamePlayData.GetInstance().GetGameMode() == GameMode.hunt)
+        if (GamePlayData.GetInstance().GetGameMode() == GameMode.hunt || GamePlayData.GetInstance().GetGameMode() == GameMode.huntFriend)
         {
             around = player.getPlayerLevel().getCurrentVisibility();
         }

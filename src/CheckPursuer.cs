@@ -17,7 +17,7 @@ public class CheckPursuer : BoolDecorator
         player = GetComponent<Player>();
 
 
-        if (GamePlayData.GetInstance().GetGameMode() == GameMode.hunt)
+        if (GamePlayData.GetInstance().GetGameMode() == GameMode.hunt || GamePlayData.GetInstance().GetGameMode() == GameMode.huntFriend)
         {
             around = player.getPlayerLevel().getCurrentVisibility();
         }

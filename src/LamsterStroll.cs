@@ -70,7 +70,7 @@ public class LamsterStroll :BaseAIAction
     }
     public override void findPath()
     {
-        isNoSearchPath = false;
+        isNoSearchPath = around <= 2;   //范围不足3格时没有可选目标
         isMoveEnd = false;
         MapUtils.MapPos nowTilePostion = MapUtils.calculatePlayerTiledMapPosition(player);   //当前瓦片地图坐标X,Y
         int nowIndex = MapUtils.tilePos2Index(nowTilePostion);
@@ -92,7 +92,7 @@ public class LamsterStroll :BaseAIAction
       }
 
         Vector3 targetPosition = Vector3.zero;
-        bool isFind = false;
+        bool isFind = isNoSearchPath;
         int targetIndex = 0;
         int count = 0;
         MapUtils.MapPos targetFindPos; //目标位置

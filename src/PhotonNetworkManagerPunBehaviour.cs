@@ -1121,7 +1121,7 @@ public class PhotonNetworkManagerPunBehaviour : Photon.PunBehaviour
     {
         base.OnCreatedRoom();
 
-        if (GamePlayData.GetInstance().IsNeedGuidanced)
+        if (GamePlayData.GetInstance().IsNeedGuidanced || GamePlayData.GetInstance().GetGameMode() == GameMode.hunt)
         {
             PhotonNetwork.room.IsOpen = false;
         }
@@ -1241,11 +1241,6 @@ public class PhotonNetworkManagerPunBehaviour : Photon.PunBehaviour
                 UIMainController.GetInstance().PopTo(UIType.MainInterface);
             });
             PhotonNetwork.Disconnect();
-        }
-
-        if (GamePlayData.GetInstance().GetGameMode() == GameMode.hunt)
-        {
-            PhotonNetwork.room.IsOpen = false;
         }
     }
 

@@ -26,6 +26,7 @@ public class RoleInfoShow : MonoBehaviour
     private Transform starParent;
     private List<Image> roleLevelStarList = new List<Image>();
     private GameObject attributeBtn;
+    private GameObject levelUpBtn;
 
     void Awake()
     {
@@ -44,6 +45,8 @@ public class RoleInfoShow : MonoBehaviour
         }
         attributeBtn = GameUtility.FindDeepChild(gameObject, "Button-Attribute").gameObject;
         EventTriggerListener.OnClickAddListener(attributeBtn, OnClickAttributeBtn);
+        levelUpBtn = GameUtility.FindDeepChild(gameObject, "Button-LevelUp").gameObject;
+        EventTriggerListener.OnClickAddListener(levelUpBtn, OnClickLevelUpBtn);
     }
 
     void OnDestroy()
@@ -124,6 +127,8 @@ public class RoleInfoShow : MonoBehaviour
 
         runeImage.sprite = UIResourceManager.GetInstance().GetKnapsackItemSprite("Rune" + roleInfo.roleType);
         int runeNum = RoleManager.GetInstance().GetRuneNumOfRoleType(roleInfo.roleType);
+        //已拥有、未满级的角色可以用符文升级
+        levelUpBtn.SetActive(showRoleItem.IsBought && roleInfo.roleLevel < 3);
         if (roleInfo.roleLevel >= 3)
         {
             runeNumTxt.text = "已满级";
@@ -161,6 +166,31 @@ public class RoleInfoShow : MonoBehaviour
         {
             material.SetColor("_Color", color);
         }
+    }
+
+    /// <summary>
+    /// 用符文升级角色：成功后刷新星级、符文、大厅技能槽，打开升级界面（解锁了新技能时接着显示新技能）
+    /// </summary>
+    void OnClickLevelUpBtn()
+    {
+        AudioManager.instance.PlayEffect(SoundType.Button);
+        RoleItem roleItem = showRoleItem;
+        List<int> oldSkills = new List<int>(GamePlayData.GetInstance().GelPlayerRoleSkills());
+        BrareRa.HttpHelper.RoleLevelUp(roleItem.roleInfo.id, r_data =>
+        {
+            if (r_data.code != 301)
+            {
+                GameUtility.GetInstance().CreateDoMoveTips(BrareRa.HttpHelper.LogError(r_data));
+                return;
+            }
+            List<int> newSkills = GamePlayData.GetInstance().GelPlayerRoleSkills().FindAll(id => !oldSkills.Contains(id));
+            RoleManager.GetInstance().UpdateRoleItemRune(roleItem, roleItem.roleInfo.roleLevel, roleItem.roleInfo.propSlotNum);
+            rolePanel.ChangePentacleOfRoleItem(roleItem);
+            EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent("event_update_knapsack_info");
+            EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent<int>("event_role_level_up", roleItem.roleInfo.id);
+            UIMainController.GetInstance().Push(UIType.RoleLevelUp);
+            UIWindowManager.GetInstance().GetWindow(UIType.RoleLevelUp).GetComponent<RoleLevelUp>().Init(roleItem, newSkills);
+        });
     }
 
     void OnClickAttributeBtn()

@@ -165,6 +165,10 @@ public class Turnplate :UIBaseWindow
     {
         BrareRa.HttpHelper.Lottery(r_data =>
         {
+            if (r_data.code != 500)
+            {
+                return;
+            }
             string rewards = (string)r_data.data["rewards"];
             ArrayList extraRolelist = (ArrayList)r_data.data["extra_roles"];
             //把rewards 变为 list

@@ -44,17 +44,20 @@ public static class Ai
             RoleManager.GetInstance().isCreateAllRole = false;
         }
         GamePlayData.GetInstance().SelectedPlayerID = 1;
+        GamePlayData.GetInstance().PlayerGuideID = 100;   // past the tutorial (in it, AIs leave ghost heads and angels to the player)
         LoadResourceUtils.loadResouce();
         GamePlayData.GetInstance().SetGameMode(mode);
         PlayerManager.getInstance().Clear();
         StubEngine.Prefabs["Player/AiTest"] = typeof(Player);
+        // the match's GameManager (day and night); its HUD part (Start, Update) is not part of these tests
+        new GameObject("GameManager").AddComponent<GameManager>().enabled = false;
         MapUtils.loadMapData(new object[0], boxes ?? new Dictionary<string, int>(), new object[0], "Park", new object[0], ghosts, null, angels);
     }
 
-    /// <summary>A player (AI when id ≥ 1000) on tile (x, y) running `root` (null: the tree Player.Awake loaded).</summary>
+    /// <summary>A player (AI when id ≥ 1000) on tile (x, y) running `root` (null: no tree).</summary>
     public static Player Spawn(int id, Faction faction, int x, int y, Task root = null, Team team = Team.single)
     {
-        if (root != null) Resources.Load<ExternalBehavior>(TreePath()).BehaviorSource.RootTask = root;
+        Resources.Load<ExternalBehavior>(TreePath()).BehaviorSource.RootTask = root;
         GameObject go = Object.Instantiate(Resources.Load<GameObject>("Player/AiTest"));
         Player p = go.GetComponent<Player>();
         p.setPlayerAI(new PlayerAI());
@@ -66,6 +69,7 @@ public static class Ai
         PlayerManager.getInstance().AddPlayer(p, faction);
         // the side the match start gives (PhotonNetworkManagerPunBehaviour → SetFaction, whose HUD work needs the match UI)
         typeof(Player).GetField("faction", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(p, faction);
+        p.setSpeed(GamePlayData.GetInstance().gameData[GamePlayData.GetInstance().GetGameMode()].getNormalSpeed());
         p.StrollRound = p.LamsterFleeRound = p.PursuerStrollRound = p.openBoxRound = p.eatFlashRound = p.resurgerRound = 6;
         return p;
     }
@@ -75,7 +79,10 @@ public static class Ai
         switch (GamePlayData.GetInstance().GetGameMode())
         {
             case GameMode.team: case GameMode.teamFriend: return "AITree/teamAItree";
-            case GameMode.hunt: case GameMode.huntFriend: return "AITree/HuntAITree";
+            case GameMode.huntFriend: return "AITree/HuntAITree";
+            case GameMode.hunt:
+                if (!GamePlayData.GetInstance().IsNeedGuidanced) return "AITree/HuntAITree";
+                return GamePlayData.GetInstance().PlayerGuideID <= 6 ? "AITree/beginhunt1" : "AITree/beginhunt2";
             default: return "AITree/NewExternalBehavior";
         }
     }
@@ -85,6 +92,20 @@ public static class Ai
     {
         foreach (Task c in children) parent.AddChild(c, -1);
         return parent;
+    }
+
+    /// <summary>The tasks of type T in the player's own copy of its tree, in tree order.</summary>
+    public static List<T> Tasks<T>(Player p) where T : Task
+    {
+        List<T> found = new List<T>();
+        Collect(p.GetComponent<BehaviorTree>().GetBehaviorSource().RootTask, found);
+        return found;
+    }
+
+    static void Collect<T>(Task t, List<T> found) where T : Task
+    {
+        if (t is T) found.Add((T)t);
+        if (t is ParentTask) foreach (Task c in ((ParentTask)t).Children) Collect(c, found);
     }
 
     public static TaskStatus Status(Player p) { return p.GetComponent<BehaviorTree>().ExecutionStatus; }

@@ -326,6 +326,17 @@ namespace BrareRa
                 gpd.DealMissions((string)r_data.data["missions"], null);
                 gpd.DealLivenessDataInfo((string)r_data.data["liveness"]);
                 LoginManager.FillBoardMessages(r_data.data["board"] as ArrayList);
+                //公告：版本变了要删掉本地的公告图片
+                if (r_data.data["announcement"] != null)
+                {
+                    if ((int)r_data.data["anv"] != ArchiveData.GetInstance().GetAnnouncementVersion())
+                    {
+                        GamePlayData.isAnnouncementUpdate = true;
+                        ArchiveData.GetInstance().SetAnnouncementVersion((int)r_data.data["anv"]);
+                    }
+                    ArchiveData.GetInstance().SetAnnouncement((string)r_data.data["announcement"]);
+                    gpd.GetAnnountmentData();
+                }
                 isLoad = true;
                 gpd.KfSecoketControl();
                 isLoaded(true);
@@ -389,6 +400,32 @@ namespace BrareRa
             param["skill"] = skillId;
             param["slot"] = slotIndex;
             Post("/api/player/role/skill", param, callback, true);
+        }
+
+        /// <summary>
+        /// 角色升级（消耗该品质的符文）：301 成功（roles、knapsack、已解锁技能sk），302 失败
+        /// </summary>
+        public static void RoleLevelUp(int roleId, ResponseCallback callback)
+        {
+            Hashtable param = new Hashtable();
+            param["role"] = roleId;
+            Post("/api/player/role/levelup", param, r_data =>
+            {
+                if (r_data.code == 301)
+                {
+                    GamePlayData gpd = GamePlayData.GetInstance();
+                    gpd.DealRoleInfoMessage((string)r_data.data["roles"]);
+                    gpd.DealKnapsackInfoMessage((string)r_data.data["knapsack"]);
+                    ArrayList skills = (ArrayList)r_data.data["sk"];
+                    int[] got = new int[skills.Count];
+                    for (int i = 0; i < got.Length; i++)
+                    {
+                        got[i] = Convert.ToInt32(skills[i]);
+                    }
+                    gpd.SelPlayerRoleSkills(got);
+                }
+                callback(r_data);
+            }, true);
         }
 
         /// <summary>
@@ -490,6 +527,10 @@ namespace BrareRa
                 if (r_data.code == 500)
                 {
                     LoginManager.FillPlayerInfo(r_data.data);
+                    //抽奖花掉的金币钻石、得到的道具：大厅的金币钻石和背包跟着刷新
+                    EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent<int>(EventSystemDefine.EventCoinChange, GamePlayData.GetInstance().PlayerCoinNumber);
+                    EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent<int>(EventSystemDefine.EventDiamondChange, GamePlayData.GetInstance().PlayerDiamondNummber);
+                    EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent(EventSystemDefine.EventUpdateKnapsackInfo);
                 }
                 callback(r_data);
             }, true);

@@ -46,9 +46,9 @@ public static class GameServer
         lock (startLock) return core == null ? null : core.SmsCode(phone);
     }
 
-    /// <summary>Sets the account level of the player with the nickname (a seasoned player, e.g. for the level-locked
-    /// friend mode); false when no player has that nickname.</summary>
-    public static bool SetLevel(string nickname, int level)
+    /// <summary>Makes the player with the nickname a seasoned one: account level and tutorial step (e.g. for the
+    /// level-locked friend mode); false when no player has that nickname.</summary>
+    public static bool SetLevel(string nickname, int level, int guideStep)
     {
         lock (startLock)
         {
@@ -59,6 +59,7 @@ public static class GameServer
                 if (a == null) return false;
                 a.lv = level;
                 a.exp = 0;
+                a.guide = guideStep;
                 core.State.Save();
                 return true;
             }

@@ -9,7 +9,7 @@ using Microsoft.Data.Sqlite;
 namespace GameServerStandIn
 {
     internal sealed class StoreRow { public int Id, GetItem, GetNum, Currency, Price, ForSale; public string Name, StoreType; }
-    internal sealed class RoleRow { public int Id, CostType, RuneReturn; public string Name, Price, Quality; }
+    internal sealed class RoleRow { public int Id, CostType, RuneReturn; public int[] Runes; public string Name, Price, Quality; }
     internal sealed class LotteryRow { public int Id, Item, Num, Chance; public string Quality; }
     internal sealed class SkillRow { public int Id; public int[] Roles; }
 
@@ -25,6 +25,8 @@ namespace GameServerStandIn
         public readonly Dictionary<int, int[]> Runes = new Dictionary<int, int[]>();   // id -> {disenchant, enchant}
         public readonly Dictionary<int, SkillRow> Skills = new Dictionary<int, SkillRow>();
         public readonly List<int> LadderIds = new List<int>();
+        public string Announcements = "[]";                 // data/announcements.json: the announcement list (prt, type, tab, title, ctx)
+        public int AnnouncementVersion;
 
         public static GameTables Build(string folder)
         {
@@ -55,6 +57,10 @@ namespace GameServerStandIn
                 }
                 t.Read(c);
             }
+            string notes = folder == null ? null : Path.Combine(folder, "announcements.json");
+            if (notes != null && File.Exists(notes)) t.Announcements = File.ReadAllText(notes);
+            using (MD5 md5 = MD5.Create())
+                t.AnnouncementVersion = BitConverter.ToInt32(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(t.Announcements)), 0) & int.MaxValue;
             using (MD5 md5 = MD5.Create())
                 t.Md5 = BitConverter.ToString(md5.ComputeHash(File.ReadAllBytes(t.DbFile))).Replace("-", string.Empty).ToLowerInvariant();
             return t;
@@ -70,7 +76,7 @@ namespace GameServerStandIn
             Each(c, "Role", r => Roles[I(r, "id")] = new RoleRow
             {
                 Id = I(r, "id"), CostType = I(r, "cost_type"), RuneReturn = I(r, "rune_return"), Name = S(r, "name"),
-                Price = S(r, "price"), Quality = S(r, "quality")
+                Price = S(r, "price"), Quality = S(r, "quality"), Runes = new[] { I(r, "rune_one"), I(r, "rune_two"), I(r, "rune_three") }
             });
             Each(c, "lottery", r => Lottery.Add(new LotteryRow { Id = I(r, "id"), Item = I(r, "item"), Num = I(r, "num"), Chance = I(r, "chance"), Quality = S(r, "quality") }));
             Lottery.Sort((a, b) => a.Id.CompareTo(b.Id));

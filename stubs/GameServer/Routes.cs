@@ -62,6 +62,7 @@ namespace GameServerStandIn
                 case "/api/player/guide": a.guide = req.Int("step"); return new Res(500);
                 case "/api/player/role/select": return SelectRole(a, req.Int("role"));
                 case "/api/player/role/skill": return EquipSkill(a, req.Int("role"), req.Int("skill"), req.Int("slot"));
+                case "/api/player/role/levelup": return LevelUpRole(a, req.Int("role"));
                 case "/api/player/position": return new Res(500);
                 case "/api/store/buy": return Buy(a, req.Int("id"));
                 case "/api/knapsack/expcard": return UseExpCard(a, req.Int("item"));
@@ -265,7 +266,7 @@ namespace GameServerStandIn
             Dictionary<string, object> d = new Dictionary<string, object>
             {
                 { "time", Now }, { "id", a.id }, { "nn", a.nn }, { "lv", a.lv }, { "exp", a.exp }, { "coin", a.coin }, { "diamond", a.diamond },
-                { "rid", a.rid }, { "rlv", sel == null ? 0 : sel.lv }, { "sk", sel == null ? new int[0] : sel.sk },
+                { "rid", a.rid }, { "rlv", sel == null ? 0 : sel.lv }, { "sk", UnlockedSkills(a) },
                 { "country", a.country }, { "region", a.region }, { "inside", a.inside }, { "ct", 1 }, { "guide", a.guide }, { "dc", string.Empty },
                 { "fl", FriendLimit },
                 { "pg", a.pg }, { "pwin", a.pwin }, { "pw", a.pw }, { "ps", a.ps }, { "pr", RankOf(a, x => x.ps) },
@@ -275,7 +276,7 @@ namespace GameServerStandIn
                 { "pts", a.pts }, { "fbc", a.pts == 0 }, { "cbc", false },
                 { "f600", true }, { "f3000", true }, { "f9800", true }, { "f19800", true }, { "f32800", true }, { "f64800", true },
                 { "gr", new int[0] }, { "gp", new int[0] },
-                { "lts", Lotterys(a) }, { "nlt", a.nlt }, { "slt", SuperTimesToday(a) },
+                { "lts", Lotterys(a) }, { "nlt", a.nlt }, { "slt", SuperTimesToday(a) + 1 },
                 { "il", BaseUrl + "/invite?uid=" + a.id }, { "ipn", a.ipn }, { "rci", a.rci }, { "iiqr", string.Empty },
                 { "be", false }, { "bp", a.phone != null }, { "ba", false },
                 { "hv", string.Empty }, { "tv", string.Empty }, { "lcv", string.Empty }, { "ios", false },
@@ -290,7 +291,7 @@ namespace GameServerStandIn
             TodayMissions(a);
             List<Dictionary<string, object>> board = State.board.Select(BoardEvent).ToList();
             return new Res(500).Set("knapsack", KnapsackJson(a)).Set("roles", RolesJson(a)).Set("missions", ToJson(a.missions))
-                .Set("liveness", ToJson(a.liveness)).Set("board", board);
+                .Set("liveness", ToJson(a.liveness)).Set("board", board).Set("anv", Tables.AnnouncementVersion).Set("announcement", Tables.Announcements);
         }
 
         void TodayMissions(Account a)
@@ -352,12 +353,33 @@ namespace GameServerStandIn
             return ToJson(a.roles.ToDictionary(kv => kv.Key.ToString(), kv => new Dictionary<string, object> { { "lv", kv.Value.lv }, { "sk", kv.Value.sk } }));
         }
 
+        // the skills whose three roles' levels add up to 9 (skill table: unlock_role1..3)
+        int[] UnlockedSkills(Account a)
+        {
+            return Tables.Skills.Values.Where(s => s.Roles.Sum(r => a.roles.ContainsKey(r) ? a.roles[r].lv : 0) >= 9).Select(s => s.Id).ToArray();
+        }
+
         Res SelectRole(Account a, int role)
         {
             RoleState rs;
             if (!a.roles.TryGetValue(role, out rs)) return Res.Msg(302, "未拥有该角色");
             a.rid = role;
             return new Res(301).Set("rlv", rs.lv).Set("sk", rs.sk);
+        }
+
+        // a role's next level costs runes of its quality (rune_one..three) and opens its next skill slot
+        Res LevelUpRole(Account a, int role)
+        {
+            RoleState rs;
+            RoleRow row;
+            if (!a.roles.TryGetValue(role, out rs) || !Tables.Roles.TryGetValue(role, out row)) return Res.Msg(302, "未拥有该角色");
+            if (rs.lv >= 3) return Res.Msg(302, "角色已满级");
+            int rune = RuneOfQuality(row.Quality), need = row.Runes[rs.lv];
+            if (Count(a, rune) < need) return Res.Msg(302, "符文不足");
+            Add(a, rune, -need);
+            rs.lv++;
+            if (rs.sk[rs.lv - 1] < 0) rs.sk[rs.lv - 1] = 0;
+            return new Res(301).Set("roles", RolesJson(a)).Set("knapsack", KnapsackJson(a)).Set("sk", UnlockedSkills(a));
         }
 
         Res EquipSkill(Account a, int role, int skill, int slot)
@@ -475,8 +497,7 @@ namespace GameServerStandIn
             int draws = super ? 3 : 1;
             if (!super)
             {
-                if (a.nlt > 0) a.nlt--;
-                else if (Count(a, 131) > 0) Add(a, 131, -1);
+                if (Count(a, 131) > 0) Add(a, 131, -1);
                 else
                 {
                     StoreRow price;
@@ -484,6 +505,7 @@ namespace GameServerStandIn
                     Res refused = Pay(a, price == null ? 1 : price.Currency, price == null ? 1000 : price.Price);
                     if (refused != null) return refused;
                 }
+                a.nlt++;
             }
             else
             {
@@ -498,7 +520,7 @@ namespace GameServerStandIn
                     a.slt = times;
                 }
             }
-            List<int> lts = Lotterys(a);
+            List<int> lts = a.lts.Count == Tables.Lottery.Count ? a.lts : Lotterys(a);   // the wheel the player was shown
             List<int> rewards = new List<int>();
             List<int> extra = new List<int>();
             int total = Tables.Lottery.Sum(r => Math.Max(0, r.Chance));
@@ -506,6 +528,10 @@ namespace GameServerStandIn
             {
                 int pick = rng.Next(total);
                 LotteryRow row = Tables.Lottery.First(r => (pick -= Math.Max(0, r.Chance)) < 0);
+                // the 10th normal draw gives the A~C role slot ("再抽N次,必送A~C级人物")
+                LotteryRow sure = Tables.Lottery.FirstOrDefault(r => r.Item == 2 && "ABC".Contains(r.Quality));
+                if (!super && a.nlt >= 10 && sure != null) row = sure;
+                if (!super && (a.nlt >= 10 || row.Item == 2)) a.nlt = 0;
                 rewards.Add(row.Id);
                 if (row.Item == 2)
                 {
@@ -520,7 +546,7 @@ namespace GameServerStandIn
                 }
                 else Add(a, row.Item, row.Num);
             }
-            return new Res(500).Set("rewards", ToJson(rewards)).Set("extra_roles", extra).Merge(Wallet(a)).Set("nlt", a.nlt).Set("slt", a.slt);
+            return new Res(500).Set("rewards", ToJson(rewards)).Set("extra_roles", extra).Merge(Wallet(a)).Set("nlt", a.nlt).Set("slt", a.slt + 1);
         }
         #endregion
 

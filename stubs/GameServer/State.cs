@@ -49,7 +49,8 @@ namespace GameServerStandIn
         public int lldid { get; set; } = 1;
         public int lldst { get; set; }
         public int pts { get; set; }
-        public int nlt { get; set; } = 1;           // free draws of the lucky wheel for new players
+        public int nlt { get; set; }                // normal lucky wheel draws since the last role (the 10th gives one)
+        // slt: super draws today; the player data's "slt" is the number of the next one (its price tier)
         public int slt { get; set; }
         public string sltDay { get; set; }
         public List<int> lts { get; set; } = new List<int>();

@@ -46,6 +46,7 @@ namespace UnityEngine
         static void Sms(string route, string reply, Dictionary<string, object> param)
         {
             string server = Environment.GetEnvironmentVariable("PEEKABOO_SERVER");
+            StubEngine.BeginWork();
             System.Threading.Tasks.Task.Run(async () =>
             {
                 string answer;
@@ -71,6 +72,7 @@ namespace UnityEngine
                     GameObject receiver = GameObject.Find("MessageReceiver");
                     if (receiver != null) receiver.SendMessage(reply, answer);
                 });
+                StubEngine.EndWork();
             });
         }
     }

@@ -642,6 +642,7 @@ namespace BehaviorDesigner.Runtime.Tasks
 					safePoints = GamePlayData.GetInstance().safePointsGuidance[MapUtils.currentMapName];
 					break;
 				case GameMode.hunt:
+				case GameMode.huntFriend:
 					safePoints = GamePlayData.GetInstance().safePointsHunt[MapUtils.currentMapName];
 					break;
 			}

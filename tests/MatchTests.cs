@@ -1,0 +1,66 @@
+using Xunit;
+
+// Matching from the lobby (issue 11) and the start of the match in the Game scene (issue 12): a new guest's first
+// single-mode and hunt matches against the match server stand-in, the room filled up with AI players.
+public class MatchTests
+{
+    static string[] ToLobby(string nick)
+    {
+        return new[]
+        {
+            "wait 12",
+            "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
+            "wait 5",
+            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName " + nick,
+            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
+            "wait 3",
+            "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1",
+            "wait 1",
+        };
+    }
+
+    static string[] Then(string nick, params string[] more)
+    {
+        string[] lobby = ToLobby(nick);
+        string[] all = new string[lobby.Length + more.Length];
+        lobby.CopyTo(all, 0);
+        more.CopyTo(all, lobby.Length);
+        return all;
+    }
+
+    [Fact]
+    public void SingleModeRandomMatchFillsWithAIAndStartsInTheGameScene()
+    {
+        string shown = GameRun.Play(GameRun.NewDevice(), Then("matcher",
+            "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Single",
+            "wait 3",
+            "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame",
+            "wait 3",
+            "show UI",
+            "wait 22",
+            "show"));
+        // the matching window in the Game scene with its five seats
+        Assert.Contains("Matching_Ing_Single_New", shown);
+        Assert.Contains("WaitingEnemyItemSuccess4", shown);
+        // matched, loaded and started: the single-mode HUD with the map's name, self and the four AI players from the server
+        Assert.Contains("GameUI(Clone)", shown);
+        Assert.Matches("MapName\\s+name \"", shown);
+        Assert.Contains("Text-Name \"matcher\"", shown);
+        Assert.Contains("Text-Name \"小明\"", shown);
+        Assert.Equal(5, System.Text.RegularExpressions.Regex.Matches(shown, "\nxiaohei\\(Clone\\)").Count);
+    }
+
+    [Fact]
+    public void HuntModeMatchStartsAtOnceWithItsClock()
+    {
+        string shown = GameRun.Play(GameRun.NewDevice(), Then("hunter",
+            "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival",
+            "wait 3",
+            "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame",
+            "wait 12",
+            "show"));
+        Assert.Contains("GameUIHunt(Clone)", shown);
+        Assert.Matches("Text_GameTime \"0[45]:", shown);
+        Assert.Contains("Text_PlayerInGameLevel \"Lv.1\"", shown);
+    }
+}
