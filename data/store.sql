@@ -35,7 +35,7 @@ INSERT INTO Store (id, item, get_item, name, get_num, currency, price, "index", 
   (19, 'Ghost_Box', 124, '幽灵宝箱', 1, 2, 300, 4, '必定获得稀有符文，有机会获得角色', 'Ghost_Box', 1, 'box'),
   (20, 'DoubleExp_Day3', 104, '双倍经验卡（3天）', 1, 2, 50, 5, '3天内对局经验翻倍', 'DoubleExp_Day3', 1, 'prop'),
   (21, 'DoubleExp_Day7', 105, '双倍经验卡（7天）', 1, 2, 100, 6, '7天内对局经验翻倍', 'DoubleExp_Day7', 1, 'prop'),
-  (22, 'DoubleExp_Times', 106, '双倍经验卡（5局）', 1, 1, 1000, 7, '之后5局对局经验翻倍', 'DoubleExp_Times', 1, 'prop'),
+  (22, 'DoubleExp_Times', 106, '双倍经验卡（10场）', 1, 1, 1000, 7, '之后10场对局经验翻倍', 'DoubleExp_Times', 1, 'prop'),
   (23, 'RuneDusty', 117, '符文尘', 1, 2, 0, 16, '分解符文获得，用于合成符文', 'RuneDusty', 0, 'prop'),
   (24, 'CommonRaffleTickets', 131, '普通抽奖券', 1, 1, 1000, 17, '普通转盘抽奖一次', 'CommonRaffleTickets', 0, 'prop'),
   (25, 'SupperRaffleTickets', 132, '终极抽奖券', 1, 2, 100, 18, '终极转盘抽奖一次', 'SupperRaffleTickets', 0, 'prop');

@@ -35,9 +35,10 @@ public static class HostCommands
                 case "type": Type(rest); break;
                 case "toggle": Toggle(rest); break;
                 case "stick": Stick(rest); break;
+                case "key": Key(rest); break;
                 case "wait": Wait(rest); break;
                 case "show": output.Write(Show(rest)); break;
-                default: Fail("unknown command '" + verb + "' (click PATH, type PATH TEXT, toggle PATH, stick X Y, wait SECONDS, show [PATH], quit)"); break;
+                default: Fail("unknown command '" + verb + "' (click PATH, type PATH TEXT, toggle PATH, stick X Y, key NAME down|up, wait SECONDS, show [PATH], quit)"); break;
             }
         }
         catch (CommandException e)
@@ -142,6 +143,16 @@ public static class HostCommands
         ETCJoystick.HostAxis = new Vector2(Number(p[0]), Number(p[1]));
     }
 
+    // a desktop key held or let go: key NAME down|up (NAME as Unity's KeyCode, e.g. Space)
+    static void Key(string rest)
+    {
+        string[] p = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        KeyCode key = KeyCode.None;
+        if (p.Length != 2 || !Enum.TryParse(p[0], true, out key) || (p[1] != "down" && p[1] != "up")) Fail("key NAME down|up");
+        if (p[1] == "down") Input.StubPress(key);
+        else Input.StubRelease(key);
+    }
+
     static void Wait(string rest)
     {
         float s = Number(rest.Length == 0 ? "0" : rest);
@@ -175,6 +186,11 @@ public static class HostCommands
         if (field != null) sb.Append(" [input \"").Append(field.text).Append("\"]");
         foreach (Text text in go.GetComponents<Text>())
             if (text.enabled && !string.IsNullOrEmpty(text.text)) sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+        // a bar's level: a slider's value, a partly filled image's fill
+        Slider slider = Get<Slider>(go);
+        if (slider != null) sb.Append(" [value ").Append(slider.value.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
+        Image image = Get<Image>(go);
+        if (image != null && image.fillAmount < 1f) sb.Append(" [fill ").Append(image.fillAmount.ToString("0.##", CultureInfo.InvariantCulture)).Append(']');
         UnityEngine.UI.Toggle toggle = Get<UnityEngine.UI.Toggle>(go);
         if (toggle != null) sb.Append(toggle.isOn ? " [on]" : " [off]");
         sb.Append('\n');

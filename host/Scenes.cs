@@ -8,6 +8,19 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 
+// the joystick's inspector-wired events (persistent listeners, kept by Instantiate in Unity): ETCJoystick → JoyStickScript
+public class JoyStickEvents : MonoBehaviour
+{
+    void Awake()
+    {
+        ETCJoystick etc = GetComponent<ETCJoystick>();
+        JoyStickScript joy = GetComponent<JoyStickScript>();
+        etc.onMoveStart.AddListener(joy.onMoveStart);
+        etc.onMove.AddListener(joy.onMove);
+        etc.onMoveEnd.AddListener(joy.onMoveEnd);
+    }
+}
+
 public static class Scenes
 {
     // window UITypes whose script is not named after the UIType
@@ -87,6 +100,23 @@ public static class Scenes
         StubEngine.Prefabs["Game/VoiceChat/VoiceChat"] = typeof(VoiceChat);
         StubEngine.Prefabs["UIInterface/Tip/DoMoveTips"] = typeof(DoMoveTips);
         StubEngine.Prefabs["UIInterface/Settlement/FireWorkPrafab/FireWork"] = typeof(DestroyObj);
+        // the settlement podium's layout, set on the prefab: 4 slots (4th, 3rd, 2nd, 1st; the 1st stands highest), the team
+        // podium's middle and spacings, the firework slots and the waits
+        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.Settlement)] = go =>
+        {
+            Settlement s = go.GetComponent<Settlement>();
+            s.startPosition = new List<Vector3> { new Vector3(-450, -900, 0), new Vector3(450, -900, 0), new Vector3(-220, -900, 0), new Vector3(0, -900, 0) };
+            s.endPosition = new List<Vector3> { new Vector3(-450, 0, 0), new Vector3(450, 60, 0), new Vector3(-220, 90, 0), new Vector3(0, 150, 0) };
+            s.teamMiddlePositionStart_Win = new Vector3(0, -900, 0);
+            s.teamMiddlePositionEnd_Win = new Vector3(0, 60, 0);
+            s.teamSpacing_Win_Two = new Vector3(160, 0, 0);
+            s.teamSpacing_Win_Three = new Vector3(300, 0, 0);
+            s.waitTimeForCreateFireWork = new[] { 0.6f, 1f, 1.2f, 1.4f };
+            s.waitForEndTime = 2f;
+            s.fireWorkAudioLenth = 3;
+            GameObject fireWorks = Child(go, "FireWorkParent");
+            for (int i = 0; i < 3; i++) Child(fireWorks, "FireWorkPos" + i);
+        };
         StubEngine.Prefabs["Common/LoadingOnce"] = typeof(LoadingOnce);
         StubEngine.PrefabBuilders["Common/LoadingOnce"] = go =>
         {
@@ -97,6 +127,17 @@ public static class Scenes
             Child(go, "AudioManager", typeof(AudioManager));
         };
         StubEngine.Prefabs["Common/NetworkScript"] = typeof(PhotonNetworkManagerPunBehaviour);
+        // a downed team player's tombstone (own team / other team), a trigger that teammates touch to revive
+        foreach (string stone in new[] { "Map/DeadWaitForResume", "Map/DeadWaitForResumeOpposite" })
+        {
+            StubEngine.Prefabs[stone] = typeof(DeadWaitForResume);
+            StubEngine.PrefabBuilders[stone] = go =>
+            {
+                go.tag = "deathTombstone";
+                go.AddComponent<BoxCollider2D>().isTrigger = true;
+                Child(go, "Stone", typeof(DG.Tweening.DOTweenAnimation));
+            };
+        }
         StubEngine.Prefabs["Game/GameUI"] = typeof(GameUIManager);
         StubEngine.Prefabs["Game/GameUITeam"] = typeof(GameUIManager);
         StubEngine.Prefabs["Game/GameUIHunt"] = typeof(GameUIManager);
@@ -107,18 +148,9 @@ public static class Scenes
             {
                 go.AddComponent<Canvas>();
                 Child(go, "StaticJoyStick");
-                GameObject stick = Child(go, "JoyStick", typeof(ETCJoystick), typeof(JoyStickScript));
-                ETCJoystick etc = stick.GetComponent<ETCJoystick>();
-                JoyStickScript joy = stick.GetComponent<JoyStickScript>();
-                etc.onMoveStart.AddListener(joy.onMoveStart);
-                etc.onMove.AddListener(joy.onMove);
-                etc.onMoveEnd.AddListener(joy.onMoveEnd);
+                Child(go, "JoyStick", typeof(ETCJoystick), typeof(JoyStickScript), typeof(JoyStickEvents));
                 // the HUD parts the prefab wires into GameUIManager's fields
                 GameUIManager hud = go.GetComponent<GameUIManager>();
-                if (ui == "Game/GameUIHunt") Child(go, "HuntGameModePanel", typeof(HuntGameModePanel));
-                hud.gameHintBanner = Child(go, "GameHintBanner", typeof(GameHintBanner)).GetComponent<GameHintBanner>();
-                hud.changeHintbanner = Child(go, "ChangeFactionHintBanner", typeof(ChangeFactionHintBanner)).GetComponent<ChangeFactionHintBanner>();
-                hud.changeHintbanner_Angle = Child(go, "ChangeFactionHintBanner_Angle", typeof(ChangeFactionHintBanner)).GetComponent<ChangeFactionHintBanner>();
                 hud.teammateInfoSelf = Child(go, "TeammateInfoSelf", typeof(TeammateInfoSelf)).GetComponent<TeammateInfoSelf>();
                 hud.teammateInfoRival = Child(go, "TeammateInfoRival", typeof(TeammateInfoRival)).GetComponent<TeammateInfoRival>();
                 hud.currentProp = Child(go, "CurrentProp", typeof(UnityEngine.UI.Image), typeof(CurrentProp)).GetComponent<CurrentProp>();
@@ -126,7 +158,26 @@ public static class Scenes
                 hud.speedUp = Child(go, "SpeedUpBtn", typeof(UnityEngine.UI.Image), typeof(SpeedUp)).GetComponent<SpeedUp>();
                 hud.mapName = Child(go, "MapName", typeof(MapName)).GetComponent<MapName>();
                 Child(go, "CountTime", typeof(GameAllotCountTime));
-                Child(go, "VoiceChatControl", typeof(VoiceChatControl));
+                // push-to-talk with its "you are speaking (n)" banner, its speaking lines (each with its lit line) and the 4
+                // "who is speaking" tips
+                GameObject voice = Child(go, "VoiceChatControl");
+                Child(Child(voice, "Image_SelfSpeak"), "Text_SpeakCountDown_MiddleDown", typeof(UnityEngine.UI.Text));
+                GameObject lines = Child(voice, "Image_SpeakingLinesParent");
+                for (int i = 0; i < 5; i++) Child(Child(lines, "Line" + i, typeof(UnityEngine.UI.Image)), "Lit", typeof(UnityEngine.UI.Image));
+                GameObject speakers = Child(voice, "ListSpeakerMessage");
+                for (int i = 0; i < 4; i++) Child(speakers, "VoiceChatTipsItem" + i, typeof(VoiceChatTipsItem));
+                voice.AddComponent<VoiceChatControl>();
+                // after VoiceChatControl: the hunt panel's rank items read VoiceChatControl.instance when they wake
+                if (ui == "Game/GameUIHunt")
+                {
+                    // the identity tips set in the inspector: self a ghost, self an angel, another a ghost, day came
+                    Child(go, "HuntGameModePanel", typeof(HuntGameModePanel)).GetComponent<HuntGameModePanel>().identifyTipsList =
+                        new List<string> { "你变成恶魔了,快去抓人!", "你变成天使了,快去抓恶魔!", "恶魔出现了,快逃跑!", "白天到了" };
+                }
+                // after the hunt panel: the banners fly to its ghost and angel counters
+                hud.gameHintBanner = Child(go, "GameHintBanner", typeof(GameHintBanner)).GetComponent<GameHintBanner>();
+                hud.changeHintbanner = Child(go, "ChangeFactionHintBanner", typeof(ChangeFactionHintBanner)).GetComponent<ChangeFactionHintBanner>();
+                hud.changeHintbanner_Angle = Child(go, "ChangeFactionHintBanner_Angle", typeof(ChangeFactionHintBanner)).GetComponent<ChangeFactionHintBanner>();
             };
         }
         // the iOS update help's slides, set on the prefab
@@ -145,6 +196,13 @@ public static class Scenes
         };
         // a role card's 3 level stars
         StubEngine.PrefabBuilders["UIInterface/Role/RoleItem"] = go => Stars(go, typeof(SpriteRenderer));
+        // a skill of the equip-skill list: a toggle with its frame
+        StubEngine.Prefabs["UIInterface/RoleSkill/EquipSkillItem"] = typeof(EquipSkillItem);
+        StubEngine.PrefabBuilders["UIInterface/RoleSkill/EquipSkillItem"] = go =>
+        {
+            go.AddComponent<UnityEngine.UI.Toggle>();
+            go.AddComponent<UnityEngine.UI.Image>();
+        };
         // the role level-up result: stars, one particle per level, each attribute's now / next value and arrow
         StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.RoleLevelUp)] = go =>
         {
@@ -307,7 +365,7 @@ public static class Scenes
                 foreach (RoleInfo role in GamePlayData.GetInstance().AllRoleInfoDic.Values)
                 {
                     StubEngine.Prefabs["Player/" + role.name] = typeof(Peekaboo.Player);
-                    StubEngine.PrefabBuilders["Player/" + role.name] = go => go.AddComponent<PlayerPhotonViewObserver>();
+                    StubEngine.PrefabBuilders["Player/" + role.name] = go => { go.tag = "Player"; go.AddComponent<PlayerPhotonViewObserver>(); };
                 }
                 break;
         }

@@ -55,9 +55,9 @@ public class Gift : UIBaseWindow {
                         GamePlayData.GetInstance().GetAllShopItemInfo_Box()[19].iconString);
                     break;
                 case 101:
-                    Text_SuccessRoleName.text = GamePlayData.GetInstance().GetAllShopItemInfo_Box()[19].name;
+                    Text_SuccessRoleName.text = GamePlayData.GetInstance().ShopBuyFromServerInfoDic[1].name;
                     Image_RewardCoin.sprite = UIResourceManager.GetInstance().GetKnapsackItemSprite(
-                        GamePlayData.GetInstance().GetAllShopItemInfo_Box()[19].iconString);
+                        GamePlayData.GetInstance().ShopBuyFromServerInfoDic[1].iconString);
                     break;
             }
         }

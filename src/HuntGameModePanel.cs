@@ -591,6 +591,7 @@ public class HuntGameModePanel : MonoBehaviour
 		Button_CompleteRank.gameObject.SetActive(true);
 		int huntModeInfoListCount = listInfo.Count;
 		int infoItemCount = huntInfoItemList.Count;
+		if (huntInfoItemPrefab == null) huntInfoItemPrefab = LoadResourceUtils.HuntRankItem;
 		if (huntModeInfoListCount > infoItemCount)
 		{
 			for (int i = infoItemCount; i < huntModeInfoListCount; i++)

@@ -87,6 +87,7 @@ public class MainInterface : UIBaseWindow, EventListener
         survivalBtn = GameUtility.FindDeepChild(gameObject, "Button-Survival").gameObject;
         announcementBtn = GameUtility.FindDeepChild(gameObject, "Button-Announcement").gameObject;
         freeCoinBtn = GameUtility.FindDeepChild(gameObject, "Button-FreeCoin").gameObject;
+        TxtAdsDes = GameUtility.FindDeepChild<Text>(freeCoinBtn, "Text");
         boardMessageBtn = GameUtility.FindDeepChild(gameObject, "Button-BoardMessage").gameObject;
         signInBtn = GameUtility.FindDeepChild(gameObject, "Button-SinIn").gameObject;
         knapsackBtn = GameUtility.FindDeepChild(gameObject, "Button-Knapsack").gameObject;
@@ -467,6 +468,7 @@ public class MainInterface : UIBaseWindow, EventListener
             int isclick = ArchiveData.GetInstance().GetIsClickSingleBtn(GamePlayData.GetInstance().PlayerID);
             if (isclick != 1)
             {
+                ArchiveData.GetInstance().SetIsClickSingleBtn(GamePlayData.GetInstance().PlayerID);
                 UIMainController.GetInstance().Push(UIType.GameRuleHelp);
                 UIWindowManager.GetInstance().GetWindow(UIType.GameRuleHelp).GetComponent<GameModeHelp>().
                     JustShowSingleModeRule(OnclickSingleModel);
@@ -954,7 +956,7 @@ public class MainInterface : UIBaseWindow, EventListener
         Player_SelfSortingOrder(1);
         AudioManager.instance.PlayBackGroundMusic(MusicType.MainInterface, true);
 
-        StartCoroutine(UpDateMessageBoardIenu());
+        StartCoroutine("UpDateMessageBoardIenu");
         UpdateMainInterfaceMessageBoard();
         LoadingOnce.isFirstIn = false;
         if (GamePlayData.GetInstance().GetRollAnnouncementList().Count > 0)
@@ -993,13 +995,13 @@ public class MainInterface : UIBaseWindow, EventListener
 
     public override void OnWindwoDisable()
     {
-        StopCoroutine(UpDateMessageBoardIenu());
+        StopCoroutine("UpDateMessageBoardIenu");
         Player_SelfSortingOrder(0);
     }
 
     public override void OnWindowExit()
     {
-        StopCoroutine(UpDateMessageBoardIenu());
+        StopCoroutine("UpDateMessageBoardIenu");
 
         if (GamePlayData.GetInstance().GetRollAnnouncementList().Count > 0)
         {
@@ -1115,7 +1117,7 @@ public class MainInterface : UIBaseWindow, EventListener
     {
         yield return new WaitForSeconds(60);
         UpdateMainInterfaceMessageBoard();
-        StartCoroutine(UpDateMessageBoardIenu());
+        StartCoroutine("UpDateMessageBoardIenu");
     }
 
     public void ChangeRoleModel(SkeletonDataAsset dataAssetw, Material newMaterial, string skinName = "")

@@ -115,7 +115,7 @@ public class MessageBoard : UIBaseWindow
 	void OnClickSendBtn ()
 	{
 		AudioManager.instance.PlayEffect (SoundType.Button);
-		if(inputSendMessage.text ==null||inputSendMessage.text ==string.Empty)
+		if(inputSendMessage.text ==null||inputSendMessage.text ==string.Empty||GamePlayData.GetInstance().GetSmallHornNum() < 1)
 		{
             if (GamePlayData.GetInstance().GetSmallHornNum() > 0)
             {

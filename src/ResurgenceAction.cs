@@ -82,8 +82,8 @@ public class ResurgenceAction : BaseAIAction     //复活
                 MapUtils.MapPos targetTilePostion = MapUtils.calculatePlayerTiledMapPosition((Player)targetObject);    //获得目标瓦片地图坐标X,Y
                 targetPos = new Vector3(targetTilePostion.x, targetTilePostion.y, 0);   //目标在瓦片地图的坐标X ,y(负的)
                 targetPosPathEnd = new Vector3(targetPos.x, targetPos.y, targetPos.z);
-                MapUtils.MapPos targetFindPos = MapUtils.convertWorldPos2TiledPos(targetPos);   //目标位置
-                if (System.Math.Abs(targetFindPos.x - nowpos.x) > around || System.Math.Abs(targetFindPos.y - nowpos.y) > around)
+                MapUtils.MapPos targetFindPos = targetTilePostion;   //目标位置
+                if (System.Math.Abs(targetFindPos.x - nowTilePostion.x) > around || System.Math.Abs(targetFindPos.y - nowTilePostion.y) > around)
                 {
                     return TaskStatus.Success;  //范围内无目标
                 }

@@ -285,8 +285,8 @@ public class Shop : UIBaseWindow {
 	void ChangeSelectedBtnColor(Button btn){
 		ColorBlock cb = btn.colors;
 		cb.normalColor = Color.white;
-		cb.highlightedColor = new Color(245f,245f,245f,255f);
-		cb.pressedColor = new Color(200f,200f,200f,255f);
+		cb.highlightedColor = new Color32(245,245,245,255);
+		cb.pressedColor = new Color32(200,200,200,255);
 		btn.colors = cb;
 	}
 

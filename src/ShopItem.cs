@@ -366,13 +366,13 @@ public class ShopItem : MonoBehaviour, IEventSystemHandler, IPointerDownHandler,
                     else if (itemInfo.propType == KnapsackProp.DoubleExp_Day3 || itemInfo.propType == KnapsackProp.DoubleExp_Day7 || itemInfo.propType == KnapsackProp.DoubleExp_Times)
                     {
                         if (itemInfo.costType == ShopItemType.Coin)
-                            DataAnalysisHelper.VirtualCurrencyStatistics_lost("金币购买" + itemInfo.rewardNumber + "双倍经验卡", "钻石", itemInfo.costNumber, GamePlayData.GetInstance().PlayerCoinNumber);
+                            DataAnalysisHelper.VirtualCurrencyStatistics_lost("金币购买" + itemInfo.rewardNumber + "双倍经验卡", "金币", itemInfo.costNumber, GamePlayData.GetInstance().PlayerCoinNumber);
                         else
                             DataAnalysisHelper.VirtualCurrencyStatistics_lost("钻石购买" + itemInfo.rewardNumber + "双倍经验卡", "钻石", itemInfo.costNumber, GamePlayData.GetInstance().PlayerDiamondNummber);
                     }
                     else
                     {
-                        DataAnalysisHelper.VirtualCurrencyStatistics_lost("金币购买" + itemInfo.rewardNumber + "小喇叭", "金币", itemInfo.rewardNumber, GamePlayData.GetInstance().PlayerCoinNumber);
+                        DataAnalysisHelper.VirtualCurrencyStatistics_lost("金币购买" + itemInfo.rewardNumber + "小喇叭", "金币", itemInfo.costNumber, GamePlayData.GetInstance().PlayerCoinNumber);
                     }
                 }
                 else if (itemInfo.rewardType == ShopItemType.Box)

@@ -48,6 +48,9 @@ public static class Ai
         LoadResourceUtils.loadResouce();
         GamePlayData.GetInstance().SetGameMode(mode);
         PlayerManager.getInstance().Clear();
+        GameData gd = GamePlayData.GetInstance().gameData[mode];   // the speeds the match start sets
+        gd.setNormalSpeed(gd.NormalSpeed);
+        gd.setFastSpeed(gd.FastSpeed);
         StubEngine.Prefabs["Player/AiTest"] = typeof(Player);
         // the match's GameManager (day and night); its HUD part (Start, Update) is not part of these tests
         new GameObject("GameManager").AddComponent<GameManager>().enabled = false;

@@ -80,7 +80,7 @@ public class AiTests
         List<string> log = new List<string>();
         Application.logMessageReceived += (m, s, t) => log.Add(m);
         StubEngine.RunFor(2f);
-        Assert.True(Dist(ghost, human) < gap - 0.5f, gap + " -> " + Dist(ghost, human) + " status " + Ai.Status(ghost) + " speed " + ghost.getSpeed() + " ai " + Ai.Tasks<PursuerStroll>(ghost)[0].AISpeed + " paths " + Ai.Tasks<PursuerStroll>(ghost)[0].paths.Count + " canmove " + ghost.isCanMove + " sycn " + Ai.Tasks<PursuerStroll>(ghost)[0].FindPathSycn + " target " + (ghost.lasterPursuePlayer == null ? "-" : ghost.lasterPursuePlayer.GetPhotonPlayerId().ToString()) + " stun " + ghost.isStun + " " + Ai.Tile(ghost).x + "," + Ai.Tile(ghost).y + " ex " + string.Join("|", StubEngine.Exceptions.Select(e => e.Message)));                                          // chases
+        Assert.True(Dist(ghost, human) < gap - 0.5f);                                          // chases
         Assert.True(Vector2.Distance(fleer.getWorldPosition(), fleeFrom) > 0.5f);              // runs off
         Assert.True(Vector2.Distance(stroller.getWorldPosition(), strollFrom) > 0.5f);         // wanders
         Assert.Contains(log, m => m.Contains("RaiseEvent"));                                  // the item's UseProp event is sent
@@ -113,13 +113,29 @@ public class AiTests
         Player human = Ai.Spawn(Self, Faction.lamster, 14, 7);
         Player ghost = Ai.Spawn(1000, Faction.pursuer, 10, 7, new PursuerCatchLamster());
         Player eater = Ai.Spawn(1001, Faction.lamster, 2, 4, Ai.Node(new HuntCheckFaction(), new EatGhost()));
-        Player stroller = Ai.Spawn(1002, Faction.lamster, 17, 12, new HuntStroll());
-        Vector3 strollFrom = stroller.getWorldPosition();
+        Player stroller = Ai.Spawn(1002, Faction.lamster, 2, 12, new HuntStroll());
+        Ai.Spawn(1003, Faction.pursuer, 17, 12);
+        Player fleer = Ai.Spawn(1004, Faction.lamster, 16, 11, new LamsterAIFlee());
+        Vector3 strollFrom = stroller.getWorldPosition(), fleeFrom = fleer.getWorldPosition();
         Vector3 head = MapUtils.ghostGoDict[new MapUtils.MapPos { x = 2, y = 1 }].transform.position;
         float gap = Dist(ghost, human), toHead = Vector2.Distance(eater.getWorldPosition(), head);
         StubEngine.RunFor(2f);
         Assert.True(Dist(ghost, human) < gap - 0.5f);                                            // chases
         Assert.True(Vector2.Distance(eater.getWorldPosition(), head) < toHead - 0.5f);          // goes to the ghost head
         Assert.True(Vector2.Distance(stroller.getWorldPosition(), strollFrom) > 0.5f);          // wanders
+        Assert.True(Vector2.Distance(fleer.getWorldPosition(), fleeFrom) > 0.5f);               // runs off
+    }
+
+    [Fact]
+    public void TeamAiGoesToADownedTeammate()
+    {
+        Ai.Setup(GameMode.team);
+        Ai.Spawn(Self, Faction.lamster, 2, 12, null, Team.right);
+        Player downed = Ai.Spawn(1001, Faction.lamster, 14, 7, null, Team.left);
+        downed.isDownZero = true;
+        Player helper = Ai.Spawn(1000, Faction.lamster, 10, 7, new ResurgenceAction(), Team.left);
+        float gap = Dist(helper, downed);
+        StubEngine.RunFor(2f);
+        Assert.True(Dist(helper, downed) < gap - 0.5f);
     }
 }

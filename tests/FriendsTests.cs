@@ -36,6 +36,15 @@ public class FriendsTests
         return p;
     }
 
+    // the last `show` of the object named root in the host's output (its line and the indented lines below it)
+    static string Shown(string output, string root)
+    {
+        string[] lines = ("\n" + output).Split('\n');
+        int start = Array.LastIndexOf(lines, root);
+        Assert.True(start >= 0, root + " not shown");
+        return string.Join("\n", lines.Skip(start).TakeWhile((l, i) => i == 0 || l.StartsWith(" ")));
+    }
+
     // the next start of the game on the player's device: automatic login into the lobby
     static readonly string[] Relogin = { "wait 20", "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 5" };
 
@@ -100,8 +109,7 @@ public class FriendsTests
         // requests are listed first, by player id: b's, then c's; once b is a friend, c's request comes first
         string shown = GameRun.Play(a.Device, Cmds(Relogin, OpenFriends, "click " + Item + "Button-Add", "wait 2",
             "click " + Item + "Button-Refuse", "wait 2", "show " + Friend));
-        System.IO.File.WriteAllText("/tmp/friends-run/accept.txt", shown);
-        shown = shown.Substring(shown.LastIndexOf("\nFriend\n"));
+        shown = Shown(shown, "Friend");
         Assert.Contains("Text-Name \"" + b.Nick + "\"", shown);
         Assert.DoesNotContain(c.Nick, shown);
         Assert.DoesNotContain("Button-Refuse", shown);

@@ -44,7 +44,6 @@ public class PlatformTests
             p.StandardInput.WriteLine("quit");
             p.StandardInput.Close();
             if (!p.WaitForExit(180000)) { p.Kill(true); throw new TimeoutException(string.Join("; ", commands)); }
-            File.WriteAllText("/tmp/platform-dbg-" + Guid.NewGuid().ToString("N") + ".txt", string.Join("; ", commands) + "\n" + output.Result + err.Result);
             return output.Result + err.Result;
         }
     }
@@ -144,11 +143,12 @@ public class PlatformTests
         return name;
     }
 
-    // the commands that log the account in from a new device (lobby reached when ready)
+    // the commands that log the account in from a new device (lobby reached when ready, its announcement closed)
     static List<string> LogIn(string name, string pwd = "right123")
     {
         string login = "UI/UIRootFront/LoginPanel/Login/";
-        return new List<string> { "wait 12", "type " + login + "InputField-UserName " + name, "type " + login + "InputField-UserPassword " + pwd, "click " + login + "Button-Login", "wait 3" };
+        return new List<string> { "wait 12", "type " + login + "InputField-UserName " + name, "type " + login + "InputField-UserPassword " + pwd, "click " + login + "Button-Login", "wait 3",
+            "click UI/UIRootFront/AnnouncementPanel/Announcement/Button-Close", "wait 1" };
     }
 
     const string Lobby = "UI/UIRootFront/MainInterfacePanel/MainInterface/";

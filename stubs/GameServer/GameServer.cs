@@ -66,6 +66,25 @@ public static class GameServer
         }
     }
 
+    /// <summary>Puts items into the knapsack of the player with the nickname (e.g. runes, a rename card, small horns: what
+    /// a purchase or a box would give); false when no player has that nickname.</summary>
+    public static bool Give(string nickname, int item, int count)
+    {
+        lock (startLock)
+        {
+            if (core == null) return false;
+            lock (core.Sync)
+            {
+                Account a = core.State.ByNickname(nickname);
+                if (a == null) return false;
+                int n;
+                a.knapsack[item] = (a.knapsack.TryGetValue(item, out n) ? n : 0) + count;
+                core.State.Save();
+                return true;
+            }
+        }
+    }
+
     /// <summary>Starts listening on 127.0.0.1 (port 0 = a free port) and returns the base URL ("http://127.0.0.1:port").
     /// A second call returns the running server's URL.</summary>
     public static string Start(int port = 0)

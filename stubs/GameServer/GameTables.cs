@@ -12,6 +12,7 @@ namespace GameServerStandIn
     internal sealed class RoleRow { public int Id, CostType, RuneReturn; public int[] Runes; public string Name, Price, Quality; }
     internal sealed class LotteryRow { public int Id, Item, Num, Chance; public string Quality; }
     internal sealed class SkillRow { public int Id; public int[] Roles; }
+    internal sealed class SignRow { public int Id, Type, ShowNum, Min, Max, Day; }
 
     internal sealed class GameTables
     {
@@ -25,6 +26,7 @@ namespace GameServerStandIn
         public readonly Dictionary<int, int[]> Runes = new Dictionary<int, int[]>();   // id -> {disenchant, enchant}
         public readonly Dictionary<int, SkillRow> Skills = new Dictionary<int, SkillRow>();
         public readonly List<int> LadderIds = new List<int>();
+        public readonly List<SignRow> Sign = new List<SignRow>();   // Sighin: show_num < 0 the day's reward, > 0 cumulative
         public string Announcements = "[]";                 // data/announcements.json: the announcement list (prt, type, tab, title, ctx)
         public int AnnouncementVersion;
 
@@ -86,6 +88,7 @@ namespace GameServerStandIn
             Each(c, "skill", r => Skills[I(r, "id")] = new SkillRow { Id = I(r, "id"), Roles = new[] { I(r, "unlock_role1"), I(r, "unlock_role2"), I(r, "unlock_role3") } });
             Each(c, "Ladder", r => LadderIds.Add(I(r, "id")));
             LadderIds.Sort();
+            Each(c, "Sighin", r => Sign.Add(new SignRow { Id = I(r, "reward_id"), Type = I(r, "reward_type"), ShowNum = I(r, "show_num"), Min = I(r, "min_num"), Max = I(r, "max_num"), Day = I(r, "day") }));
         }
 
         static void Each(SqliteConnection c, string table, Action<SqliteDataReader> row)

@@ -18,6 +18,7 @@ namespace GameServerStandIn
         Res Dispatch(string path, Req req)
         {
             if (path == "/socket.io/poll") return Poll(req);
+            if (path == "/voice") lock (Sync) return Voice(req);
             lock (Sync)
             {
                 req.Token = req.Str("tk");
@@ -59,6 +60,7 @@ namespace GameServerStandIn
                 case "/api/player/gamedata": return GameData(a);
                 case "/api/player/info": return new Res(500).Merge(Wallet(a)).Set("lv", a.lv).Set("exp", a.exp);
                 case "/api/player/nickname": return Nickname(a, req.Str("nn"));
+                case "/api/player/sign": return Sign(a);
                 case "/api/player/guide": a.guide = req.Int("step"); return new Res(500);
                 case "/api/player/role/select": return SelectRole(a, req.Int("role"));
                 case "/api/player/role/skill": return EquipSkill(a, req.Int("role"), req.Int("skill"), req.Int("slot"));
@@ -286,6 +288,31 @@ namespace GameServerStandIn
             return d;
         }
 
+        // today's sign-in: the day's reward (Sighin show_num < 0, by the number of days signed this month) and the
+        // cumulative one reached today (show_num > 0: 1 coins, 2 diamonds, 3 resurrection cards, 4 the month's role)
+        Res Sign(Account a)
+        {
+            string month = DateTime.Now.ToString("yyyy-M");
+            if (a.signMonth != month) { a.signMonth = month; a.signDays.Clear(); }
+            if (a.signDays.Contains(DateTime.Now.Day)) return Res.Msg(302, "今天已经签到过了");
+            a.signDays.Add(DateTime.Now.Day);
+            int days = a.signDays.Count, role = 0;
+            foreach (SignRow row in Tables.Sign.Where(r => r.Day == days && r.ShowNum != 0))
+            {
+                int n = row.ShowNum > 0 ? row.ShowNum : rng.Next(row.Min, row.Max + 1);
+                if (row.Type == 1) a.coin += n;
+                else if (row.Type == 2) a.diamond += n;
+                else if (row.Type == 3) Add(a, 103, n);
+                else if (row.Type == 4)
+                {
+                    RoleRow r = Tables.Roles.Values.FirstOrDefault(x => x.CostType == 8 && x.Price == month);
+                    if (r != null && !a.roles.ContainsKey(r.Id)) { a.roles[r.Id] = new RoleState(); role = r.Id; }
+                }
+            }
+            Res res = new Res(301).Merge(Wallet(a)).Set("sd", a.signDays);
+            return role > 0 ? res.Set("role", role) : res;
+        }
+
         Res GameData(Account a)
         {
             TodayMissions(a);
@@ -432,7 +459,7 @@ namespace GameServerStandIn
         {
             if (Count(a, item) < 1) return Res.Msg(302, "没有该双倍经验卡");
             Add(a, item, -1);
-            if (item == 106) a.exp2r += 5;
+            if (item == 106) a.exp2r += 10;
             else a.exp2t = Math.Max(a.exp2t, Now) + (item == 105 ? 7 : 3) * 86400;
             return new Res(301).Set("exp2r", a.exp2r).Set("exp2t", a.exp2t).Set("knapsack", KnapsackJson(a));
         }

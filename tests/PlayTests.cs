@@ -1,0 +1,38 @@
+using Xunit;
+
+// Match play (issue 12) in a single-mode random match from the lobby: the joystick moves the self player (its arrow shows
+// while held) and the sprint key drains the energy bar.
+public class PlayTests
+{
+    [Fact]
+    public void JoystickMovesAndSprintDrainsEnergy()
+    {
+        string shown = GameRun.Play(GameRun.NewDevice(),
+            "wait 12",
+            "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
+            "wait 5",
+            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName runner",
+            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
+            "wait 3",
+            "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1",
+            "wait 1",
+            "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Single",
+            "wait 3",
+            "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame",
+            "wait 22",
+            "stick 1 0",
+            "key Space down",
+            "wait 3",
+            "show GameUI(Clone)/JoyStick",
+            "key Space up",
+            "stick 0 0",
+            "wait 0.5",
+            "show GameUI(Clone)/SpeedUpBtn",
+            "show GameUI(Clone)/JoyStick");
+        // held: the arrow shows; let go: it hides
+        Assert.Matches("JoyStick\\n  Arrow\\n", shown);
+        Assert.Matches("JoyStick\\n(?!  Arrow)", shown);
+        // 3 s of sprint: the energy bar (MaxEnergy 100, EnergyConsumptionPerSec 10) is down to about 0.7
+        Assert.Matches("SpeedUpFillMount \\[fill 0\\.[67]\\d*\\]", shown);
+    }
+}

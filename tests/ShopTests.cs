@@ -1,0 +1,180 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+// Issue 8: the lobby's shop, knapsack, boxes, runes, lucky wheel, gifts, sign-in and level-up rewards, through the game's
+// windows and the game server stand-in (a new guest has 2000 coins, 100 diamonds, a small horn and a resurrection card).
+public class ShopTests
+{
+    const string Lobby = "UI/UIRootFront/MainInterfacePanel/MainInterface/";
+    const string Shop = "UI/UIRootFront/ShopPanel/Shop/";
+    const string Bag = "UI/UIRootFront/KnapsackPanel/Knapsack/";
+    const string Rune = "UI/UIRootFront/RuneAnalyzeAndSynthesisPanel/RuneAnalyzeAndSynthesis/";
+    const string Wheel = "UI/UIRootFront/TurnplatePanel/Turnplate/";
+
+    // a new guest on a new device reaches the lobby, then the commands run
+    static string Play(params string[] commands)
+    {
+        const string nick = "UI/UIRootFront/NickNamePanel/NickName/";
+        string[] start = { "wait 15", "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist", "wait 5",
+            "type " + nick + "InputField-NickName shopper", "click " + nick + "Button-Sure", "wait 5",
+            "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1", "wait 2" };
+        string[] all = new string[start.Length + commands.Length];
+        start.CopyTo(all, 0);
+        commands.CopyTo(all, start.Length);
+        return GameRun.Play(GameRun.NewDevice(), all);
+    }
+
+    [Fact]
+    public void ShopSellsBoxAndCardThenRefusesWhatThePlayerCannotPay()
+    {
+        string shown = Play("click " + Lobby + "Button-Shop", "wait 1",
+            "toggle " + Shop + "ShopItemTypePanel/Toggle-Box", "wait 1", "click " + Shop + "Button_UseSelectedItem", "wait 0.5", "show UI",
+            "click " + Shop + "Button_UseSelectedItem", "wait 0.5", "show UI",
+            "toggle " + Shop + "ShopItemTypePanel/Toggle-Prop", "wait 1", "click " + Shop + "Button_UseSelectedItem", "wait 0.5",
+            "click " + Shop + "Button_UseSelectedItem", "wait 0.5", "show UI",
+            "click " + Shop + "Button_UseSelectedItem", "wait 1", "show UI");
+        string[] steps = Regex.Split(shown, "\nUI\n");
+        Assert.Equal(5, steps.Length);
+        // a bronze box for all 2000 coins: the toast in the lobby, the coin counter follows
+        Assert.Contains("Text-Tips \"购买成功\"", steps[1]);
+        Assert.Contains("Text_BoxName \"青铜宝箱\"", steps[1]);
+        Assert.Matches("AssetCoin\\s+Text-Number \"0\"", steps[1]);
+        // a second one: not enough coins, the shop turns to its coin tab
+        Assert.Contains("Text-Tips \"金币不足\"", steps[2]);
+        Assert.Contains("Toggle-Coin [on]", steps[2]);
+        // a rename card for the 100 diamonds, then a second: not enough diamonds, the diamond tab
+        Assert.Contains("Text-Tips \"钻石不足\"", steps[3]);
+        Assert.Contains("Toggle-Diamond [on]", steps[3]);
+        Assert.Matches("AssetDiamond\\s+Text-Number \"0\"", steps[3]);
+        // diamonds for money go to the pay bridge, which does not pay: no diamonds
+        Assert.Contains("BuyFalied", steps[4]);
+        Assert.Matches("AssetDiamond\\s+Text-Number \"0\"", steps[4]);
+    }
+
+    [Fact]
+    public void KnapsackOpensBoxUsesCardAndHornAndSendsEmptyTabsToTheShop()
+    {
+        string shown = Play("click " + Lobby + "Button-Shop", "wait 1",
+            "toggle " + Shop + "ShopItemTypePanel/Toggle-Prop", "wait 1", "toggle " + Shop + "ShopItemGrid/ShopItem(Clone)#5",
+            "click " + Shop + "Button_UseSelectedItem", "wait 1",
+            "toggle " + Shop + "ShopItemTypePanel/Toggle-Box", "wait 1", "click " + Shop + "Button_UseSelectedItem", "wait 1",
+            "click " + Shop + "Button-Close", "wait 1", "click " + Lobby + "Button-Knapsack", "wait 1",
+            "toggle " + Bag + "KnapsackPropTypePanel/Toggle-Box", "wait 1", "click " + Bag + "Button_UseSelectedItem", "wait 1",
+            "show UI/UIRootFront/OpenBoxPanel", "click UI/UIRootFront/OpenBoxPanel/OpenBox/Close", "wait 1", "show " + Bag,
+            "toggle " + Bag + "KnapsackPropTypePanel/Toggle-Prop", "wait 1", "toggle " + Bag + "KnapsackPropItemPanel/knapsackItem(Clone)#3",
+            "show " + Bag + "knapsackPropShowPanel", "click " + Bag + "Button_UseSelectedItem", "wait 1", "show UI",
+            "toggle " + Bag + "KnapsackPropItemPanel/knapsackItem(Clone)#1", "click " + Bag + "Button_UseSelectedItem", "wait 1",
+            "show UI/UIRootFront/MessageBoardPanel", "click UI/UIRootFront/MessageBoardPanel/MessageBoard/Button_Close", "wait 1",
+            "toggle " + Bag + "KnapsackPropTypePanel/Toggle-Box", "wait 1", "click " + Bag + "NoPropTipsPanel/Button_GoBuy", "wait 1",
+            "show " + Shop + "ShopItemTypePanel");
+        Assert.Matches("RA\\s+num \"x[2-4]\"", shown);                       // the bronze box's A runes
+        Assert.Contains("Text_PropName \"双倍经验卡（3天）\"", shown);
+        Assert.Contains("Text-Tips \"使用成功\"", shown);
+        Assert.Contains("DoubleCardTips1 \"双倍经验(时间)到期:", shown);     // the lobby banner follows the card
+        Assert.Contains("MessageBoard", shown.Substring(shown.IndexOf("MessageBoardPanel")));
+        Assert.Contains("NoPropTipsPanel", shown);
+        Assert.Contains("Toggle-Box [on]", shown.Substring(shown.LastIndexOf("ShopItemTypePanel")));
+    }
+
+    [Fact]
+    public void RunesAnalyzeIntoDustAndSynthesisNeedsEnoughDust()
+    {
+        string shown = Play("click " + Lobby + "Button-Shop", "wait 1",
+            "toggle " + Shop + "ShopItemTypePanel/Toggle-Box", "wait 1", "click " + Shop + "Button_UseSelectedItem", "wait 1",
+            "click " + Shop + "Button-Close", "wait 1", "click " + Lobby + "Button-Knapsack", "wait 1",
+            "click " + Bag + "Button_UseSelectedItem", "wait 1", "click UI/UIRootFront/OpenBoxPanel/OpenBox/Close", "wait 1",
+            "toggle " + Bag + "KnapsackPropTypePanel/Toggle-Rune", "wait 1", "show " + Bag + "knapsackPropShowPanel",
+            "click " + Bag + "Button_AnalyzeRune", "wait 1", "click " + Rune + "Button_Max", "show " + Rune + "Text_NeedOrGetRuneDustyNum",
+            "click " + Rune + "Button_Analyze", "wait 1", "show UI/UIRootFront/KtPlayRewardPanel",
+            "click UI/UIRootFront/KtPlayRewardPanel/KtPlayReward/Close", "wait 1",
+            "click " + Bag + "Button_SynthesisRune", "wait 1", "show " + Rune, "click " + Rune + "Button_Synthesis", "wait 0.5", "show UI");
+        Assert.Contains("Text_PropName \"符文A\"", shown);
+        string dust = Regex.Match(shown, "Text_NeedOrGetRuneDustyNum \"(\\d)\"").Groups[1].Value;   // all A runes, 1 dust each
+        Assert.Matches("KtPlayReward\\(Clone\\)\\s+Icon\\s+num \"x" + dust + "\"", shown);
+        Assert.Contains("Text_NeedOrGetRuneDusty \"合成所需：\"", shown);
+        Assert.Contains("Text-Tips \"印记碎片不足\"", shown);                // 5 dust make an A rune
+    }
+
+    [Fact]
+    public void LuckyWheelDrawsNormalAndSuperThenRefusesWithoutDiamonds()
+    {
+        string shown = Play("click " + Lobby + "Button-Reward", "wait 1", "show " + Wheel + "Content/Cell3",
+            "click " + Wheel + "SinglelotteryButton", "wait 10", "show UI/UIRootFront/KtPlayRewardPanel",
+            "click UI/UIRootFront/KtPlayRewardPanel/KtPlayReward/Close", "wait 1",
+            "click " + Wheel + "ContinuousotteryButton", "wait 10", "show UI/UIRootFront/KtPlayRewardPanel",
+            "click UI/UIRootFront/KtPlayRewardPanel/KtPlayReward/Close", "wait 1", "show " + Wheel,
+            "click " + Wheel + "ContinuousotteryButton", "wait 1", "show UI");
+        Assert.Contains("detailsText \"符文AX 5\"", shown);
+        Assert.Equal(2, Regex.Matches(shown, "HTTP /api/lottery -> 500").Count);
+        Assert.Matches("KtPlayRewardContent\\s+KtPlayReward\\(Clone\\)", shown);
+        Assert.Contains("次,必送A~C级人物", shown);
+        Assert.Contains("CoinText \"1000\"", shown);                           // 1000 coins a normal draw
+        Assert.Contains("Cost \"150\"", shown);                                // the second super draw today
+        Assert.Contains("HTTP /api/lottery -> 702", shown);
+        Assert.Contains("Text-Tip \"钻石不足\"", shown);
+        Assert.DoesNotContain("[Exception]", shown);
+    }
+
+    [Fact]
+    public void SignInGetsTodaysCoinsOnceAndGiftLeadsToTheDiamondShop()
+    {
+        string shown = Play("click " + Lobby + "Button-SinIn", "wait 2", "show UI",
+            "click UI/UIRootFront/NoRewardPanelTipPanel/NoRewardPanelTip/Button_Sure", "wait 1",
+            "click UI/UIRootFront/SignInPanel/SignIn/Button-Close", "wait 1", "click " + Lobby + "Button-SinIn", "wait 2",
+            "click UI/UIRootFront/SignInPanel/SignIn/Button-Close", "wait 1",
+            "click " + Lobby + "Gift", "wait 1", "click UI/UIRootFront/GiftFirstPanel/GiftFirst/Get", "wait 1", "show " + Shop + "ShopItemTypePanel");
+        Assert.Contains("Text-SignDays \"已签到1天\"", shown);
+        Assert.Contains("Text-Reward \"金币x500\"", shown);
+        Match got = Regex.Match(shown, "签到成功，获得<color=#FF0000FF>(\\d+)</color>金币");
+        Assert.True(got.Success);
+        Assert.Matches("AssetCoin\\s+(Button-Add\\s+)?Text-Number \"" + (2000 + int.Parse(got.Groups[1].Value)) + "\"", shown);
+        Assert.Single(Regex.Matches(shown, "HTTP /api/player/sign"));       // signed today: no second request
+        Assert.Contains("Toggle-Diamond [on]", shown);
+    }
+}
+
+// The parts with no way to them from a new account: rewards after a level gained in a match, gifts after a paid top-up.
+[Collection("engine")]
+public class ShopRewardTests
+{
+    static GameObject Window(UIType type)
+    {
+        Ai.Setup(GameMode.single);
+        GameObject w = Object.Instantiate(Resources.Load<GameObject>(UIResourceDefines.GetUIPrefabPath(type)));
+        StubEngine.Tick();
+        return w;
+    }
+
+    static string Text(GameObject w, string name) { return GameUtility.FindDeepChild<UnityEngine.UI.Text>(w, name).text; }
+
+    [Fact]
+    public void LevelUpPanelShowsEachLevelsRewardsThenTheRolesUnlocked()
+    {
+        GamePlayData.GetInstance().PlayerLevel = 3;
+        GamePlayData.GetInstance().LevelUpNum = 2;
+        GameObject w = Window(UIType.UpLevelUnLockRolePanel);
+        Assert.Equal("2", Text(w, "LevelNum"));
+        Assert.Equal("金币x250", Text(w, "CoinNum"));
+        GameObject next = GameUtility.FindDeepChild(w, "Close").gameObject;
+        for (int i = 0; i < 3; i++) StubInput.Click(next);
+        Assert.Equal("3", Text(w, "LevelNum"));
+        Assert.Equal("金币x300", Text(w, "CoinNum"));
+        Assert.False(GameUtility.FindDeepChild(w, "UnLockRole").gameObject.activeSelf);
+        for (int i = 0; i < 3; i++) StubInput.Click(next);
+        Assert.True(GameUtility.FindDeepChild(w, "UnLockRole").gameObject.activeSelf);
+        Assert.Equal("大熊", Text(w, "UnLockRole1/NameBG/Name".Substring(0, 0) + "Name"));
+    }
+
+    [Fact]
+    public void PurchaseGiftShowsTheBoxOrTheRenameCardItGives()
+    {
+        GameObject w = Window(UIType.GiftRole);
+        Gift gift = w.GetComponent<Gift>();
+        gift.initRole(() => { }, 121);
+        Assert.Equal("青铜宝箱", Text(w, "Text-SuccessRoleName"));
+        gift.initRole(() => { }, 101);
+        Assert.Equal("改名卡", Text(w, "Text-SuccessRoleName"));
+    }
+}
