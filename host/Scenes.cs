@@ -194,6 +194,16 @@ public static class Scenes
             RoleTab(go, "RoleTogglePrefab_AllRole").SetActive(false);
             Stars(Child(go, "RoleInfoShow", typeof(RoleInfoShow)), typeof(UnityEngine.UI.Image));
         };
+        // the own profile carries the name widget (nickname, level, exp)
+        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.PlayerSelfInfo)] = go => Child(go, "PlayerInfo", typeof(PlayerInfoShow));
+        // the help pages: one picture each, captioned by the inspector list stringList
+        StubEngine.ResourceFolders["UIInterface/Help/HelpSprite"] = new[] { "Help1", "Help2", "Help3" };
+        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.Help)] = go => go.GetComponent<Help>().stringList = new List<string>
+        {
+            "个人模式：天黑后躲好，别被鬼抓到，坚持到最后。",
+            "组队模式：和队友一起躲藏，存活人数多的一方获胜。",
+            "狩猎模式：变成鬼去抓天使，或者躲开猎人的追捕。"
+        };
         // a role card's 3 level stars
         StubEngine.PrefabBuilders["UIInterface/Role/RoleItem"] = go => Stars(go, typeof(SpriteRenderer));
         // a skill of the equip-skill list: a toggle with its frame

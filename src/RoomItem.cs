@@ -93,6 +93,11 @@ public class RoomItem : MonoBehaviour
     public void ClearAllThing()
     {
         friendData = null;
+        if (content == null)
+        {
+            //座位还没有Awake（房间界面的OnEnable先于座位），Awake里会清空
+            return;
+        }
         isPrePared = false;
         prePareGo.SetActive(false);
         roomMasterGo.SetActive(false);

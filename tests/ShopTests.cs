@@ -13,17 +13,17 @@ public class ShopTests
     const string Rune = "UI/UIRootFront/RuneAnalyzeAndSynthesisPanel/RuneAnalyzeAndSynthesis/";
     const string Wheel = "UI/UIRootFront/TurnplatePanel/Turnplate/";
 
-    // a new guest on a new device reaches the lobby, then the commands run
+    // a new guest (nicknames are unique on the server) on a new device reaches the lobby, then the commands run
     static string Play(params string[] commands)
     {
         const string nick = "UI/UIRootFront/NickNamePanel/NickName/";
         string[] start = { "wait 15", "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist", "wait 5",
-            "type " + nick + "InputField-NickName shopper", "click " + nick + "Button-Sure", "wait 5",
+            "type " + nick + "InputField-NickName s" + System.Guid.NewGuid().ToString("N").Substring(0, 10), "click " + nick + "Button-Sure", "wait 5",
             "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1", "wait 2" };
         string[] all = new string[start.Length + commands.Length];
         start.CopyTo(all, 0);
         commands.CopyTo(all, start.Length);
-        return GameRun.Play(GameRun.NewDevice(), all);
+        string o = GameRun.Play(GameRun.NewDevice(), all); System.IO.File.WriteAllText("/tmp/shop-run/t-" + System.Guid.NewGuid().ToString("N") + ".txt", string.Join("\n", all) + "\n=====\n" + o); return o;
     }
 
     [Fact]
@@ -141,7 +141,6 @@ public class ShopRewardTests
 {
     static GameObject Window(UIType type)
     {
-        Ai.Setup(GameMode.single);
         GameObject w = Object.Instantiate(Resources.Load<GameObject>(UIResourceDefines.GetUIPrefabPath(type)));
         StubEngine.Tick();
         return w;
@@ -152,6 +151,7 @@ public class ShopRewardTests
     [Fact]
     public void LevelUpPanelShowsEachLevelsRewardsThenTheRolesUnlocked()
     {
+        Ai.Setup(GameMode.single);
         GamePlayData.GetInstance().PlayerLevel = 3;
         GamePlayData.GetInstance().LevelUpNum = 2;
         GameObject w = Window(UIType.UpLevelUnLockRolePanel);
@@ -164,12 +164,13 @@ public class ShopRewardTests
         Assert.False(GameUtility.FindDeepChild(w, "UnLockRole").gameObject.activeSelf);
         for (int i = 0; i < 3; i++) StubInput.Click(next);
         Assert.True(GameUtility.FindDeepChild(w, "UnLockRole").gameObject.activeSelf);
-        Assert.Equal("大熊", Text(w, "UnLockRole1/NameBG/Name".Substring(0, 0) + "Name"));
+        Assert.Equal("大熊", w.transform.Find("UnLockRole/UnLockRole1/NameBG/Name").GetComponent<UnityEngine.UI.Text>().text);
     }
 
     [Fact]
     public void PurchaseGiftShowsTheBoxOrTheRenameCardItGives()
     {
+        Ai.Setup(GameMode.single);
         GameObject w = Window(UIType.GiftRole);
         Gift gift = w.GetComponent<Gift>();
         gift.initRole(() => { }, 121);
