@@ -117,6 +117,33 @@ public static class Scenes
             GameObject fireWorks = Child(go, "FireWorkParent");
             for (int i = 0; i < 3; i++) Child(fireWorks, "FireWorkPos" + i);
         };
+        // the result rows (single, team, hunt) carry 3 skill slots, each with its lock and its icon; the hunt table has the self row
+        foreach (string row in new[] { "PlayerRankInfoItem", "PlayerRankInfoItemTeam", "PlayerRankInfoItemHunt" })
+        {
+            StubEngine.Prefabs["UIInterface/Settlement/" + row] = typeof(PlayerRankInfoItem);
+            StubEngine.PrefabBuilders["UIInterface/Settlement/" + row] = SkillSlots;
+        }
+        StubEngine.PrefabBuilders["UIInterface/Settlement/SettleResultPanel"] = go =>
+            SkillSlots(Child(Child(go, "HuntMode"), "PlayerRankInfoItemHunt_Self", typeof(PlayerRankInfoItem)));
+        // a podium puppet: the role with its two jump tweens (1st, 2nd/3rd), the king's glow and its two rows of stars
+        StubEngine.Prefabs["UIInterface/Settlement/SettlementRole"] = typeof(SettlementRole);
+        StubEngine.PrefabBuilders["UIInterface/Settlement/SettlementRole"] = go =>
+        {
+            GameObject role = Child(go, "Player_Self", typeof(Spine.Unity.SkeletonAnimation), typeof(DG.Tweening.DOTweenAnimation), typeof(DG.Tweening.DOTweenAnimation));
+            foreach (DG.Tweening.DOTweenAnimation jump in role.GetComponents<DG.Tweening.DOTweenAnimation>()) { jump.autoPlay = false; jump.duration = 0.3f; }
+            SettlementRole sr = go.GetComponent<SettlementRole>();
+            sr.firstScale = 2; sr.secondAndThirdScale = 1; sr.forthScale = 1;
+            sr.doMovePlayDuration = 1f; sr.doFadeDuration = 0.5f;
+            GameObject glow = Child(go, "Image_flighingParent");
+            Child(glow, "Image_flighing", typeof(UnityEngine.UI.Image), typeof(DG.Tweening.DOTweenAnimation)).GetComponent<DG.Tweening.DOTweenAnimation>().autoPlay = false;
+            Child(go, "Image_Reward_First_Second_Third", typeof(UnityEngine.UI.Image), typeof(DG.Tweening.DOTweenAnimation)).GetComponent<DG.Tweening.DOTweenAnimation>().autoPlay = false;
+            GameObject stars = Child(go, "Image_Star");
+            for (int row = 0; row < 2; row++)
+            {
+                GameObject r = Child(stars, "Stars" + row);
+                for (int i = 0; i < 3; i++) Child(r, "Star" + i, typeof(UnityEngine.UI.Image));
+            }
+        };
         StubEngine.Prefabs["Common/LoadingOnce"] = typeof(LoadingOnce);
         StubEngine.PrefabBuilders["Common/LoadingOnce"] = go =>
         {
@@ -292,7 +319,8 @@ public static class Scenes
             }
         };
         StubEngine.ResourceFolders["UIInterface/Matching/MatchingNumber"] = Enumerable.Range(0, 11).Select(i => i.ToString()).ToArray();
-        StubEngine.ResourceFolders["Music"] = Enum.GetNames(typeof(SoundType)).Concat(Enum.GetNames(typeof(MusicType))).ToArray();
+        StubEngine.ResourceFolders["Music"] = Enum.GetNames(typeof(SoundType)).Concat(Enum.GetNames(typeof(MusicType)))
+            .Concat(new[] { "Sound_FireWork1", "Sound_FireWork2", "Sound_FireWork3" }).ToArray(); // the settlement's firework sounds, played by name
     }
 
     // a root object of the scene, built from the scene asset (the prefab rule applies)
@@ -328,6 +356,18 @@ public static class Scenes
         Child(Child(tab, "Image_UnSelected", typeof(UnityEngine.UI.Image)), "Text", typeof(UnityEngine.UI.Text));
         tab.AddComponent<RoleToggle>();
         return tab;
+    }
+
+    // a settlement row's skill slots: 3 framed slots, each with a lock (child 0) and an icon (child 1)
+    static void SkillSlots(GameObject row)
+    {
+        GameObject slots = Child(row, "InSettlementRoleSkillSplot");
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject slot = Child(slots, "SkillSplot" + i, typeof(UnityEngine.UI.Image));
+            Child(slot, "Lock", typeof(UnityEngine.UI.Image));
+            Child(slot, "Icon", typeof(UnityEngine.UI.Image));
+        }
     }
 
     static void Camera(string name, bool main = false)

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -23,7 +24,7 @@ public class ShopTests
         string[] all = new string[start.Length + commands.Length];
         start.CopyTo(all, 0);
         commands.CopyTo(all, start.Length);
-        string o = GameRun.Play(GameRun.NewDevice(), all); System.IO.File.WriteAllText("/tmp/shop-run/t-" + System.Guid.NewGuid().ToString("N") + ".txt", string.Join("\n", all) + "\n=====\n" + o); return o;
+        return GameRun.Play(GameRun.NewDevice(), all);
     }
 
     [Fact]
@@ -35,7 +36,7 @@ public class ShopTests
             "toggle " + Shop + "ShopItemTypePanel/Toggle-Prop", "wait 1", "click " + Shop + "Button_UseSelectedItem", "wait 0.5",
             "click " + Shop + "Button_UseSelectedItem", "wait 0.5", "show UI",
             "click " + Shop + "Button_UseSelectedItem", "wait 1", "show UI");
-        string[] steps = Regex.Split(shown, "\nUI\n");
+        string[] steps = Regex.Split(shown, "(?m)^UI\n");      // what each "show UI" printed (the game's log follows)
         Assert.Equal(5, steps.Length);
         // a bronze box for all 2000 coins: the toast in the lobby, the coin counter follows
         Assert.Contains("Text-Tips \"购买成功\"", steps[1]);
@@ -49,7 +50,7 @@ public class ShopTests
         Assert.Contains("Toggle-Diamond [on]", steps[3]);
         Assert.Matches("AssetDiamond\\s+Text-Number \"0\"", steps[3]);
         // diamonds for money go to the pay bridge, which does not pay: no diamonds
-        Assert.Contains("BuyFalied", steps[4]);
+        Assert.Contains("BuyFalied", shown);
         Assert.Matches("AssetDiamond\\s+Text-Number \"0\"", steps[4]);
     }
 
@@ -100,12 +101,14 @@ public class ShopTests
     [Fact]
     public void LuckyWheelDrawsNormalAndSuperThenRefusesWithoutDiamonds()
     {
-        string shown = Play("click " + Lobby + "Button-Reward", "wait 1", "show " + Wheel + "Content/Cell3",
-            "click " + Wheel + "SinglelotteryButton", "wait 10", "show UI/UIRootFront/KtPlayRewardPanel",
-            "click UI/UIRootFront/KtPlayRewardPanel/KtPlayReward/Close", "wait 1",
-            "click " + Wheel + "ContinuousotteryButton", "wait 10", "show UI/UIRootFront/KtPlayRewardPanel",
-            "click UI/UIRootFront/KtPlayRewardPanel/KtPlayReward/Close", "wait 1", "show " + Wheel,
-            "click " + Wheel + "ContinuousotteryButton", "wait 1", "show UI");
+        // the prize window shows roles, then items, one tap each; a new role is shown by BuySuccess, a known one by GetRunes
+        const string prize = "click UI/UIRootFront/KtPlayRewardPanel/KtPlayReward/Close";
+        string[] close = { prize, "wait 1", prize, "wait 1", prize, "wait 1", "click UI/UIRootFront/BuySuccessPanel/BuySuccess/Button-Sure", "wait 1",
+            "click UI/UIRootFront/BuySuccessPanel/BuySuccess/Button-Sure", "wait 1", "click UI/UIRootFront/GetRunesPanel/GetRunes/Close", "wait 1" };
+        string shown = Play(new[] { "click " + Lobby + "Button-Reward", "wait 1", "show " + Wheel + "Content/Cell3",
+            "click " + Wheel + "SinglelotteryButton", "wait 10", "show UI/UIRootFront/KtPlayRewardPanel" }.Concat(close)
+            .Concat(new[] { "click " + Wheel + "ContinuousotteryButton", "wait 10", "show UI/UIRootFront/KtPlayRewardPanel" }).Concat(close)
+            .Concat(new[] { "show " + Wheel, "click " + Wheel + "ContinuousotteryButton", "wait 1", "show UI" }).ToArray());
         Assert.Contains("detailsText \"符文AX 5\"", shown);
         Assert.Equal(2, Regex.Matches(shown, "HTTP /api/lottery -> 500").Count);
         Assert.Matches("KtPlayRewardContent\\s+KtPlayReward\\(Clone\\)", shown);

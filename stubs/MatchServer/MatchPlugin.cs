@@ -50,6 +50,7 @@ namespace PhotonStub.Server
         // statistics of the results
         public int Caught, Catches, PropsEaten, PropsUsed, FlashEaten, PowerNum, Revives, Deaths, BeGhostTimes, Kills, GhostMarks;
         public float ImmuneUntil;
+        public int HuntLevel = 1, HuntExp;  // the level and exp inside a hunt match
     }
 
     /// <summary>A map item the server keeps: a prop box, a power, a lightning, a ghost or angel mark.</summary>
@@ -704,7 +705,13 @@ namespace PhotonStub.Server
                     // a ghost mark makes its taker a ghost for a while
                     p.GhostMarks++;
                     SetFaction(p, 2);
-                    After(Math.Max(5f, rules["BasicGhostTime"]), () => { if (p.Faction == 2 && p.Alive) SetFaction(p, 1); });
+                    // a ghost in the map: night falls (149 [photonId, isDay]); day comes back when no ghost is left
+                    Send(149, new object[] { p.PhotonId, false }, StartedActors);
+                    After(Math.Max(5f, rules["BasicGhostTime"]), () =>
+                    {
+                        if (p.Faction == 2 && p.Alive) SetFaction(p, 1);
+                        if (!players.Any(x => x.Alive && x.Faction == 2)) Send(149, new object[] { p.PhotonId, true }, StartedActors);
+                    });
                 }
             }
             foreach (Item i in ghosts.Values.Where(i => !i.Present && i.RespawnAt >= 0 && now >= i.RespawnAt).ToList())
@@ -787,6 +794,9 @@ namespace PhotonStub.Server
                 ghost.Kills++;
                 Send(EV.HuntKill, new object[] { ghost.PhotonId, ghost.Name, ghost.RoleId, ghost.Kills, victim.PhotonId, victim.Name, victim.RoleId, !firstBlood, 2 }, StartedActors);
                 firstBlood = true;
+                // the killer takes the victim's exp above its safe exp
+                int taken = Math.Max(0, victim.HuntExp - (int)HuntLevelRow(victim.HuntLevel, "safe_exp", 50f * victim.HuntLevel));
+                GainExp(ghost, (int)rules["AddExpPerTurn"] + taken, true);
                 ChangeHp(victim, -Math.Max(1f, rules["GhostDamage"]));
                 if (victim.Alive) SetFaction(victim, 2);
                 return;
@@ -832,6 +842,38 @@ namespace PhotonStub.Server
             dead.Alive = true;
             dead.Hp = lossless ? rules["MaxHp"] : Math.Max(1f, rules["MaxHp"] / 2);
             Send(EV.Revived, new object[] { dead.PhotonId, dead.PhotonId, dead.Hp, dead.Hp, true }, StartedActors);
+            if (!IsHunt) return;
+            // a common revive falls back to the level's safe exp; a lossless one (card) keeps it, and the client then uses the card (144 with false)
+            if (!lossless) dead.HuntExp = Math.Min(dead.HuntExp, (int)HuntLevelRow(dead.HuntLevel, "safe_exp", 50f * dead.HuntLevel));
+            Send(EV.HuntLevel, new object[] { dead.HuntLevel, dead.HuntExp, dead.PhotonId, 0, !lossless }, StartedActors);
+        }
+
+        /// <summary>A column of the HuntingLevel table of the game data for the level (the default when absent).</summary>
+        float HuntLevelRow(int level, string column, float fallback)
+        {
+            string folder = MatchServer.DataFolderResolved(Core.Maps);
+            if (folder == null) return fallback;
+            foreach (Dictionary<string, string> row in SqlTables.Load(folder).Rows("HuntingLevel"))
+            {
+                string l, v;
+                float f;
+                if (row.TryGetValue("level", out l) && l == level.ToString() && row.TryGetValue(column, out v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f)) return f;
+            }
+            return fallback;
+        }
+
+        /// <summary>Hunt exp gained: levels up by the HuntingLevel table, then 144 [level, exp, photonId, added, normal].</summary>
+        void GainExp(MatchPlayer p, int add, bool normal)
+        {
+            if (!IsHunt || add <= 0) return;
+            p.HuntExp += add;
+            float need;
+            while (p.HuntLevel < 10 && p.HuntExp >= (need = HuntLevelRow(p.HuntLevel, "exp", 100f * p.HuntLevel * p.HuntLevel)))
+            {
+                p.HuntExp -= (int)need;
+                p.HuntLevel++;
+            }
+            Send(EV.HuntLevel, new object[] { p.HuntLevel, p.HuntExp, p.PhotonId, add, normal }, StartedActors);
         }
 
         void OnChangeTeam(int photonId, int team)
@@ -906,6 +948,8 @@ namespace PhotonStub.Server
                 float limit = rules["GameTime"] > 0 ? rules["GameTime"] : 300f;
                 float remaining = Math.Max(0f, limit - elapsed);
                 Send(EV.HuntTime, new object[] { remaining }, StartedActors);
+                // every 10 s (a turn) the living earn AddExpPerTurn
+                if (((int)elapsed) % 10 == 0 && elapsed >= 1f) foreach (MatchPlayer p in players.Where(x => x.Alive).ToList()) GainExp(p, (int)rules["AddExpPerTurn"], true);
                 if (((int)elapsed) % 3 == 0) Send(EV.HuntRanking, HuntRanking(), StartedActors);
                 if (remaining <= 0f) EndHunt();
             }

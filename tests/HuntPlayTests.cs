@@ -1,0 +1,44 @@
+using Xunit;
+
+// Match play in hunt mode (issue 12): the match clock runs (sped up), the living earn exp each turn (level and exp on
+// the HUD), and the match ends on time and goes to the settlement.
+public class HuntPlayTests
+{
+    [Fact]
+    public void HuntMatchEarnsExpAndEndsOnTimeInTheSettlement()
+    {
+        MatchServer.GameSpeed = 10f;
+        string shown;
+        try
+        {
+            shown = GameRun.Play(GameRun.NewDevice(),
+                "wait 12",
+                "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
+                "wait 5",
+                "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName nightowl",
+                "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
+                "wait 3",
+                "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1",
+                "wait 1",
+                "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival",
+                "wait 3",
+                "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame",
+                "wait 6",
+                "stick 1 0",
+                "wait 2",
+                "stick 0 0",
+                "wait 52",
+                "show GameUIHunt(Clone)",
+                "wait 260",
+                "show");
+        }
+        finally { MatchServer.GameSpeed = 1f; }
+        // a minute in: turns of AddExpPerTurn 10 toward the 100 of level 1
+        Assert.Matches("Text_GameTime \"03:[45]\\d\"", shown);
+        Assert.Matches("Text_PlayerInGameLevel_Slider \"[1-9]\\d*/100\"", shown);
+        // on time (300 s): the clock at zero, level 2 reached, the hunt settlement
+        Assert.Contains("Text_GameTime \"00:00\"", shown);
+        Assert.Contains("Text_PlayerInGameLevel \"Lv.2\"", shown);
+        Assert.Contains("SettlementRoleParent_Hunt", shown);
+    }
+}
