@@ -31,6 +31,7 @@ public static class Scenes
         { UIType.AndroidDownloadNewVersion, typeof(AndroidDownload) },
         { UIType.ShowAdsAgain, typeof(WatchAdsAgainPannel) },
         { UIType.ShareGradeThird, typeof(ShareGrade) },
+        { UIType.ReConnecgtTips, typeof(ReConnectTips) },
     };
 
     // the game-server stand-ins on loopback: the match server, and the HTTP server unless PEEKABOO_SERVER names one

@@ -28,7 +28,7 @@ public class HuntKillPeopleDialoge : MonoBehaviour
     // Use this for initialization
     void Awake ()
     {
-        selfPlayerId= GamePlayData.GetInstance().PlayerID;
+        selfPlayerId= PhotonNetwork.player.ID;
         leftHeadImg = GameUtility.FindDeepChild<Image>(gameObject, "MurdererHead");
 
         leftNickNameTxt = GameUtility.FindDeepChild<Text>(gameObject, "MurdererNickName");

@@ -93,6 +93,7 @@ public class MatchingHuntRoom : MonoBehaviour
 		EventTriggerListener.OnClickAddListener (prePareBtn, OnClickPrePare);
 		EventTriggerListener.OnClickAddListener (quitPrePareBtn, OnClickQuitPrePare);
 		EventTriggerListener.OnClickAddListener (startGameBtn, OnClickStartGame);
+		EventTriggerListener.OnClickAddListener (GameUtility.FindDeepChild (gameObject, "Button_InviteFriend").gameObject, MatchingSingleRoom.OnClickInviteFriend);
 		sendInfo.onValueChanged.AddListener(OnChangeString);
 
 		EventTriggerListener.Get (BG).onClick = delegate (GameObject go, int index) {

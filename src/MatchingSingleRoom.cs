@@ -404,7 +404,7 @@ public class MatchingSingleRoom : MonoBehaviour {
     /// <summary>
     /// 邀请好友  房间准备好开始搜索
     /// </summary>
-    void OnClickInviteFriend()
+    public static void OnClickInviteFriend()
     {
         //房间匹配好之后才能点击邀请好友按钮
         if (PhotonNetworkManager.roomCreateSuccess)

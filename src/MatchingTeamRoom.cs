@@ -85,6 +85,7 @@ public class MatchingTeamRoom : MonoBehaviour
         EventTriggerListener.OnClickAddListener(quitPrePareBtn, OnClickQuitPrePare);
         EventTriggerListener.OnClickAddListener(startGameBtn, OnClickStartGame);
         EventTriggerListener.OnClickAddListener(changeTeamBtn, OnClickChangeTeam);
+        EventTriggerListener.OnClickAddListener(GameUtility.FindDeepChild(gameObject, "Button_InviteFriend").gameObject, MatchingSingleRoom.OnClickInviteFriend);
         EventTriggerListener.Get(sendBt).onClick = delegate (GameObject go, int index)
         {
             if (sendInfo.text != null && !string.Empty.Equals(sendInfo.text))

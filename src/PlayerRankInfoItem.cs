@@ -50,7 +50,7 @@ public class PlayerRankInfoItem : MonoBehaviour
         AddFriend = GameUtility.FindDeepChild(gameObject, "AddFriend").gameObject;
         head = GameUtility.FindDeepChild<Image>(Info, "Head");
         name = GameUtility.FindDeepChild<Text>(Info, "Name");
-        if (GamePlayData.GetInstance().GetGameMode() == GameMode.hunt)
+        if (GamePlayData.GetInstance().GetGameMode() == GameMode.hunt || GamePlayData.GetInstance().GetGameMode() == GameMode.huntFriend)
         {
             gameLevelTxt = GameUtility.FindDeepChild<Text>(Info, "GameLevel");
             DeadNumTxt = GameUtility.FindDeepChild<Text>(Info, "DeadNum");
@@ -107,7 +107,7 @@ public class PlayerRankInfoItem : MonoBehaviour
             head.sprite = UIResourceManager.GetInstance().GetHeadSprite(grd.selectedRoleID);
             name.text = grd.nickName;
 
-            if (GamePlayData.GetInstance().GetGameMode() == GameMode.hunt)
+            if (GamePlayData.GetInstance().GetGameMode() == GameMode.hunt || GamePlayData.GetInstance().GetGameMode() == GameMode.huntFriend)
             {
                 gameLevelTxt.text = grd.huntGameLevel + string.Empty;
                 DeadNumTxt.text = grd.deadNum + string.Empty;

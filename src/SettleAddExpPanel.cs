@@ -180,7 +180,7 @@ public class SettleAddExpPanel : MonoBehaviour {
         DisplayBtn.gameObject.SetActive(false);
         init();
 
-        if (selfRrd.rank <= 3 && GamePlayData.GetInstance().GetGameMode() == GameMode.hunt)
+        if (selfRrd.rank <= 3 && (GamePlayData.GetInstance().GetGameMode() == GameMode.hunt || GamePlayData.GetInstance().GetGameMode() == GameMode.huntFriend))
         {
             DisplayBtn.gameObject.SetActive(true);
             Confirm.GetComponent<RectTransform>().anchoredPosition = surePosition;
@@ -210,6 +210,7 @@ public class SettleAddExpPanel : MonoBehaviour {
                 IntegraNum.text = "+" + selfRrd.ats;
                 break;
             case GameMode.hunt: 
+            case GameMode.huntFriend:
                 killnumDesTxt.gameObject.SetActive(true);
                 IntegraNum.text = "+" + selfRrd.killNum;
                 break;
@@ -224,7 +225,7 @@ public class SettleAddExpPanel : MonoBehaviour {
         }
         else
         {
-            fillLevel = GamePlayData.GetInstance().huntLevelDataLise.Keys.Last();
+            fillLevel = GamePlayData.GetInstance().levelDataDic.Keys.Last();
             beforeLevel = GamePlayData.GetInstance().gameStartLevel;
             beforeExp = GamePlayData.GetInstance().gameStartExp;
             StartCoroutine("DynamicsAddGameExp");
@@ -306,6 +307,7 @@ public class SettleAddExpPanel : MonoBehaviour {
                 }
                 break;
             case GameMode.hunt:
+            case GameMode.huntFriend:
                 if (selfGrd.rank > 12 || selfGrd.rank < 1)
                 {
                     Title = GameObject.Instantiate(UIResourceManager.GetInstance().GetRankTitle(13)) as GameObject;

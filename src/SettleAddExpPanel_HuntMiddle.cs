@@ -88,7 +88,7 @@ public class SettleAddExpPanel_HuntMiddle : MonoBehaviour {
 			UpExp.text = "满级";
 			ExpSlider.fillAmount = 1;
 		} else {
-			fillLevel = GamePlayData.GetInstance ().huntLevelDataLise.Keys.Last ();
+			fillLevel = GamePlayData.GetInstance ().levelDataDic.Keys.Last ();
 			beforeLevel = GamePlayData.GetInstance().PlayerLevel;
 			beforeExp = GamePlayData.GetInstance().PlayerExp;
 			StartCoroutine ("DynamicsAddGameExp");

@@ -216,6 +216,7 @@ public class Settlement : UIBaseWindow
                 InitTeamInfo();
                 break;
             case GameMode.hunt:
+            case GameMode.huntFriend:
                 singleSettlementObj.gameObject.SetActive(false);
                 teamSettlementObj.gameObject.SetActive(false);
                 huntSettlementGameObject.gameObject.SetActive(true);
@@ -750,6 +751,7 @@ public class Settlement : UIBaseWindow
     private IEnumerator WaitForEndRank_Team()
     {
         yield return new WaitForSeconds(waitForEndTime);
+        closeBtn.gameObject.SetActive(true);
         if (GamePlayData.GetInstance().IsEndGame)
         {
             if (endRankIsAddexp)
@@ -824,6 +826,7 @@ public class Settlement : UIBaseWindow
 
                 break;
             case GameMode.hunt:
+            case GameMode.huntFriend:
                 if (SelfRank <= 4)
                 {
                     AudioManager.instance.PlayEffect(SoundType.Sound_Settlement_team_win);
@@ -1020,6 +1023,7 @@ public class Settlement : UIBaseWindow
     private IEnumerator WaitForEndRank()
     {
         yield return new WaitForSeconds(waitForEndTime);
+        closeBtn.gameObject.SetActive(true);
         if (GamePlayData.GetInstance().IsEndGame)
         {
 
@@ -1200,6 +1204,7 @@ public class Settlement : UIBaseWindow
                 EndRankPanel.GetComponent<SettleResultPanel>().initTeamRank(gameResultDataList);
                 break;
             case GameMode.hunt:
+            case GameMode.huntFriend:
                 EndRankPanel.GetComponent<SettleResultPanel>().InitHuntRank(gameResultDataList);
                 break;
         }
@@ -1253,7 +1258,7 @@ public class Settlement : UIBaseWindow
                     GamePlayData.GetInstance().PlayerPlayTimes_Single++;
                     DealGameResult_Single();
                 }
-                if (gameMode == GameMode.hunt)
+                if (gameMode == GameMode.hunt || gameMode == GameMode.huntFriend)
                 {
                     if (GamePlayData.GetInstance().IsNeedGuidanced)
                     {

@@ -294,6 +294,7 @@ public class SettlementRole : MonoBehaviour
                     InitSingleOrHuntInfo();
                     break;
                 case GameMode.hunt:
+                case GameMode.huntFriend:
                     InitSingleOrHuntInfo();
                     break;
                 case GameMode.team:
@@ -487,6 +488,7 @@ public class SettlementRole : MonoBehaviour
                 Settlement.instance.OnSettlementRoleAnimationEnd(grdCode.rank, IsBlack);
                 break;
             case GameMode.hunt:
+            case GameMode.huntFriend:
                 if (rank <= Settlement.instance.SelfRank && rank != 0 && rank != 4)
                 {
                     if (rank == 1)
@@ -613,6 +615,7 @@ public class SettlementRole : MonoBehaviour
                     }
                     break;
                 case GameMode.hunt:
+                case GameMode.huntFriend:
                     if (rank > 3 || rank == 0)
                     {
                         if (!IsBlack)

@@ -2,6 +2,7 @@ using Xunit;
 
 // Match play in hunt mode (issue 12): the match clock runs (sped up), the living earn exp each turn (level and exp on
 // the HUD), and the match ends on time and goes to the settlement.
+[Collection("MatchServer.GameSpeed")]
 public class HuntPlayTests
 {
     [Fact]

@@ -124,6 +124,18 @@ public class RolesTests
     }
 
     [Fact]
+    public void SingleModeRulesShowOnlyTheFirstTime()
+    {
+        string device = GameRun.NewDevice();
+        NewPlayer(device);
+        string shown = GameRun.Play(device, Cmds(Relogin, "click " + Main + "Button-Single", "wait 1", "show UI/UIRootFront"));
+        Assert.Contains("Image_SingleMode", shown);
+        shown = GameRun.Play(device, Cmds(Relogin, "click " + Main + "Button-Single", "wait 2", "show UI/UIRootFront"));
+        Assert.DoesNotContain("Image_SingleMode", shown);
+        Assert.Contains("Matching_InGamePanel", shown);
+    }
+
+    [Fact]
     public void InviterMustExistAndPhoneBeValid()
     {
         string device = GameRun.NewDevice();

@@ -2,6 +2,7 @@ using Xunit;
 
 // Match play in team mode (issue 12), for a player past level 3: the team match from the lobby runs its clock (sped up)
 // and ends on time in the settlement.
+[Collection("MatchServer.GameSpeed")]
 public class TeamPlayTests
 {
     [Fact]
@@ -26,7 +27,7 @@ public class TeamPlayTests
                 "wait 5",
                 "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
                 "wait 3",
-                "show UI/UIRootFront",
+                // the first time shows the team rules; the second click matches
                 "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
                 "wait 30",
                 "show",
@@ -34,7 +35,9 @@ public class TeamPlayTests
                 "show");
         }
         finally { MatchServer.GameSpeed = 1f; }
-        System.IO.File.WriteAllText("/tmp/play2-team.txt", shown);
+        // the team HUD with self among its teammates, then on time (300 s) the team settlement
         Assert.Contains("GameUITeam(Clone)", shown);
+        Assert.Contains("Text-Name \"teamster\"", shown);
+        Assert.Contains("TeamSettlement", shown);
     }
 }

@@ -269,7 +269,7 @@ namespace GameServerStandIn
             {
                 { "time", Now }, { "id", a.id }, { "nn", a.nn }, { "lv", a.lv }, { "exp", a.exp }, { "coin", a.coin }, { "diamond", a.diamond },
                 { "rid", a.rid }, { "rlv", sel == null ? 0 : sel.lv }, { "sk", UnlockedSkills(a) },
-                { "country", a.country }, { "region", a.region }, { "inside", a.inside }, { "ct", 1 }, { "guide", a.guide }, { "dc", string.Empty },
+                { "country", a.country }, { "region", a.region }, { "inside", a.inside }, { "ct", 1 }, { "guide", a.guide }, { "dc", MatchServer.RoomToRejoin(a.id.ToString()) },
                 { "fl", FriendLimit },
                 { "pg", a.pg }, { "pwin", a.pwin }, { "pw", a.pw }, { "ps", a.ps }, { "pr", RankOf(a, x => x.ps) },
                 { "tg", a.tg }, { "tw", a.tw }, { "ts", a.ts }, { "tr", RankOf(a, x => x.ts) },

@@ -67,6 +67,23 @@ public static class MatchServer
         return m == null ? null : System.IO.Path.GetDirectoryName(m.TrimEnd('/', '\\'));
     }
 
+    /// <summary>The room of a match in progress that the player (Photon user id = player id) dropped out of and may still
+    /// rejoin (PlayerTtl not run out), else "" (the game server's "dc" of the player data).</summary>
+    public static string RoomToRejoin(string userId)
+    {
+        ServerCore c;
+        lock (startLock) { c = core; }
+        return c == null ? string.Empty : c.RoomToRejoin(userId);
+    }
+
+    /// <summary>Closes the player's connections from the server side (a network failure, the server dropping the client).</summary>
+    public static void Drop(string userId)
+    {
+        ServerCore c;
+        lock (startLock) { c = core; }
+        if (c != null) c.Drop(userId);
+    }
+
     /// <summary>The names of the open rooms with their player counts (for the host's show and for tests).</summary>
     public static List<string> DescribeRooms()
     {
@@ -240,6 +257,32 @@ namespace PhotonStub.Server
                 List<string> list = new List<string>();
                 foreach (Room r in Rooms.Values) list.Add(r.Describe());
                 return list;
+            }
+        }
+
+        public string RoomToRejoin(string userId)
+        {
+            lock (Sync)
+            {
+                foreach (Room r in Rooms.Values)
+                {
+                    if (r.Plugin != null && r.Plugin.State != MatchState.Waiting && r.Plugin.State != MatchState.Over
+                        && r.Actors.Exists(a => a.Inactive && a.UserId == userId)) return r.Name;
+                }
+                return string.Empty;
+            }
+        }
+
+        public void Drop(string userId)
+        {
+            lock (Sync)
+            {
+                foreach (Peer p in peers.ToArray())
+                {
+                    if (p.UserId != userId) continue;
+                    p.Closed = true;
+                    try { p.Client.Close(); } catch { }
+                }
             }
         }
 
