@@ -5,7 +5,7 @@ CREATE TABLE Matching_PersonalMode (
   value REAL
 );
 INSERT INTO Matching_PersonalMode (id, item, value) VALUES
-  (1, 'PlayerNum', 4),
+  (1, 'PlayerNum', 5),
   (2, 'WaitngTime', 10),
   (3, 'ExitTime', 30),
   (4, 'ShowTimeMin', 5),

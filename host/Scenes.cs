@@ -126,6 +126,26 @@ public static class Scenes
         }
         StubEngine.PrefabBuilders["UIInterface/Settlement/SettleResultPanel"] = go =>
             SkillSlots(Child(Child(go, "HuntMode"), "PlayerRankInfoItemHunt_Self", typeof(PlayerRankInfoItem)));
+        // the ladder grade badges: a tiered grade has its stars (each a lit star with its shine, both tweened) and its 5 tier
+        // numerals; the legend badge builds its parts on lookup
+        foreach (string[] grade in new[] { new[] { "bronze", "3" }, new[] { "silver", "4" }, new[] { "gold", "5" }, new[] { "platina", "5" }, new[] { "diamond", "5" }, new[] { "legend", "0" } })
+        {
+            int starNum = int.Parse(grade[1]);
+            StubEngine.Prefabs["UIInterface/Ladder/" + grade[0]] = typeof(LadderItem);
+            StubEngine.PrefabBuilders["UIInterface/Ladder/" + grade[0]] = go =>
+            {
+                if (starNum == 0) return;
+                GameObject stars = Child(go, "StarParent");
+                for (int i = 0; i < starNum; i++)
+                {
+                    GameObject lit = Child(Child(stars, "Star" + i, typeof(UnityEngine.UI.Image)), "StarOn", typeof(UnityEngine.UI.Image), typeof(DG.Tweening.DOTweenAnimation));
+                    lit.GetComponent<DG.Tweening.DOTweenAnimation>().autoPlay = false;
+                    Child(lit, "Shine", typeof(UnityEngine.UI.Image), typeof(DG.Tweening.DOTweenAnimation)).GetComponent<DG.Tweening.DOTweenAnimation>().autoPlay = false;
+                }
+                GameObject tiers = Child(go, "Image_RankNameNum");
+                for (int i = 1; i <= 5; i++) Child(tiers, "Num" + i, typeof(UnityEngine.UI.Image));
+            };
+        }
         // a podium puppet: the role with its two jump tweens (1st, 2nd/3rd), the king's glow and its two rows of stars
         StubEngine.Prefabs["UIInterface/Settlement/SettlementRole"] = typeof(SettlementRole);
         StubEngine.PrefabBuilders["UIInterface/Settlement/SettlementRole"] = go =>

@@ -28,7 +28,7 @@ public class MatchingHuntRoom : MonoBehaviour
 
 
 	GameObject roomItemParent;
-	public List<RoomItem> listRoomItem;
+	public List<RoomItem> listRoomItem = new List<RoomItem> ();
 	RoomItem selfRoomItem;
 	bool isRoomMaster = false;
 

@@ -133,6 +133,10 @@ public class SettleAddExpPanel : MonoBehaviour {
                 maxGrd = enity.Value;
             }
         }
+        if (maxGrd == null)
+        {
+            return;
+        }
 
         if (GamePlayData.GetInstance().GetGameMode() == GameMode.single || GamePlayData.GetInstance().GetGameMode() == GameMode.singleFriend)
         {

@@ -81,6 +81,10 @@ public class SettleResultPanel : MonoBehaviour
 
     public  void setOptimum(GameResultData gameResultData)
     {
+        if (gameResultData == null)
+        {
+            return;
+        }
         if (gameResultData.playerId == GamePlayData.GetInstance().PlayerID)
         {
             AudioManager.instance.PlayEffect(SoundType.Sound_BestPlayer);

@@ -40,7 +40,7 @@ public class RoomsTests
             ha.Send("click " + Main + "Button-Custom", "wait 2", "click " + Matching + "customSingleRoom", "wait 3",
                 "click " + Room + "Button_InviteFriend", "wait 2", "click " + Friend + "FriendsPanel/FriendItem(Clone)/Button-Invite", "wait 1",
                 "click " + Friend + "Button-Close", "wait 1");
-            Assert.True(hb.WaitFor("FriendsFightInvite"));
+            Assert.True(hb.WaitFor("socket event promise_fight"));
             string shown = hb.Send("wait 2", "click UI/UIRootFront/FriendsFightInvitePanel/FriendsFightInvite/Button_Agree", "wait 4", "show " + Room + "RoomItemParents");
             Assert.Contains("Text_NickName \"" + a.Item2 + "\"", shown);
             Assert.Contains("Text_NickName \"" + b.Item2 + "\"", shown);

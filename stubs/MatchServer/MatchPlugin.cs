@@ -256,7 +256,8 @@ namespace PhotonStub.Server
             p.LadderStars = Int(c, 15);
             if (!rejoin) p.Hp = rules["MaxHp"];
 
-            if (IsHunt)
+            // the hunt friend room waits for its host's start (FriendsHuntStart)
+            if (IsHunt && !(IsFriend && State == MatchState.Waiting))
             {
                 if (State == MatchState.Waiting) StartMatch(null);
                 else if (!rejoin && State != MatchState.Over)
@@ -941,7 +942,8 @@ namespace PhotonStub.Server
             else if (IsTeam)
             {
                 float limit = rules["GameTime"] > 0 ? rules["GameTime"] : 300f;
-                if (elapsed >= limit) EndTeam(teamFlash[1] == teamFlash[2] ? 0 : teamFlash[1] > teamFlash[2] ? 1 : 2);
+                // on time the side with more lightning wins, on a tie the side with more life left (the HUD's team bars), else the left side: the settlement shows a winning side
+                if (elapsed >= limit) EndTeam(teamFlash[1] != teamFlash[2] ? (teamFlash[1] > teamFlash[2] ? 1 : 2) : players.Where(x => x.Team == 1 && x.Alive).Sum(x => x.Hp) >= players.Where(x => x.Team == 2 && x.Alive).Sum(x => x.Hp) ? 1 : 2);
             }
             else if (IsHunt)
             {
