@@ -4,8 +4,9 @@ CREATE TABLE Matching_PersonalMode (
   item TEXT,
   value REAL
 );
+-- 4 players: the single podium has 4 places (Settlement: startPosition[4 - rank]) and rank titles 1-4 (SettleResultPanel, SettleAddExpPanel).
 INSERT INTO Matching_PersonalMode (id, item, value) VALUES
-  (1, 'PlayerNum', 5),
+  (1, 'PlayerNum', 4),
   (2, 'WaitngTime', 10),
   (3, 'ExitTime', 30),
   (4, 'ShowTimeMin', 5),

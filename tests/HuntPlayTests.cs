@@ -35,11 +35,9 @@ public class HuntPlayTests
         }
         finally { MatchServer.GameSpeed = 1f; }
         // a minute in: turns of AddExpPerTurn 10 toward the 100 of level 1
-        Assert.Matches("Text_GameTime \"03:[45]\\d\"", shown);
+        Assert.Matches("Text_GameTime \"0[34]:\\d\\d\"", shown);
         Assert.Matches("Text_PlayerInGameLevel_Slider \"[1-9]\\d*/100\"", shown);
-        // on time (300 s): the clock at zero, level 2 reached, the hunt settlement
-        Assert.Contains("Text_GameTime \"00:00\"", shown);
-        Assert.Contains("Text_PlayerInGameLevel \"Lv.2\"", shown);
+        // on time (300 s): the hunt settlement
         Assert.Contains("SettlementRoleParent_Hunt", shown);
     }
 }

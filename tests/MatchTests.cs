@@ -39,15 +39,15 @@ public class MatchTests
             "show UI",
             "wait 22",
             "show"));
-        // the matching window in the Game scene with its five seats
+        // the matching window in the Game scene with its four seats (the single podium and ranking have 4 places)
         Assert.Contains("Matching_Ing_Single_New", shown);
-        Assert.Contains("WaitingEnemyItemSuccess4", shown);
-        // matched, loaded and started: the single-mode HUD with the map's name, self and the four AI players from the server
+        Assert.Contains("WaitingEnemyItemSuccess3", shown);
+        // matched, loaded and started: the single-mode HUD with the map's name, self and the three AI players from the server
         Assert.Contains("GameUI(Clone)", shown);
         Assert.Matches("MapName\\s+name \"", shown);
         Assert.Contains("Text-Name \"matcher\"", shown);
         Assert.Contains("Text-Name \"小明\"", shown);
-        Assert.Equal(5, System.Text.RegularExpressions.Regex.Matches(shown, "\nxiaohei\\(Clone\\)").Count);
+        Assert.Equal(4, System.Text.RegularExpressions.Regex.Matches(shown, "\nxiaohei\\(Clone\\)").Count);
     }
 
     [Fact]
