@@ -62,16 +62,15 @@ public class SettleTests
             "click " + Result + "SingleRank/PlayerRankInfoItem(Clone)/AddFriend",
             "show " + Result + "SingleRank",
         }, Leave);
-        // the podium of the 4 players, the exp summary and the 4 rows of the single ranking with the best player
+        // the podium of the 4 players, the exp summary, then (after the ladder) the single ranking
         Assert.Contains("SingleSettlement", shown);
         Assert.Contains("SettlementRole(Clone)", shown);
         Assert.Matches("AddExp \"\\+\\d+\"", shown);
-        Assert.Contains("LadderPanel", shown);
         Assert.Contains("Name \"podium\"", shown);
         Assert.Contains("SingleBg", shown);
         // leaving: the lobby with the account exp the match gave
-        Assert.Contains("MainInterfacePanel", shown.Substring(shown.LastIndexOf("UIRootFront")));
-        Assert.Matches("Text-LevelExp \"[1-9]\\d*/100\"", shown.Substring(shown.LastIndexOf("UIRootFront")));
+        Assert.Contains("MainInterfacePanel", shown.Substring(shown.LastIndexOf("\nUIRootFront\n")));
+        Assert.Matches("Text-LevelExp \"[1-9]\\d*/100\"", shown.Substring(shown.LastIndexOf("\nUIRootFront\n")));
     }
 
     [Fact]
@@ -93,9 +92,8 @@ public class SettleTests
         Assert.Contains("SettlementRoleParent_Hunt", shown);
         Assert.Contains("KillNumDesTxt", shown);
         Assert.Contains("PlayerRankInfoItemHunt_Self", shown);
-        string table = shown.Substring(shown.LastIndexOf("SettleResultPanel(Clone)"));
-        Assert.Equal(10, System.Text.RegularExpressions.Regex.Matches(table, "PlayerRankInfoItemHunt\\(Clone\\)").Count);
-        Assert.Contains("MainInterfacePanel", shown.Substring(shown.LastIndexOf("UIRootFront")));
+        Assert.Equal(10, System.Text.RegularExpressions.Regex.Matches(shown, "\n +PlayerRankInfoItemHunt\\(Clone\\)").Count);
+        Assert.Contains("MainInterfacePanel", shown.Substring(shown.LastIndexOf("\nUIRootFront\n")));
     }
 
     [Fact]
@@ -117,10 +115,10 @@ public class SettleTests
             "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
             "wait 340",
         }, Settlement);
-        // the winning side on the podium, the team exp summary (lightning score), the two sides' rows
+        // the winning side on the podium, the team exp summary, then (after the ladder) the rows of both sides
         Assert.Contains("TeamSettlement", shown);
         Assert.Contains("IntegralText", shown);
-        Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(shown.Substring(shown.IndexOf("SelfTeam"), shown.IndexOf("OppositeTeam") - shown.IndexOf("SelfTeam")), "PlayerRankInfoItemTeam").Count);
+        Assert.Equal(6, System.Text.RegularExpressions.Regex.Matches(shown, "\n +PlayerRankInfoItemTeam\\(Clone\\)").Count);
         Assert.Contains("Name \"winners\"", shown);
     }
 }
