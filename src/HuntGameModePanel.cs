@@ -565,7 +565,7 @@ public class HuntGameModePanel : MonoBehaviour
 		//得到自己的信思
 		foreach (HuntInfo hmi in huntModeInfoList)
 		{
-			if (hmi.photonId == selfPlayerPhotonId)
+			if (hmi.photonId == PlayerManager.getInstance().GetSelfPhotonID)
 			{
 				selfHuntInfo = hmi;
 				selfHuntInfoItem.Init(selfHuntInfo, true);

@@ -146,12 +146,12 @@ public class PlayerResurrectionPanel : MonoBehaviour,EventListener
 			StopCoroutine ("ResurrectionCountDown");
 			commonResurrectionBtn.gameObject.SetActive (false);
 			AudioManager.instance.PlayEffect(SoundType.Button);
+			PlayerManager.getInstance ().GetSelfPlayer ().joyStick.hiddStaticJoyStickImage = true;
 			bl_SceneLoaderUtils.GetLoader.LoadLevel ("UI");
 			GameManager.getInstance ().quitGame ();
 			GamePlayData.GetInstance().DcGame =string.Empty;
 			PhotonNetworkManager.isReConn = false;
 			DataAnalysisHelper.HuntModeData ("狩猎模式游戏数据", "返回主页");
-			PlayerManager.getInstance ().GetSelfPlayer ().joyStick.hiddStaticJoyStickImage = true;
 		}
 	}
 	public void OnRecieveResultData(GameResultData gamres)

@@ -48,6 +48,7 @@ namespace PhotonStub.Server
         public int LoadingStep;
         public bool Sent101, Sent10, Sent110, Finished, Started;
         // statistics of the results
+        public int Reviver;
         public int Caught, Catches, PropsEaten, PropsUsed, FlashEaten, PowerNum, Revives, Deaths, BeGhostTimes, Kills, GhostMarks;
         public float ImmuneUntil;
         public int HuntLevel = 1, HuntExp;  // the level and exp inside a hunt match
@@ -685,7 +686,9 @@ namespace PhotonStub.Server
                 }
                 Send(EV.LightnEaten, new object[] { map.Key(i.Cell), who }, StartedActors);
                 Send(EV.LightnCountdown, new object[] { map.Key(i.Cell), (int)Math.Max(1f, rules["RenewalofLighting"]) }, StartedActors);
-                if (p != null && teamFlash[p.Team] >= Math.Max(1, (int)rules["TeamLightingNum"])) EndTeam(p.Team);
+                // a full set (TeamLightingNum) strikes: the client clears the team's flashes and plays the cut-in, the other team loses LightingDamage
+                if (p != null && (p.Team == 1 || p.Team == 2) && teamFlash[p.Team] % Math.Max(1, (int)rules["TeamLightingNum"]) == 0)
+                    foreach (MatchPlayer e in players.Where(x => x.Team == 3 - p.Team && x.Alive).ToList()) ChangeHp(e, -rules["LightingDamage"]);
             }
             foreach (Item i in lightns.Values.Where(i => !i.Present && i.RespawnAt >= 0 && now >= i.RespawnAt).ToList())
             {
@@ -781,6 +784,14 @@ namespace PhotonStub.Server
             if (p.Hp <= 0f) Die(p);
         }
 
+        public bool Hurt(string name, float hp)
+        {
+            MatchPlayer p = players.FirstOrDefault(x => x.Name == name && x.Alive);
+            if (State != MatchState.Playing || p == null) return false;
+            ChangeHp(p, -hp);
+            return true;
+        }
+
         void OnCatch(int pursuerId, int lamsterId)
         {
             if (State != MatchState.Playing) return;
@@ -824,10 +835,13 @@ namespace PhotonStub.Server
         void OnTombstone(int deadId, int liveId, bool enter)
         {
             MatchPlayer dead = Find(deadId), live = Find(liveId);
-            if (!enter || State != MatchState.Playing || dead == null || live == null || dead.Alive || dead.Team != live.Team) return;
+            if (State != MatchState.Playing || dead == null || live == null || dead.Alive || dead.Team != live.Team) return;
+            // leaving the tombstone before RebornTime (the client's bar) stops the revive
+            if (!enter) { if (dead.Reviver == live.PhotonId) dead.Reviver = 0; return; }
+            dead.Reviver = live.PhotonId;
             After(Math.Max(0.5f, rules["RebornTime"]), () =>
             {
-                if (dead.Alive) return;
+                if (dead.Alive || dead.Reviver != live.PhotonId || !live.Alive) return;
                 dead.Alive = true;
                 dead.Hp = Math.Max(1f, rules["ReviveHP"]);
                 live.Revives++;

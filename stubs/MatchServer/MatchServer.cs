@@ -84,6 +84,14 @@ public static class MatchServer
         if (c != null) c.Drop(userId);
     }
 
+    /// <summary>Takes hp from the named player in a match in progress, as a hit would (for tests: knock down, die); false if not found.</summary>
+    public static bool Hurt(string nickname, float hp)
+    {
+        ServerCore c;
+        lock (startLock) { c = core; }
+        return c != null && c.Hurt(nickname, hp);
+    }
+
     /// <summary>The names of the open rooms with their player counts (for the host's show and for tests).</summary>
     public static List<string> DescribeRooms()
     {
@@ -257,6 +265,15 @@ namespace PhotonStub.Server
                 List<string> list = new List<string>();
                 foreach (Room r in Rooms.Values) list.Add(r.Describe());
                 return list;
+            }
+        }
+
+        public bool Hurt(string nickname, float hp)
+        {
+            lock (Sync)
+            {
+                foreach (Room r in Rooms.Values) if (r.Plugin != null && r.Plugin.Hurt(nickname, hp)) return true;
+                return false;
             }
         }
 
