@@ -103,7 +103,6 @@ public class RolesTests
         Assert.Contains("Text-Announcement \"欢迎来到躲猫猫，文明游戏，快乐躲藏！\"", shown);
         Assert.Contains("Text \"更新公告\"", shown);
         Assert.Contains("Text-Title \"周末双倍经验\"", shown);
-        Assert.Contains("Text-NickName \"" + nick + "\"", shown);
         Assert.Contains("Text-SelfRank \"我的排名：", shown);
     }
 

@@ -78,7 +78,7 @@ public class SettleTests
     {
         string shown = Play(GameRun.NewDevice(), Lobby, new[]
         {
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName hunter",
+            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName settlehunt",
             "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
             "wait 3",
             "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1",
