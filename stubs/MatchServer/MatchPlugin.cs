@@ -82,6 +82,18 @@ namespace PhotonStub.Server
         readonly Dictionary<Cell, Item> lightns = new Dictionary<Cell, Item>();
         readonly Dictionary<Cell, Item> ghosts = new Dictionary<Cell, Item>();
         readonly Dictionary<Cell, Item> angels = new Dictionary<Cell, Item>();
+
+        // the items whose respawn time has come, present again
+        static List<Item> Respawn(Dictionary<Cell, Item> items, float now)
+        {
+            List<Item> due = items.Values.Where(i => !i.Present && i.RespawnAt >= 0 && now >= i.RespawnAt).ToList();
+            foreach (Item i in due)
+            {
+                i.RespawnAt = -1;
+                i.Present = true;
+            }
+            return due;
+        }
         readonly List<KeyValuePair<float, Action>> timers = new List<KeyValuePair<float, Action>>();
         readonly int[] teamFlash = new int[3];
         int deadCount;
@@ -659,17 +671,13 @@ namespace PhotonStub.Server
                 if (p != null) p.PropsEaten++;
                 Send(EV.PropEaten, new object[] { map.Key(i.Cell), i.Value, who }, StartedActors);
             }
-            foreach (Item i in props.Values.Where(i => !i.Present && i.RespawnAt >= 0 && now >= i.RespawnAt).ToList())
+            foreach (Item i in Respawn(props, now))
             {
-                i.RespawnAt = -1;
-                i.Present = true;
                 i.Value = Pick(PropTable());
                 Send(EV.CreateProp, new object[] { map.Key(i.Cell), i.Value }, StartedActors);
             }
-            foreach (Item i in powers.Values.Where(i => !i.Present && i.RespawnAt >= 0 && now >= i.RespawnAt).ToList())
+            foreach (Item i in Respawn(powers, now))
             {
-                i.RespawnAt = -1;
-                i.Present = true;
                 Send(EV.CreatePower, new object[] { map.Key(i.Cell) }, StartedActors);
             }
             foreach (Item i in lightns.Values.Where(i => i.Opener != 0 && now >= i.OpenDoneAt).ToList())
@@ -690,10 +698,8 @@ namespace PhotonStub.Server
                 if (p != null && (p.Team == 1 || p.Team == 2) && teamFlash[p.Team] % Math.Max(1, (int)rules["TeamLightingNum"]) == 0)
                     foreach (MatchPlayer e in players.Where(x => x.Team == 3 - p.Team && x.Alive).ToList()) ChangeHp(e, -rules["LightingDamage"]);
             }
-            foreach (Item i in lightns.Values.Where(i => !i.Present && i.RespawnAt >= 0 && now >= i.RespawnAt).ToList())
+            foreach (Item i in Respawn(lightns, now))
             {
-                i.RespawnAt = -1;
-                i.Present = true;
                 Send(EV.CreateLightn, new object[] { map.Key(i.Cell) }, StartedActors);
             }
             foreach (Item i in ghosts.Values.Where(i => i.Opener != 0 && now >= i.OpenDoneAt).ToList())
@@ -718,10 +724,8 @@ namespace PhotonStub.Server
                     });
                 }
             }
-            foreach (Item i in ghosts.Values.Where(i => !i.Present && i.RespawnAt >= 0 && now >= i.RespawnAt).ToList())
+            foreach (Item i in Respawn(ghosts, now))
             {
-                i.RespawnAt = -1;
-                i.Present = true;
                 Send(EV.CreateGhost, new object[] { map.Key(i.Cell), 1 }, StartedActors);
             }
             foreach (Item i in angels.Values.Where(i => i.Opener != 0 && now >= i.OpenDoneAt).ToList())
