@@ -38,7 +38,8 @@ public static class HostCommands
                 case "key": Key(rest); break;
                 case "wait": Wait(rest); break;
                 case "show": output.Write(Show(rest)); break;
-                default: Fail("unknown command '" + verb + "' (click PATH, type PATH TEXT, toggle PATH, stick X Y, key NAME down|up, wait SECONDS, show [PATH], quit)"); break;
+                case "where": output.Write(Where(rest)); break;
+                default: Fail("unknown command '" + verb + "' (click PATH, type PATH TEXT, toggle PATH, stick X Y, key NAME down|up, wait SECONDS, show [PATH], where PATH, quit)"); break;
             }
         }
         catch (CommandException e)
@@ -109,6 +110,13 @@ public static class HostCommands
     // a tap: the pointer events go to the handler interfaces as the EventSystem sends them (StubInput, engine-ui)
     static void Click(string path)
     {
+        // OnGUI/TEXT: the button of that text that the last OnGUI pass drew (the text may hold '/'); pressed on the next pass
+        if (path.StartsWith("OnGUI/"))
+        {
+            if (!StubGUI.Drawn.Contains("Button \"" + path.Substring(6) + "\"")) Fail("OnGUI drew no button '" + path.Substring(6) + "'");
+            StubGUI.Tapped = path.Substring(6);
+            return;
+        }
         GameObject go = Target(path);
         if (!StubInput.Click(go)) Fail("nothing on '" + path + "' takes a click");
     }
@@ -165,15 +173,41 @@ public static class HostCommands
     {
         StringBuilder sb = new StringBuilder();
         path = (path ?? "").Trim();
-        if (path.Length == 0)
+        if (path.Length == 0 || path == "OnGUI")
         {
-            foreach (GameObject root in StubEngine.RootObjects.Where(g => g.activeInHierarchy)) Describe(root.transform, 0, sb);
+            if (path.Length == 0) foreach (GameObject root in StubEngine.RootObjects.Where(g => g.activeInHierarchy)) Describe(root.transform, 0, sb);
+            // what OnGUI drew in the last frame
+            if (StubGUI.Drawn.Count > 0) sb.Append("OnGUI\n");
+            foreach (string control in StubGUI.Drawn) sb.Append("  ").Append(control.Replace("\n", "\\n")).Append('\n');
         }
         else
         {
             GameObject go = Target(path);
             Describe(go.transform, 0, sb);
         }
+        return sb.ToString();
+    }
+
+    /// <summary>Where things are on the screen: the world position "x y" of each active object at PATH (one line per
+    /// root object of the path's first name, e.g. every player of one role); PATH/* lists the children "name x y".</summary>
+    public static string Where(string path)
+    {
+        StringBuilder sb = new StringBuilder();
+        string[] parts = path.Trim().Trim('/').Split('/');
+        bool each = parts.Length > 1 && parts[parts.Length - 1] == "*";
+        if (each) parts = parts.Take(parts.Length - 1).ToArray();
+        foreach (GameObject root in StubEngine.RootObjects.Where(g => g.name == parts[0] && g.activeInHierarchy))
+        {
+            GameObject go = Walk(root.transform, parts, 1);
+            if (go == null || !go.activeInHierarchy) continue;
+            // PATH/*: each active child, "name x y"
+            foreach (Transform t in each ? go.transform.Cast<Transform>().Where(c => c.gameObject.activeSelf) : new[] { go.transform })
+            {
+                if (each) sb.Append(t.name).Append(' ');
+                sb.Append(t.position.x.ToString("0.##", CultureInfo.InvariantCulture)).Append(' ').Append(t.position.y.ToString("0.##", CultureInfo.InvariantCulture)).Append('\n');
+            }
+        }
+        if (sb.Length == 0) Fail("no active object at '" + path + "'");
         return sb.ToString();
     }
 

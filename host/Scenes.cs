@@ -420,6 +420,7 @@ public static class Scenes
                 Root("MainBG", typeof(MainBG));
                 GameObject ui = Root("UI", typeof(Canvas), typeof(UIAdaptation), typeof(UIMainController));
                 Child(ui, "UICameraFront", typeof(Camera));
+                Root("MessageReceiver", typeof(MessageReceiver)); // the native bridge's replies (SMS codes) come to it by name
                 break;
             case "Game":
                 Camera("Main Camera", true);

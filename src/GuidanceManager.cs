@@ -52,6 +52,12 @@ public static class GuidanceManager
         UIMainController.GetInstance().Push(UIType.MainInterface);
         if (isFinished())
         {
+            //上赛季结束：先领取段位奖励，领取后再看公告
+            if (GamePlayData.GetInstance().LastLadderID > 0)
+            {
+                UIMainController.GetInstance().Push(UIType.GradeAward);
+                return;
+            }
             //检查是否有公告
             UIMainController.GetInstance().Push(UIType.Announcement);
         }

@@ -18,6 +18,7 @@ public class PlatformTests
     static string Play(Dictionary<string, string> env, params string[] commands) { return Play(env, false, commands); }
 
     // "@login NAME": once the commands before it have run, the account logs in on another device (this one's login ends)
+    // "@sleep SECONDS": real time passes before the next command; "@sms PATH PHONE": types the SMS code sent to the phone
     // quitting: whether the game may end the program itself (it is then given 10 s before the player quits); the output
     // then ends with "(quit by the game)" if it did
     static string Play(Dictionary<string, string> env, bool quitting, params string[] commands)
@@ -34,9 +35,12 @@ public class PlatformTests
             Task<string> output = p.StandardOutput.ReadToEndAsync();
             foreach (string c in commands)
             {
-                if (!c.StartsWith("@login ")) { p.StandardInput.WriteLine(c); continue; }
+                if (!c.StartsWith("@")) { p.StandardInput.WriteLine(c); continue; }
                 p.StandardInput.Flush();
-                System.Threading.Thread.Sleep(3000);
+                System.Threading.Thread.Sleep(c.StartsWith("@sleep ") ? (int)(double.Parse(c.Substring(7)) * 1000) : 3000);
+                string[] sms = c.Split(' ');
+                if (c.StartsWith("@sms ")) p.StandardInput.WriteLine("type " + sms[1] + " " + GameServer.SmsCode(sms[2]));
+                if (!c.StartsWith("@login ")) continue;
                 Post("/api/account/login", new Hashtable { { "name", c.Substring(7) }, { "pwd", "right123" } });
             }
             p.StandardInput.Flush();
@@ -195,6 +199,52 @@ public class PlatformTests
         Assert.Contains("HTTP /api/account/login -> 204", shown);
         Assert.Contains("AccountLocked", shown);
         Assert.Contains("解封时间：", shown);
+    }
+
+    [Fact]
+    public void PhoneIsBoundOnceItsSmsCodeIsRight()
+    {
+        string bind = "UI/UIRootFront/BindingPhonePanel/BindingPhone/";
+        string phone = "139" + new Random().Next(10000000, 99999999);
+        List<string> c = LogIn(Account(true));
+        c.AddRange(new[] { "click " + Lobby + "Button-Self", "wait 1", "click UI/UIRootFront/PlayerSelfInfoPanel/PlayerSelfInfo/Button-BindPhone", "wait 1",
+            "type " + bind + "InputField-Phone 12345", "click " + bind + "Button-GetCode", "show " + bind + "Text-WrongTips",
+            "type " + bind + "InputField-Phone " + phone, "click " + bind + "Button-GetCode", "wait 1", "show " + bind + "Text-WrongTips",
+            "type " + bind + "InputField-Code 0", "click " + bind + "Button-Sure", "wait 1", "show " + bind + "Text-WrongTips",
+            "@sms " + bind + "InputField-Code " + phone, "click " + bind + "Button-Sure", "wait 1", "show UI/UIRootFront" });
+        string shown = Play(new Dictionary<string, string>(), c.ToArray());
+        Assert.Contains("Text-WrongTips \"请输入正确的手机号\"", shown);
+        Assert.Contains("Text-WrongTips \"验证码已发送\"", shown);
+        Assert.Contains("Text-WrongTips \"提交的验证码错误\"", shown);
+        string last = shown.Substring(shown.LastIndexOf("UIRootFront"));
+        Assert.Contains("PlayerSelfInfo", last);
+        Assert.DoesNotContain("Button-BindPhone", last);
+        Assert.DoesNotContain("BindingPhone", last);
+        Assert.Contains("HTTP /api/player/phone -> 500", shown);
+    }
+
+    [Fact]
+    public void StoreRatingFromKTPlayIsReportedOnlyAfterThirtySeconds()
+    {
+        string kt = "click " + Lobby + "KTPlay/Button-KTPlay";
+        List<string> c = LogIn(Account(true));
+        c.AddRange(new[] { kt, "wait 1", "show SKStoreProductView", "click SKStoreProductView/Button-Done", "wait 1",
+            kt, "wait 1", "@sleep 33", "click SKStoreProductView/Button-Done", "wait 1" });
+        string shown = Play(new Dictionary<string, string> { { "PEEKABOO_KTPLAY_LINK", "AppStore.Rate" } }, c.ToArray());
+        Assert.Contains("Button-Done", shown);
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(shown, "HTTP /api/ios/rate"));
+    }
+
+    [Fact]
+    public void InsideAccountSeesTheDebugOverlay()
+    {
+        string name = Account(true);
+        Assert.True(GameServer.SetInside(name));
+        List<string> c = LogIn(name);
+        c.AddRange(new[] { "show OnGUI", "click OnGUI/显示/隐藏", "wait 0.1", "show OnGUI" });
+        string shown = Play(new Dictionary<string, string>(), c.ToArray());
+        Assert.Contains("Button \"显示/隐藏\"", shown);
+        Assert.Matches("Box \"登录服务器地址：http://127.0.0.1:[0-9]+.*FPS：", shown);
     }
 
     // the rules the jobs rest on, in-process

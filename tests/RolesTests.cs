@@ -135,17 +135,47 @@ public class RolesTests
     }
 
     [Fact]
-    public void InviterMustExistAndPhoneBeValid()
+    public void FinishedSeasonRewardIsShownOnceThenTheAnnouncements()
     {
+        string device = GameRun.NewDevice();
+        string nick = NewPlayer(device);
+        Assert.True(GameServer.SetLevel(nick, 1, 9));
+        Assert.True(GameServer.EndSeason(nick, 3, 2));                 // gold: 2000 coins, 30 diamonds, a silver box
+        string grade = "UI/UIRootFront/GradeAwardPanel/GradeAward/";
+        string shown = GameRun.Play(device, Cmds(Relogin, "show " + grade, "click " + grade + "Button-Sure", "wait 2",
+            "show UI/UIRootFront", "click UI/UIRootFront/AnnouncementPanel/Announcement/Button-Close", "wait 1", "show " + Main + "AssetCoin",
+            "show " + Main + "AssetDiamond", "click " + Main + "Button-Set", "wait 1", "click " + Set + "Button-ChangeAccoument", "wait 15",
+            "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 5", "show UI/UIRootFront"));
+        Assert.Contains("AwardNum \"x2000\"", shown);
+        Assert.Contains("AwardNum \"x30\"", shown);
+        Assert.Contains("gold(Clone)", shown);                          // last season's badge
+        Assert.Contains("bronze(Clone)", shown);                        // the new season's
+        Assert.Contains("HTTP /api/player/info -> 500", shown);
+        Assert.Contains("Text-Title \"躲猫猫新版本上线\"", shown);
+        Assert.Contains("Text-Number \"4000\"", shown);
+        Assert.Contains("Text-Number \"130\"\nUIRootFront\n  AnnouncementPanel", shown);   // next login: announcements only
+        Assert.DoesNotContain("GradeAwardPanel", shown);
+    }
+
+    [Fact]
+    public void InviterMustExistAndPhoneBeValid_NamedInviterPaysTheReward()
+    {
+        string inviter = GameRun.Play(GameRun.NewDevice(), "wait 20", "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist", "wait 5",
+            "show " + Nick + "InputField-NickName");
+        string login = "guest" + System.Text.RegularExpressions.Regex.Match(inviter, "Placeholder \"玩家(\\d+)\"").Groups[1].Value;
         string device = GameRun.NewDevice();
         NewPlayer(device);
         string shown = GameRun.Play(device, Cmds(Relogin, "click " + Main + "Button-FreeCoin", "wait 1",
             "click UI/UIRootFront/InviteInstallPanel/InviteInstall/Button-GetCoin_", "wait 1",
             "type " + Invite + "InputField-UserName nobody123", "type " + Invite + "InputField-Phone 123", "click " + Invite + "Button-ReGet",
             "wait 1", "show " + Invite + "Text-WrongTip", "type " + Invite + "InputField-Phone 13800138000", "click " + Invite + "Button-ReGet",
-            "wait 1", "show " + Invite + "Text-WrongTip"));
+            "wait 1", "show " + Invite + "Text-WrongTip", "type " + Invite + "InputField-UserName " + login, "click " + Invite + "Button-ReGet",
+            "wait 1", "show UI/UIRootFront/InviteInstallPanel"));
         Assert.Contains("Text-WrongTip \"请输入正确的手机号\"", shown);
         Assert.Contains("HTTP /api/invite/replacement -> 1101", shown);
         Assert.Contains("Text-WrongTip \"邀请人不存在\"", shown);
+        Assert.Contains("HTTP /api/invite/replacement -> 1100", shown);
+        Assert.Contains("Text-EndContent \"领取成功，获得500金币\"", shown);
+        Assert.Contains("Text-GetNumber \"500\"", shown);
     }
 }

@@ -138,7 +138,73 @@ public class ShopTests
     }
 }
 
-// The parts with no way to them from a new account: rewards after a level gained in a match, gifts after a paid top-up.
+// Items no purchase gives: the test process hands them out through the game server stand-in between two host runs.
+public class ShopGiftTests
+{
+    const string Bag = "UI/UIRootFront/KnapsackPanel/Knapsack/";
+
+    // a new guest with the nickname reaches the lobby; then the server change; then the player returns to the lobby
+    static string Return(string nick, System.Action change, params string[] commands)
+    {
+        string device = GameRun.NewDevice();
+        GameRun.Play(device, "wait 15", "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist", "wait 5",
+            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName " + nick, "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure", "wait 5");
+        change();
+        return GameRun.Play(device, new[] { "wait 20", "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 6" }.Concat(commands).ToArray());
+    }
+
+    [Fact]
+    public void RaffleTicketOpensTheLuckyWheelAndPaysOneDraw()
+    {
+        const string wheel = "UI/UIRootFront/TurnplatePanel/Turnplate/";
+        string shown = Return("h8ticket", () => Assert.True(GameServer.Give("h8ticket", 131, 1)),
+            "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Knapsack", "wait 1",
+            "toggle " + Bag + "KnapsackPropTypePanel/Toggle-Prop", "wait 1", "toggle " + Bag + "KnapsackPropItemPanel/knapsackItem(Clone)#3",
+            "show " + Bag + "knapsackPropShowPanel", "click " + Bag + "Button_UseSelectedItem", "wait 1", "show " + wheel + "SinglelotteryButton",
+            "click " + wheel + "SinglelotteryButton", "wait 10", "show UI/UIRootFront/KtPlayRewardPanel");
+        Assert.Contains("Text_PropName \"普通抽奖券\"", shown);
+        Assert.Contains("Cost \"X 1\"", shown);                            // the ticket pays, not the 1000 coins
+        Assert.Contains("HTTP /api/lottery -> 500", shown);
+        Assert.Matches("KtPlayRewardContent\\s+KtPlayReward\\(Clone\\)", shown);
+        Assert.DoesNotContain("[Exception]", shown);
+    }
+
+    [Fact]
+    public void GhostBoxGivesANewRoleThenTheSameRoleAsRunes()
+    {
+        // seeded draws: the first ghost box holds 大熊 (not owned yet), the second holds it again
+        string shown = Return("h8boxrole", () => { Assert.True(GameServer.Give("h8boxrole", 124, 2)); GameServer.Seed(49); },
+            "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Knapsack", "wait 1",
+            "toggle " + Bag + "KnapsackPropTypePanel/Toggle-Box", "wait 1", "click " + Bag + "Button_UseSelectedItem", "wait 3",
+            "click UI/UIRootFront/OpenBoxPanel/OpenBox/Close", "wait 1", "show UI/UIRootFront/BuySuccessPanel",
+            "click UI/UIRootFront/BuySuccessPanel/BuySuccess/Button-Sure", "wait 1",
+            "click " + Bag + "Button_UseSelectedItem", "wait 3", "click UI/UIRootFront/OpenBoxPanel/OpenBox/Close", "wait 1",
+            "show UI/UIRootFront/GetRunesPanel");
+        Assert.Contains("Text-RoleName \"大熊\"", shown);
+        Assert.Matches("GetRunes\\s+(\\S+\\s+)*Text_Num \"x\\d+\"", shown);
+        Assert.DoesNotContain("[Exception]", shown);
+    }
+
+    [Fact]
+    public void FirstTopUpGiftsShowOneAfterAnother()
+    {
+        // the pay stand-ins never pay: the server records the top-up (the Role table's first top-up role 皇帝, two boxes);
+        // the lobby hands the gifts out when it is back on top (here: after the shop is closed)
+        const string gift = "UI/UIRootFront/GiftRolePanel/GiftRole/";
+        string shown = Return("h8gift", () => Assert.True(GameServer.TopUp("h8gift", 10, 121, 122)),
+            "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Shop", "wait 1", "click UI/UIRootFront/ShopPanel/Shop/Button-Close", "wait 1",
+            "show " + gift, "click " + gift + "Button-BuySccess", "wait 1", "show " + gift, "click " + gift + "Button-BuySccess", "wait 1",
+            "show " + gift, "click " + gift + "Button-BuySccess", "wait 1", "show UI/UIRootFront");
+        string[] steps = Regex.Split(shown, "(?m)^(?=GiftRole\n|UIRootFront\n)");
+        Assert.Contains("Text-SuccessRoleName \"皇帝\"", steps[1]);
+        Assert.Contains("Text-SuccessRoleName \"青铜宝箱\"", steps[2]);
+        Assert.Contains("Text-SuccessRoleName \"白银宝箱\"", steps[3]);
+        Assert.DoesNotContain("GiftRolePanel", steps[4]);
+        Assert.Contains("Text \"续充\"", steps[4]);                         // the banner now offers the repeat top-up
+    }
+}
+
+// The parts with no way to them from a new account: rewards after a level gained in a match; the rename-card gift.
 [Collection("engine")]
 public class ShopRewardTests
 {

@@ -577,6 +577,16 @@ namespace BrareRa
         }
 
         /// <summary>
+        /// 绑定手机号（短信验证码已通过）：500 成功
+        /// </summary>
+        public static void BindingPhone(string phone, ResponseCallback callback)
+        {
+            Hashtable param = new Hashtable();
+            param["phone"] = phone;
+            Post("/api/player/phone", param, callback, true);
+        }
+
+        /// <summary>
         /// 记录一次分享
         /// </summary>
         public static void Share()

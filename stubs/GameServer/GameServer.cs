@@ -66,6 +66,78 @@ public static class GameServer
         }
     }
 
+    /// <summary>Makes the player with the nickname an inside (internal test) account, as the operators flag one (login
+    /// answer "inside" 1); false when no player has that nickname.</summary>
+    public static bool SetInside(string nickname)
+    {
+        lock (startLock)
+        {
+            if (core == null) return false;
+            lock (core.Sync)
+            {
+                Account a = core.State.ByNickname(nickname);
+                if (a == null) return false;
+                a.inside = 1;
+                core.State.Save();
+                return true;
+            }
+        }
+    }
+
+    /// <summary>Ends the ladder season for the player with the nickname at the given rank and stars: the next login answer
+    /// carries that last-season rank (lldid/lldst) until its reward is claimed, and the new season starts at the first
+    /// rank; false when no player has that nickname.</summary>
+    public static bool EndSeason(string nickname, int ladderId, int stars)
+    {
+        lock (startLock)
+        {
+            if (core == null) return false;
+            lock (core.Sync)
+            {
+                Account a = core.State.ByNickname(nickname);
+                if (a == null) return false;
+                a.lldid = ladderId;
+                a.lldst = stars;
+                a.ldid = 1;
+                a.ldst = 0;
+                core.State.Save();
+                return true;
+            }
+        }
+    }
+
+    /// <summary>What a paid top-up leaves for the player with the nickname (the pay stand-ins never pay): the top-up count,
+    /// the gift role and gift items owned, and shown by the next login's player data; false when no player has that nickname.</summary>
+    public static bool TopUp(string nickname, int giftRole, params int[] giftItems)
+    {
+        lock (startLock)
+        {
+            if (core == null) return false;
+            lock (core.Sync)
+            {
+                Account a = core.State.ByNickname(nickname);
+                if (a == null) return false;
+                a.pts++;
+                if (giftRole > 0) { a.roles[giftRole] = new RoleState(); a.gr.Add(giftRole); }
+                foreach (int item in giftItems)
+                {
+                    int n;
+                    a.knapsack[item] = (a.knapsack.TryGetValue(item, out n) ? n : 0) + 1;
+                    a.gp.Add(item);
+                }
+                core.State.Save();
+                return true;
+            }
+        }
+    }
+
+    /// <summary>Makes the server's draws (box contents, lucky wheel, sign-in coins) follow the seed from now on, so that a
+    /// test gets the same contents from the same rules each run.</summary>
+    public static void Seed(int seed)
+    {
+        lock (startLock) ServerCore.rng = new Random(seed);
+    }
+
     /// <summary>Puts items into the knapsack of the player with the nickname (e.g. runes, a rename card, small horns: what
     /// a purchase or a box would give); false when no player has that nickname.</summary>
     public static bool Give(string nickname, int item, int count)

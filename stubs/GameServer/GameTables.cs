@@ -26,6 +26,7 @@ namespace GameServerStandIn
         public readonly Dictionary<int, int[]> Runes = new Dictionary<int, int[]>();   // id -> {disenchant, enchant}
         public readonly Dictionary<int, SkillRow> Skills = new Dictionary<int, SkillRow>();
         public readonly List<int> LadderIds = new List<int>();
+        public readonly Dictionary<int, int[]> LadderRewards = new Dictionary<int, int[]>();   // id -> {type1, num1, type2, num2, type3, num3}
         public readonly List<SignRow> Sign = new List<SignRow>();   // Sighin: show_num < 0 the day's reward, > 0 cumulative
         public string Announcements = "[]";                 // data/announcements.json: the announcement list (prt, type, tab, title, ctx)
         public int AnnouncementVersion;
@@ -86,7 +87,11 @@ namespace GameServerStandIn
             Each(c, "Level", r => LevelExp[I(r, "level")] = I(r, "exp"));
             Each(c, "Rune", r => Runes[I(r, "id")] = new[] { I(r, "disenchant"), I(r, "enchant") });
             Each(c, "skill", r => Skills[I(r, "id")] = new SkillRow { Id = I(r, "id"), Roles = new[] { I(r, "unlock_role1"), I(r, "unlock_role2"), I(r, "unlock_role3") } });
-            Each(c, "Ladder", r => LadderIds.Add(I(r, "id")));
+            Each(c, "Ladder", r =>
+            {
+                LadderIds.Add(I(r, "id"));
+                LadderRewards[I(r, "id")] = new[] { I(r, "reward_type1"), I(r, "reward_num1"), I(r, "reward_type2"), I(r, "reward_num2"), I(r, "reward_type3"), I(r, "reward_num3") };
+            });
             LadderIds.Sort();
             Each(c, "Sighin", r => Sign.Add(new SignRow { Id = I(r, "reward_id"), Type = I(r, "reward_type"), ShowNum = I(r, "show_num"), Min = I(r, "min_num"), Max = I(r, "max_num"), Day = I(r, "day") }));
         }

@@ -9,7 +9,7 @@ namespace GameServerStandIn
 {
     internal sealed partial class ServerCore
     {
-        static readonly Random rng = new Random();
+        internal static Random rng = new Random();    // GameServer.Seed replaces it (tests)
         const int LoginInvalid = 909;
         const int MaxFailedLogins = 5;
         const int LockSeconds = 600;
@@ -58,10 +58,11 @@ namespace GameServerStandIn
             {
                 case "/api/player/data": return new Res(500).Merge(PlayerData(a));
                 case "/api/player/gamedata": return GameData(a);
-                case "/api/player/info": return new Res(500).Merge(Wallet(a)).Set("lv", a.lv).Set("exp", a.exp);
+                case "/api/player/info": ClaimSeasonReward(a); return new Res(500).Merge(Wallet(a)).Set("lv", a.lv).Set("exp", a.exp);
                 case "/api/player/nickname": return Nickname(a, req.Str("nn"));
                 case "/api/player/sign": return Sign(a);
                 case "/api/player/guide": a.guide = req.Int("step"); return new Res(500);
+                case "/api/player/phone": return BindPhone(a, req.Str("phone"));
                 case "/api/player/role/select": return SelectRole(a, req.Int("role"));
                 case "/api/player/role/skill": return EquipSkill(a, req.Int("role"), req.Int("skill"), req.Int("slot"));
                 case "/api/player/role/levelup": return LevelUpRole(a, req.Int("role"));
@@ -129,6 +130,7 @@ namespace GameServerStandIn
         readonly Dictionary<string, string> smsCodes = new Dictionary<string, string>();
         readonly Dictionary<string, long> smsSent = new Dictionary<string, long>();
         readonly Dictionary<string, int> smsWrong = new Dictionary<string, int>();
+        readonly HashSet<string> smsVerified = new HashSet<string>(); // phones whose code was checked, not yet bound
 
         internal string SmsCode(string phone)
         {
@@ -160,6 +162,16 @@ namespace GameServerStandIn
                 return new Res(467);
             }
             smsCodes.Remove(phone);
+            smsVerified.Add(phone);
+            return new Res(500);
+        }
+
+        // binding a phone needs its SMS code checked first (468 otherwise); 911 bad number
+        Res BindPhone(Account a, string phone)
+        {
+            if (phone == null || !Regex.IsMatch(phone, "^1[0-9]{10}$")) return new Res(911);
+            if (!smsVerified.Remove(phone)) return new Res(468);
+            a.phone = phone;
             return new Res(500);
         }
 
@@ -274,10 +286,10 @@ namespace GameServerStandIn
                 { "pg", a.pg }, { "pwin", a.pwin }, { "pw", a.pw }, { "ps", a.ps }, { "pr", RankOf(a, x => x.ps) },
                 { "tg", a.tg }, { "tw", a.tw }, { "ts", a.ts }, { "tr", RankOf(a, x => x.ts) },
                 { "hg", a.hg }, { "hw", a.hw }, { "hk", a.hk }, { "hr", RankOf(a, x => x.hk) },
-                { "ldid", a.ldid }, { "ldst", a.ldst }, { "lldid", a.lldid }, { "lldst", a.lldst }, { "ldr", RankOf(a, x => x.ldid * 100 + x.ldst) },
+                { "ldid", a.ldid }, { "ldst", a.ldst }, { "ldr", RankOf(a, x => x.ldid * 100 + x.ldst) },
                 { "pts", a.pts }, { "fbc", a.pts == 0 }, { "cbc", false },
                 { "f600", true }, { "f3000", true }, { "f9800", true }, { "f19800", true }, { "f32800", true }, { "f64800", true },
-                { "gr", new int[0] }, { "gp", new int[0] },
+                { "gr", a.gr.ToArray() }, { "gp", a.gp.ToArray() },
                 { "lts", Lotterys(a) }, { "nlt", a.nlt }, { "slt", SuperTimesToday(a) + 1 },
                 { "il", BaseUrl + "/invite?uid=" + a.id }, { "ipn", a.ipn }, { "rci", a.rci }, { "iiqr", string.Empty },
                 { "be", false }, { "bp", a.phone != null }, { "ba", false },
@@ -285,6 +297,10 @@ namespace GameServerStandIn
                 { "exp2r", a.exp2r }, { "exp2t", a.exp2t }, { "liv", Liveness(a) },
                 { "sd", a.signDays }, { "knapsack", KnapsackJson(a) }
             };
+            // last season's rank: only while a finished season's reward waits to be claimed
+            if (a.lldid > 0) { d["lldid"] = a.lldid; d["lldst"] = a.lldst; }
+            a.gr.Clear();
+            a.gp.Clear();
             return d;
         }
 
@@ -592,6 +608,21 @@ namespace GameServerStandIn
                 { "pmr", list(x => x.ps) }, { "tmr", list(x => x.ts) }, { "hmr", list(x => x.hk) }, { "ldr", ladder }
             };
             return new Res(500).Set("rank", ToJson(rank));
+        }
+
+        // the season reward of the rank the last season ended at (Ladder: type 1 coins, 3 diamonds, else a knapsack item)
+        void ClaimSeasonReward(Account a)
+        {
+            int[] r;
+            if (a.lldid <= 0 || !Tables.LadderRewards.TryGetValue(a.lldid, out r)) return;
+            for (int i = 0; i < r.Length; i += 2)
+            {
+                if (r[i] == 1) a.coin += r[i + 1];
+                else if (r[i] == 3) a.diamond += r[i + 1];
+                else Add(a, r[i], r[i + 1]);
+            }
+            a.lldid = 0;
+            a.lldst = 0;
         }
 
         Res InviteReplacement(Account a, string name, string phone)

@@ -46,9 +46,12 @@ namespace GameServerStandIn
         public int hk { get; set; }
         public int ldid { get; set; } = 1;
         public int ldst { get; set; }
-        public int lldid { get; set; } = 1;
+        public int lldid { get; set; }              // the rank a finished season ended at, until its reward is claimed (0: none)
         public int lldst { get; set; }
         public int pts { get; set; }
+        // the gift roles and items of a paid top-up (already owned), shown once by the next player data
+        public List<int> gr { get; set; } = new List<int>();
+        public List<int> gp { get; set; } = new List<int>();
         public int nlt { get; set; }                // normal lucky wheel draws since the last role (the 10th gives one)
         // slt: super draws today; the player data's "slt" is the number of the next one (its price tier)
         public int slt { get; set; }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Animator / ParticleSystem / immediate-mode GUI / Android bridge classes (engine not
-// available): animators and particles keep their state and timing; GUI holds its skin (OnGUI is not called by the host);
+// available): animators and particles keep their state and timing; GUI holds its skin, and what OnGUI draws is kept for the host;
 // Java calls do nothing, except those of the game's own activity (AndroidActivity).
 using System;
 
@@ -143,7 +143,21 @@ namespace UnityEngine
         }
     }
 
-    // ---------------- immediate-mode GUI: the host never calls OnGUI, so these hold their state only ----------------
+    // ---------------- immediate-mode GUI: OnGUI runs once a frame (after LateUpdate); nothing is drawn, the controls
+    // of the last pass are kept (StubGUI) for the host's show, and a button the host taps answers true on the next pass ----------------
+
+    /// <summary>Stub-only: the controls the last OnGUI pass drew ("Button \"text\"", "Box \"text\""), and the text of the
+    /// button the host tapped (cleared after the next pass).</summary>
+    public static class StubGUI
+    {
+        static System.Collections.Generic.List<string> drawing = new System.Collections.Generic.List<string>();
+        public static System.Collections.Generic.List<string> Drawn { get; private set; } = new System.Collections.Generic.List<string>();
+        public static string Tapped;
+
+        internal static void Draw(string control) { drawing.Add(control); }
+        internal static void BeginPass() { drawing = new System.Collections.Generic.List<string>(); }
+        internal static void EndPass() { Drawn = drawing; Tapped = null; }
+    }
 
     public class GUIStyleState
     {
@@ -202,12 +216,12 @@ namespace UnityEngine
         public static string systemCopyBuffer { get; set; } = "";
     }
 
-    // nothing is drawn, so no button is ever pressed
+    // nothing is drawn; a button is pressed when the host tapped it
     public class GUILayout
     {
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static void Box(string text, params GUILayoutOption[] options) { }
-        public static void Label(string text, params GUILayoutOption[] options) { }
+        public static bool Button(string text, params GUILayoutOption[] options) { StubGUI.Draw("Button \"" + text + "\""); return StubGUI.Tapped == text; }
+        public static void Box(string text, params GUILayoutOption[] options) { StubGUI.Draw("Box \"" + text + "\""); }
+        public static void Label(string text, params GUILayoutOption[] options) { StubGUI.Draw("Label \"" + text + "\""); }
         public static GUILayoutOption Width(float width) { return new GUILayoutOption("width", width); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption("height", height); }
     }

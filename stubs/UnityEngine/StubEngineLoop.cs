@@ -25,7 +25,7 @@ namespace UnityEngine
         public static bool IsMainThread { get { return mainThreadId == -1 || mainThreadId == Environment.CurrentManagedThreadId; } }
 
         /// <summary>Runs one frame: posted actions, time, pending scene load, Start, FixedUpdate, Update, coroutines,
-        /// Invoke timers, FrameUpdate, LateUpdate, Physics2D trigger messages, end of frame, destroys.</summary>
+        /// Invoke timers, FrameUpdate, LateUpdate, Physics2D trigger messages, OnGUI, end of frame, destroys.</summary>
         public static void Tick()
         {
             if (inTick) throw new InvalidOperationException("StubEngine.Tick called from inside a frame");
@@ -56,6 +56,9 @@ namespace UnityEngine
                 RaiseFrameUpdate();
                 RunFrameMessage("LateUpdate");
                 StubPhysics.Step();
+                StubGUI.BeginPass();
+                RunFrameMessage("OnGUI");
+                StubGUI.EndPass();
                 RunCoroutines(true);
                 RunPendingDestroys();
                 UnityEngine.SceneManagement.SceneManager.StepAsyncLoads();
