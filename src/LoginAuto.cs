@@ -43,6 +43,7 @@ public class LoginAuto : UIBaseWindow
 
         EventTriggerListener.OnClickAddListener(loginBtn, OnClickLoginBtn);
         EventTriggerListener.OnClickAddListener(signUpBtn, OnClickSignUpBtn);
+        EventTriggerListener.OnClickAddListener(forgetPasswordBtn, OnClickforgetPasswordBtn);
         EventTriggerListener.OnClickAddListener(surePasswordWrong, OnClickForgetPasswordWrongBtn);
 
         userListDropDown.onValueChanged.AddListener(OnListValueChange);

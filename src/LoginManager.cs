@@ -110,6 +110,51 @@ public class LoginManager
         });
     }
 
+    /// <summary>
+    /// 注册新账号：101 成功（同登录成功，保存账号），904 用户名不合法，903 密码不合法，205 用户名已被注册
+    /// </summary>
+    public void Register(string userName, string password, Action<ResponseData> callback)
+    {
+        Hashtable param = new Hashtable();
+        param["name"] = userName;
+        param["pwd"] = password;
+        HttpHelper.Post("/api/account/register", param, r_data =>
+        {
+            if (r_data.code == 101)
+            {
+                OnLoginSuccess(r_data, userName, password);
+            }
+            callback(r_data);
+        });
+    }
+
+    /// <summary>
+    /// 游客账号绑定用户名与密码：500 成功，本地保存的游客账号换成绑定的账号；904/903 不合法，205 用户名已被注册
+    /// </summary>
+    public void BindAccount(string userName, string password, ResponseCallback callback)
+    {
+        Hashtable param = new Hashtable();
+        param["name"] = userName;
+        param["pwd"] = password;
+        HttpHelper.Post("/api/player/account", param, r_data =>
+        {
+            if (r_data.code == 500)
+            {
+                string touristName = ArchiveData.GetInstance().GetTouristPlayerName();
+                int index = GetAllUserName().IndexOf(touristName);
+                if (index >= 0)
+                {
+                    ArchiveData.GetInstance().SetPlayerName(index, userName);
+                    ArchiveData.GetInstance().DeleteKeysValue(touristName);
+                }
+                ArchiveData.GetInstance().SetTouristPlayer(string.Empty);
+                SaveUser(userName, password);
+                GamePlayData.GetInstance().SetPlayerBindingAccount(true);
+            }
+            callback(r_data);
+        });
+    }
+
     private void OnLoginSuccess(ResponseData r_data, string userName, string password)
     {
         HttpHelper.token = (string)r_data.data["tk"];

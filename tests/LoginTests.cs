@@ -58,4 +58,42 @@ public class LoginTests
         commands[13] = "show UI/UIRootFront";
         Assert.Contains("解封时间", GameRun.Play(GameRun.NewDevice(), commands));
     }
+
+    [Fact]
+    public void SignUpChecksTheNameThenANewPlayerPicksANickname()
+    {
+        const string Sign = "UI/UIRootFront/SignUpPanel/SignUp/";
+        string shown = GameRun.Play(GameRun.NewDevice(), "wait 15", "click " + Login + "Button-SignUp", "wait 1",
+            "type " + Sign + "InputField-UserName ab", "type " + Sign + "InputField-UserPassword signpw12", "click " + Sign + "Button-SignUp",
+            "show " + Sign + "Text-WrongTips", "type " + Sign + "InputField-UserName signup_test1", "click " + Sign + "Button-SignUp", "wait 5",
+            "type " + Nick + "InputField-NickName 注册小明", "click " + Nick + "Button-Sure", "wait 5", "show UI");
+        Assert.Contains("Text-WrongTips \"用户名为6-16位字母、数字或下划线\"", shown);
+        Assert.Contains("Text-NickName \"注册小明\"", shown);
+        shown = GameRun.Play(GameRun.NewDevice(), "wait 15", "click " + Login + "Button-SignUp", "wait 1",
+            "type " + Sign + "InputField-UserName signup_test1", "type " + Sign + "InputField-UserPassword other123", "click " + Sign + "Button-SignUp",
+            "wait 2", "show " + Sign + "Text-WrongTips", "click " + Sign + "Button-Back", "wait 1",
+            "type " + Login + "InputField-UserName signup_test1", "type " + Login + "InputField-UserPassword signpw12", "click " + Login + "Button-Login",
+            "wait 5", "show UI");
+        Assert.Contains("Text-WrongTips \"该用户名已被注册\"", shown);
+        Assert.Contains("Text-NickName \"注册小明\"", shown);
+    }
+
+    [Fact]
+    public void GuestBindsANameThenLogsInWithItElsewhere()
+    {
+        const string Self = "UI/UIRootFront/PlayerSelfInfoPanel/PlayerSelfInfo/";
+        const string Bind = "UI/UIRootFront/BindDingAccountPanel/BindDingAccount/";
+        string shown = GameRun.Play(GameRun.NewDevice(), "wait 15", "click " + Login + "Button-LoginTourist", "wait 5",
+            "type " + Nick + "InputField-NickName 绑号小明", "click " + Nick + "Button-Sure", "wait 5",
+            "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1", "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Self",
+            "show " + Self + "Button-BindAccount", "click " + Self + "Button-BindAccount", "wait 1",
+            "type " + Bind + "InputField-UserName bind_test1", "type " + Bind + "InputField-UserPassword bindpw12", "click " + Bind + "Button-Sure",
+            "wait 2", "show UI/UIRootFront/PlayerSelfInfoPanel");
+        int bound = shown.IndexOf("PlayerSelfInfoPanel");
+        Assert.Contains("Button-BindAccount", shown.Substring(0, bound));
+        Assert.DoesNotContain("Button-BindAccount", shown.Substring(bound));
+        shown = GameRun.Play(GameRun.NewDevice(), "wait 15", "type " + Login + "InputField-UserName bind_test1",
+            "type " + Login + "InputField-UserPassword bindpw12", "click " + Login + "Button-Login", "wait 5", "show UI");
+        Assert.Contains("Text-NickName \"绑号小明\"", shown);
+    }
 }

@@ -224,6 +224,25 @@ public class PlatformTests
     }
 
     [Fact]
+    public void ForgottenPasswordIsResetThroughTheBoundPhone()
+    {
+        string name = Account(true), reset = "UI/UIRootFront/RetrievePasswordPanel/RetrievePassword/";
+        string phone = "137" + new Random().Next(10000000, 99999999), unbound = "136" + new Random().Next(10000000, 99999999);
+        Assert.True(GameServer.BindPhone(name, phone));
+        List<string> c = new List<string> { "wait 12", "click UI/UIRootFront/LoginPanel/Login/forgetPasswordTxt_Btn", "wait 1",
+            "type " + reset + "InputField-Phone " + unbound, "click " + reset + "Button-GetCode", "wait 1", "@sms " + reset + "InputField-Code " + unbound,
+            "type " + reset + "InputField-Password newpass88", "click " + reset + "Button-Sure", "wait 1", "show " + reset + "Text-WrongTips",
+            "wait 61", "type " + reset + "InputField-Phone " + phone, "click " + reset + "Button-GetCode", "wait 1", "@sms " + reset + "InputField-Code " + phone,
+            "click " + reset + "Button-Sure", "wait 1" };
+        c.AddRange(LogIn(name, "newpass88").GetRange(1, 6));
+        c.Add("show UI/UIRootFront");
+        string shown = Play(new Dictionary<string, string>(), c.ToArray());
+        Assert.Contains("Text-WrongTips \"该手机号没有绑定账号\"", shown);
+        Assert.Contains("HTTP /api/account/password -> 301", shown);
+        Assert.Contains("MainInterfacePanel", shown.Substring(shown.LastIndexOf("UIRootFront")));
+    }
+
+    [Fact]
     public void StoreRatingFromKTPlayIsReportedOnlyAfterThirtySeconds()
     {
         string kt = "click " + Lobby + "KTPlay/Button-KTPlay";

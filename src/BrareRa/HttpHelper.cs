@@ -587,6 +587,17 @@ namespace BrareRa
         }
 
         /// <summary>
+        /// 忘记密码：给绑定该手机号的账号设新密码（短信验证码已通过）：301 成功（data["name"] 账号名），202 该手机号没有绑定账号
+        /// </summary>
+        public static void RetrievePassword(string phone, string password, ResponseCallback callback)
+        {
+            Hashtable param = new Hashtable();
+            param["phone"] = phone;
+            param["pwd"] = password;
+            Post("/api/account/password", param, callback, true);
+        }
+
+        /// <summary>
         /// 记录一次分享
         /// </summary>
         public static void Share()

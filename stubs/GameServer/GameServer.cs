@@ -46,9 +46,9 @@ public static class GameServer
         lock (startLock) return core == null ? null : core.SmsCode(phone);
     }
 
-    /// <summary>Makes the player with the nickname a seasoned one: account level and tutorial step (e.g. for the
+    /// <summary>Makes the player with the nickname a seasoned one: account level, exp into it and tutorial step (e.g. for the
     /// level-locked friend mode); false when no player has that nickname.</summary>
-    public static bool SetLevel(string nickname, int level, int guideStep)
+    public static bool SetLevel(string nickname, int level, int guideStep, int exp = 0)
     {
         lock (startLock)
         {
@@ -58,8 +58,27 @@ public static class GameServer
                 Account a = core.State.ByNickname(nickname);
                 if (a == null) return false;
                 a.lv = level;
-                a.exp = 0;
+                a.exp = exp;
                 a.guide = guideStep;
+                core.State.Save();
+                return true;
+            }
+        }
+    }
+
+    /// <summary>Binds the phone to the player with the nickname, as a checked SMS code and /api/player/phone leave it (the
+    /// SMS service sends a phone one code a minute: a test that binds in the game first would wait); false when no player
+    /// has that nickname.</summary>
+    public static bool BindPhone(string nickname, string phone)
+    {
+        lock (startLock)
+        {
+            if (core == null) return false;
+            lock (core.Sync)
+            {
+                Account a = core.State.ByNickname(nickname);
+                if (a == null) return false;
+                a.phone = phone;
                 core.State.Save();
                 return true;
             }
@@ -167,6 +186,8 @@ public static class GameServer
             ServerCore c = new ServerCore();
             c.Start(port);
             core = c;
+            // the match results reach the accounts as the game's servers pass them on
+            MatchServer.AccountExp = (id, exp) => { lock (c.Sync) return c.AddExp(id, exp); };
             return core.BaseUrl;
         }
     }
@@ -450,5 +471,24 @@ namespace GameServerStandIn
         }
 
         internal static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
+
+        /// <summary>Adds a match's exp to the account: each level passed (Level table) pays its coins and diamonds, as the
+        /// client's level-up window shows them. Returns the account level (0: no such account).</summary>
+        internal int AddExp(int id, int exp)
+        {
+            Account a = State.ById(id);
+            if (a == null) return 0;
+            a.exp += exp;
+            int need;
+            while (Tables.LevelExp.TryGetValue(a.lv, out need) && Tables.LevelExp.ContainsKey(a.lv + 1) && a.exp >= need)
+            {
+                a.exp -= need;
+                a.coin += Tables.LevelRewards[a.lv][0];
+                a.diamond += Tables.LevelRewards[a.lv][1];
+                a.lv++;
+            }
+            State.Save();
+            return a.lv;
+        }
     }
 }

@@ -23,6 +23,7 @@ namespace GameServerStandIn
         public readonly List<LotteryRow> Lottery = new List<LotteryRow>();
         public readonly SortedDictionary<int, int> SuperLotteryCost = new SortedDictionary<int, int>();
         public readonly SortedDictionary<int, int> LevelExp = new SortedDictionary<int, int>();
+        public readonly Dictionary<int, int[]> LevelRewards = new Dictionary<int, int[]>();   // level -> {coin, diamond} paid on passing it
         public readonly Dictionary<int, int[]> Runes = new Dictionary<int, int[]>();   // id -> {disenchant, enchant}
         public readonly Dictionary<int, SkillRow> Skills = new Dictionary<int, SkillRow>();
         public readonly List<int> LadderIds = new List<int>();
@@ -84,7 +85,7 @@ namespace GameServerStandIn
             Each(c, "lottery", r => Lottery.Add(new LotteryRow { Id = I(r, "id"), Item = I(r, "item"), Num = I(r, "num"), Chance = I(r, "chance"), Quality = S(r, "quality") }));
             Lottery.Sort((a, b) => a.Id.CompareTo(b.Id));
             Each(c, "SuperLotteryCost", r => SuperLotteryCost[I(r, "times")] = I(r, "cost"));
-            Each(c, "Level", r => LevelExp[I(r, "level")] = I(r, "exp"));
+            Each(c, "Level", r => { LevelExp[I(r, "level")] = I(r, "exp"); LevelRewards[I(r, "level")] = new[] { I(r, "coin"), I(r, "diamond") }; });
             Each(c, "Rune", r => Runes[I(r, "id")] = new[] { I(r, "disenchant"), I(r, "enchant") });
             Each(c, "skill", r => Skills[I(r, "id")] = new SkillRow { Id = I(r, "id"), Roles = new[] { I(r, "unlock_role1"), I(r, "unlock_role2"), I(r, "unlock_role3") } });
             Each(c, "Ladder", r =>

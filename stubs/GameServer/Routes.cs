@@ -51,6 +51,7 @@ namespace GameServerStandIn
                 case "/api/account/register": return Register(req);
                 case "/api/account/login": return Login(req);
                 case "/api/account/guest": return GuestLogin(req);
+                case "/api/account/password": return ResetPassword(req.Str("phone"), req.Str("pwd"));
             }
             if (req.Account == null) return new Res(LoginInvalid);
             Account a = req.Account;
@@ -63,6 +64,7 @@ namespace GameServerStandIn
                 case "/api/player/sign": return Sign(a);
                 case "/api/player/guide": a.guide = req.Int("step"); return new Res(500);
                 case "/api/player/phone": return BindPhone(a, req.Str("phone"));
+                case "/api/player/account": return BindAccount(a, req.Str("name"), req.Str("pwd"));
                 case "/api/player/role/select": return SelectRole(a, req.Int("role"));
                 case "/api/player/role/skill": return EquipSkill(a, req.Int("role"), req.Int("skill"), req.Int("slot"));
                 case "/api/player/role/levelup": return LevelUpRole(a, req.Int("role"));
@@ -130,7 +132,7 @@ namespace GameServerStandIn
         readonly Dictionary<string, string> smsCodes = new Dictionary<string, string>();
         readonly Dictionary<string, long> smsSent = new Dictionary<string, long>();
         readonly Dictionary<string, int> smsWrong = new Dictionary<string, int>();
-        readonly HashSet<string> smsVerified = new HashSet<string>(); // phones whose code was checked, not yet bound
+        readonly HashSet<string> smsVerified = new HashSet<string>(); // phones whose code was checked, not yet used (bind, password reset)
 
         internal string SmsCode(string phone)
         {
@@ -173,6 +175,32 @@ namespace GameServerStandIn
             if (!smsVerified.Remove(phone)) return new Res(468);
             a.phone = phone;
             return new Res(500);
+        }
+
+        // a guest account gets a user name and password (then logs in with them, no longer as a guest); 205 name taken
+        Res BindAccount(Account a, string name, string pwd)
+        {
+            if (!a.guest) return Res.Msg(302, "账号已绑定");
+            if (name == null || !Regex.IsMatch(name, @"^[A-Za-z0-9_]{6,16}$")) return new Res(904);
+            if (pwd == null || !Regex.IsMatch(pwd, @"^[A-Za-z0-9]{6,16}$")) return new Res(903);
+            if (State.ByName(name) != null) return Res.Msg(205, "该用户名已被注册");
+            a.name = name;
+            a.pwd = pwd;
+            a.guest = false;
+            return new Res(500);
+        }
+
+        // forgotten password: the account that bound the phone gets the new one, once the phone's SMS code was checked
+        // (468 otherwise); 202 no account bound that phone; 301 with the account's name
+        Res ResetPassword(string phone, string pwd)
+        {
+            if (phone == null || !Regex.IsMatch(phone, "^1[0-9]{10}$")) return new Res(911);
+            if (pwd == null || !Regex.IsMatch(pwd, @"^[A-Za-z0-9]{6,16}$")) return new Res(903);
+            if (!smsVerified.Remove(phone)) return new Res(468);
+            Account a = State.accounts.Find(x => x.phone == phone);
+            if (a == null) return Res.Msg(202, "该手机号没有绑定账号");
+            a.pwd = pwd;
+            return new Res(301).Set("name", a.name);
         }
 
         Account NewAccount(string name, string pwd, bool guest)
@@ -292,7 +320,7 @@ namespace GameServerStandIn
                 { "gr", a.gr.ToArray() }, { "gp", a.gp.ToArray() },
                 { "lts", Lotterys(a) }, { "nlt", a.nlt }, { "slt", SuperTimesToday(a) + 1 },
                 { "il", BaseUrl + "/invite?uid=" + a.id }, { "ipn", a.ipn }, { "rci", a.rci }, { "iiqr", string.Empty },
-                { "be", false }, { "bp", a.phone != null }, { "ba", false },
+                { "be", false }, { "bp", a.phone != null }, { "ba", !a.guest },
                 { "hv", string.Empty }, { "tv", string.Empty }, { "lcv", string.Empty }, { "ios", false },
                 { "exp2r", a.exp2r }, { "exp2t", a.exp2t }, { "liv", Liveness(a) },
                 { "sd", a.signDays }, { "knapsack", KnapsackJson(a) }

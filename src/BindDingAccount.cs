@@ -1,0 +1,75 @@
+using UnityEngine;
+using UnityEngine.UI;
+using BrareRa;
+
+/// <summary>
+/// 绑定账号（用户信息界面的"Button-BindAccount"打开，游客账号才有）：给游客账号设用户名与密码，之后可以用它登录
+/// </summary>
+public class BindDingAccount : UIBaseWindow
+{
+    InputField userNameInput;
+    InputField passwordInput;
+    GameObject sureBtn;
+    GameObject closeBtn;
+    Text wrongTipsTxt;
+
+    void Awake()
+    {
+        userNameInput = GameUtility.FindDeepChild<InputField>(this.gameObject, "InputField-UserName");
+        passwordInput = GameUtility.FindDeepChild<InputField>(this.gameObject, "InputField-UserPassword");
+        sureBtn = GameUtility.FindDeepChild(this.gameObject, "Button-Sure").gameObject;
+        closeBtn = GameUtility.FindDeepChild(this.gameObject, "Button-Close").gameObject;
+        wrongTipsTxt = GameUtility.FindDeepChild<Text>(this.gameObject, "Text-WrongTips");
+        EventTriggerListener.OnClickAddListener(sureBtn, OnClickSureBtn);
+        EventTriggerListener.OnClickAddListener(closeBtn, OnClickCloseBtn);
+    }
+
+    public override void OnWindowEnable()
+    {
+        userNameInput.text = string.Empty;
+        passwordInput.text = string.Empty;
+        passwordInput.asteriskChar = '●';
+        wrongTipsTxt.text = string.Empty;
+    }
+
+    //用户名、密码不合法时提示904、903（同登录界面）
+    void LogErrorInUI(int code)
+    {
+        ResponseData responseData = new ResponseData(new System.Collections.Hashtable());
+        responseData.code = code;
+        wrongTipsTxt.text = HttpHelper.LogError(responseData);
+    }
+
+    void OnClickSureBtn()
+    {
+        AudioManager.instance.PlayEffect(SoundType.Button);
+        wrongTipsTxt.text = string.Empty;
+        if (!ConvertManager.IsTypeOfUsername(userNameInput.text))
+        {
+            LogErrorInUI(904);
+            return;
+        }
+        if (!ConvertManager.IsTypeOfPassword(passwordInput.text))
+        {
+            LogErrorInUI(903);
+            return;
+        }
+        LoginManager.GetInstance().BindAccount(userNameInput.text, passwordInput.text, (ResponseData r_data) =>
+        {
+            if (r_data.code == 500)
+            {
+                UIMainController.GetInstance().Pop();
+            }
+            else
+            {
+                wrongTipsTxt.text = HttpHelper.LogError(r_data);
+            }
+        });
+    }
+
+    void OnClickCloseBtn()
+    {
+        AudioManager.instance.PlayEffect(SoundType.Button);
+        UIMainController.GetInstance().Pop();
+    }
+}
