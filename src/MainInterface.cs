@@ -452,6 +452,7 @@ public class MainInterface : UIBaseWindow, EventListener
 
     void OnclickSingleModel(bool showRule)
     {
+        GamePlayData.GetInstance().IsLogin = false;
         if (BuyBoxTips.instance!=null)
         {
             BuyBoxTips.instance.HideTips();

@@ -213,6 +213,15 @@ public static class MapUtils
         MapUtils.empirs = new GameObject("Empirs");
 
         createHides(types);
+        //地图边界：实心碰撞体（Tiled2Unity 地图预设体的碰撞层），自己的玩家走不出地图
+        GameObject bounds = new GameObject("Bounds");
+        foreach (MapPos pos in mapData.bounds.Values)
+        {
+            GameObject go = new GameObject("Bound");
+            go.transform.position = convertTiledMapPos2WorldPos(pos);
+            go.AddComponent<BoxCollider2D>().size = new Vector2(tileSize(), tileSize());
+            go.transform.SetParent(bounds.transform);
+        }
 
         if (energies != null)
         {
@@ -554,6 +563,8 @@ public static class MapUtils
     /// </summary>
     public static MapPos calculatePlayerTiledMapPosition(Peekaboo.Player player)
     {
+        // 地图未加载（狩猎中途加入/重连时先收到缓存的玩家）：无格子，(0,0) 即“未定”
+        if (mapData == null) return new MapPos();
         return convertWorldPos2TiledPos(player.getWorldPosition());
     }
 

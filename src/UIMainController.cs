@@ -34,7 +34,8 @@ public class UIMainController : UIRoot
         {
             return;
         }
-        if (LoadingOnce.isFirstIn)
+        //从加载场景进来（IsLogin：加载时置true，大厅里开始一局时置false）才显示登录
+        if (LoadingOnce.isFirstIn && GamePlayData.GetInstance().IsLogin)
         {
             if (LoginManager.GetInstance().GetAllUserName().Count > 0)
             {

@@ -44,6 +44,9 @@ public static class GameRun
         return dir;
     }
 
+    /// <summary>The match server address the hosts are given (null: the test process's match server).</summary>
+    public static string PhotonAddress;
+
     /// <summary>Runs the host on the device with the commands (then quit) and returns what it printed.</summary>
     public static string Play(string device, params string[] commands)
     {
@@ -53,7 +56,7 @@ public static class GameRun
         psi.RedirectStandardOutput = true;
         psi.RedirectStandardError = true;
         psi.Environment["PEEKABOO_SERVER"] = Server;
-        psi.Environment["PEEKABOO_PHOTON"] = MatchServer.Address;
+        psi.Environment["PEEKABOO_PHOTON"] = PhotonAddress ?? MatchServer.Address;
         psi.Environment["PEEKABOO_DATA"] = device;
         using (Process p = Process.Start(psi))
         {

@@ -51,6 +51,43 @@ public class MatchTests
     }
 
     [Fact]
+    public void MatchingTimesOutAfter30Seconds_TipThenBackToTheLobby()
+    {
+        MatchServer.MatchWaitSeconds = 1000; // the room never fills up
+        string shown;
+        try
+        {
+            shown = GameRun.Play(GameRun.NewDevice(), Then("waiter",
+                "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Single", "wait 3",
+                "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 32", "show UI/UIRootFront",
+                "click UI/UIRootFront/TipPanel/Tip/Button-Sure", "wait 5", "show UI/UIRootFront"));
+        }
+        finally { MatchServer.MatchWaitSeconds = -1; }
+        Assert.Contains("Text-Tip \"网络连接失败\"", shown);
+        Assert.Matches("UIRootFront\\s+MainInterfacePanel", shown);
+    }
+
+    [Fact]
+    public void MatchServerUnreachable_TipThenBackToTheLobby()
+    {
+        var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        free.Start();
+        GameRun.PhotonAddress = "127.0.0.1:" + ((System.Net.IPEndPoint)free.LocalEndpoint).Port; // nothing listens there
+        free.Stop();
+        string shown;
+        try
+        {
+            shown = GameRun.Play(GameRun.NewDevice(), Then("unreached",
+                "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Single", "wait 3",
+                "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 5", "show UI/UIRootFront",
+                "click UI/UIRootFront/TipPanel/Tip/Button-Sure", "wait 5", "show UI/UIRootFront"));
+        }
+        finally { GameRun.PhotonAddress = null; }
+        Assert.Contains("Text-Tip \"网络连接失败,请检查您的网络重新再试\"", shown);
+        Assert.Matches("UIRootFront\\s+MainInterfacePanel", shown);
+    }
+
+    [Fact]
     public void HuntModeMatchStartsAtOnceWithItsClock()
     {
         string shown = GameRun.Play(GameRun.NewDevice(), Then("hunter",

@@ -24,14 +24,20 @@ public class RoomsTests
         return Tuple.Create(device, nick, int.Parse(Regex.Match(shown, "THIS  OPEN +(\\d+)").Groups[1].Value));
     }
 
+    // a asks b to be friends, b agrees
+    static void Befriend(Tuple<string, string, int> a, Tuple<string, string, int> b)
+    {
+        GameRun.Play(a.Item1, Relogin.Concat(new[] { "click " + Main + "Button-Friend", "wait 2", "click " + Friend + "Button-AddFriend", "wait 1",
+            "type UI/UIRootFront/FriendInvitePanel/FriendInvite " + b.Item2, "click UI/UIRootFront/FriendInvitePanel/FriendInvite/Button-Sure", "wait 2" }).ToArray());
+        GameRun.Play(b.Item1, Relogin.Concat(new[] { "click " + Main + "Button-Friend", "wait 2", "click " + Friend + "FriendsPanel/FriendItem(Clone)/Button-Add", "wait 2" }).ToArray());
+    }
+
     [Fact]
     public void FriendSingleRoom_InvitedFriendJoins_MapChatReadyAndStart()
     {
         var a = Seasoned("ra");
         var b = Seasoned("rb");
-        GameRun.Play(a.Item1, Relogin.Concat(new[] { "click " + Main + "Button-Friend", "wait 2", "click " + Friend + "Button-AddFriend", "wait 1",
-            "type UI/UIRootFront/FriendInvitePanel/FriendInvite " + b.Item2, "click UI/UIRootFront/FriendInvitePanel/FriendInvite/Button-Sure", "wait 2" }).ToArray());
-        GameRun.Play(b.Item1, Relogin.Concat(new[] { "click " + Main + "Button-Friend", "wait 2", "click " + Friend + "FriendsPanel/FriendItem(Clone)/Button-Add", "wait 2" }).ToArray());
+        Befriend(a, b);
         using (LiveHost ha = GameRun.Start(a.Item1))
         using (LiveHost hb = GameRun.Start(b.Item1))
         {
@@ -57,6 +63,34 @@ public class RoomsTests
             Assert.Contains("IceGround(Clone)", shown);
             Assert.Contains("Text-Name \"" + b.Item2 + "\"", shown);
             Assert.Contains("IceGround(Clone)", hb.Send("wait 1", "show"));
+        }
+    }
+
+    [Fact]
+    public void FriendTeamRoom_InvitedFriendJoinsTheOtherTeam_ReadyAndStart()
+    {
+        const string TeamRoom = Matching + "Matching_Team/Matching_IngNewRoomTeam/";
+        var a = Seasoned("ta");
+        var b = Seasoned("tb");
+        Befriend(a, b);
+        using (LiveHost ha = GameRun.Start(a.Item1))
+        using (LiveHost hb = GameRun.Start(b.Item1))
+        {
+            ha.Send(Relogin);
+            hb.Send(Relogin);
+            ha.Send("click " + Main + "Button-Custom", "wait 2", "click " + Matching + "customTeamRoom", "wait 3",
+                "click " + TeamRoom + "Button_InviteFriend", "wait 2", "click " + Friend + "FriendsPanel/FriendItem(Clone)/Button-Invite", "wait 1",
+                "click " + Friend + "Button-Close", "wait 1");
+            Assert.True(hb.WaitFor("socket event promise_fight"));
+            hb.Send("wait 2", "click UI/UIRootFront/FriendsFightInvitePanel/FriendsFightInvite/Button_Agree", "wait 4", "click " + TeamRoom + "Button_Prepare", "wait 2");
+            // the host's room: itself on the left, the friend on the right, ready
+            string shown = ha.Send("wait 2", "show " + TeamRoom);
+            Assert.Matches("RoomItemParentsLeft\\s+RoomItem0\\s+Content\\s+Text_NickName \"" + a.Item2 + "\"", shown);
+            Assert.Matches("RoomItemParentsRight\\s+RoomItem0\\s+Content\\s+Text_NickName \"" + b.Item2 + "\"(\\s+\\S+)*?\\s+Image_PrePared", shown);
+            shown = ha.Send("click " + TeamRoom + "Button_StartGame", "wait 20", "show");
+            Assert.Contains("GameUITeam(Clone)", shown);
+            Assert.Contains("Text-Name \"" + b.Item2 + "\"", shown);
+            Assert.Contains("Text-Name \"" + a.Item2 + "\"", hb.Send("wait 1", "show GameUITeam(Clone)"));
         }
     }
 
@@ -105,5 +139,6 @@ public class RoomsTests
             "click UI/UIRootFront/ReConnecgtTipsPanel/ReConnecgtTips/Button-Sure", "wait 12", "show GameUIHunt(Clone)" }).ToArray());
         Assert.Contains("Text-Tip \"您有一局未结束的游戏，是否重新连接？\"", shown);
         Assert.Matches("Text_GameTime \"0[34]:", shown);
+        Assert.DoesNotContain("at PlayerPhotonViewObserver.OnPhotonInstantiate", shown); // the replayed players come before the map
     }
 }

@@ -248,3 +248,39 @@ public class ShopRewardTests
         Assert.Equal("改名卡", Text(w, "Text-SuccessRoleName"));
     }
 }
+
+// A level gained in a match: the match server passes the exp to the account, the result carries the new level, and the
+// lobby shows the level's rewards.
+[Collection("MatchServer.GameSpeed")]
+public class ShopLevelUpTests
+{
+    [Fact]
+    public void LevelGainedInAMatchShowsItsRewardsInTheLobby()
+    {
+        const string settle = "UI/UIRootFront/SettlementPanel/Settlement/";
+        string device = GameRun.NewDevice();
+        GameRun.Play(device, "wait 15", "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist", "wait 5",
+            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName h8lvup", "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure", "wait 3");
+        Assert.True(GameServer.SetLevel("h8lvup", 1, 9, 95));      // 5 exp short of level 2
+        MatchServer.GameSpeed = 10f;
+        try
+        {
+            using (LiveHost h = GameRun.Start(device))
+            {
+                h.Send("wait 20", "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 5",
+                    "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Single", "wait 1",
+                    "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 20");
+                Assert.True(MatchServer.Hurt("h8lvup", 1000f));
+                string shown = h.Send("wait 15", "click " + settle + "SettleAddExpPanel(Clone)/Confirm", "wait 5",
+                    "click UI/UIRootFront/LadderPanel/Ladder/Button_Sure", "wait 3", "click " + settle + "Button-Watch", "wait 3",
+                    "click GameUI(Clone)/Button-QuitWatch", "wait 2", "click " + settle + "SettleResultPanel(Clone)/QuitGame", "wait 8", "show UI");
+                // the lobby at level 2 with level 1's reward (250 coins) added, the level-up window showing it
+                Assert.Contains("Text_Level \"2\"", shown);
+                Assert.Contains("Text-LevelExp \"5/250\"", shown);
+                Assert.Matches("AssetCoin\\s+Button-Add\\s+Text-Number \"2250\"", shown);
+                Assert.Matches("UpLevelUnLockRolePanel\\s+UpLevelTips\\s+Close\\s+LevelNum \"2\"\\s+CoinNum \"金币x250\"", shown);
+            }
+        }
+        finally { MatchServer.GameSpeed = 1f; }
+    }
+}

@@ -1,12 +1,21 @@
 // Stand-in for Lovatto's Scene Loader and Loading Effect (bl_SceneLoader, bl_SceneLoaderUtils, bl_LoadingEffect,
-// bl_LoadingUtils; asset not available): LoadLevel loads the scene through SceneManager.
+// bl_LoadingUtils; asset not available): LoadLevel loads the scene through SceneManager behind its loading screen.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public class bl_SceneLoader : MonoBehaviour
 {
+    /// <summary>Seconds the loading screen shows before the scene is up (the asset fades in, then loads asynchronously).</summary>
+    public static float LoadingTime = 1f;
+
     public void LoadLevel(string level)
     {
+        StartCoroutine(Load(level));
+    }
+
+    System.Collections.IEnumerator Load(string level)
+    {
+        yield return new WaitForSecondsRealtime(LoadingTime);
         SceneManager.LoadScene(level);
     }
 }
