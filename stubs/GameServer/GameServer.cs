@@ -50,20 +50,7 @@ public static class GameServer
     /// level-locked friend mode); false when no player has that nickname.</summary>
     public static bool SetLevel(string nickname, int level, int guideStep, int exp = 0)
     {
-        lock (startLock)
-        {
-            if (core == null) return false;
-            lock (core.Sync)
-            {
-                Account a = core.State.ByNickname(nickname);
-                if (a == null) return false;
-                a.lv = level;
-                a.exp = exp;
-                a.guide = guideStep;
-                core.State.Save();
-                return true;
-            }
-        }
+        return Change(nickname, a => { a.lv = level; a.exp = exp; a.guide = guideStep; });
     }
 
     /// <summary>Binds the phone to the player with the nickname, as a checked SMS code and /api/player/phone leave it (the
@@ -71,36 +58,14 @@ public static class GameServer
     /// has that nickname.</summary>
     public static bool BindPhone(string nickname, string phone)
     {
-        lock (startLock)
-        {
-            if (core == null) return false;
-            lock (core.Sync)
-            {
-                Account a = core.State.ByNickname(nickname);
-                if (a == null) return false;
-                a.phone = phone;
-                core.State.Save();
-                return true;
-            }
-        }
+        return Change(nickname, a => a.phone = phone);
     }
 
     /// <summary>Makes the player with the nickname an inside (internal test) account, as the operators flag one (login
     /// answer "inside" 1); false when no player has that nickname.</summary>
     public static bool SetInside(string nickname)
     {
-        lock (startLock)
-        {
-            if (core == null) return false;
-            lock (core.Sync)
-            {
-                Account a = core.State.ByNickname(nickname);
-                if (a == null) return false;
-                a.inside = 1;
-                core.State.Save();
-                return true;
-            }
-        }
+        return Change(nickname, a => a.inside = 1);
     }
 
     /// <summary>Ends the ladder season for the player with the nickname at the given rank and stars: the next login answer
@@ -108,46 +73,24 @@ public static class GameServer
     /// rank; false when no player has that nickname.</summary>
     public static bool EndSeason(string nickname, int ladderId, int stars)
     {
-        lock (startLock)
-        {
-            if (core == null) return false;
-            lock (core.Sync)
-            {
-                Account a = core.State.ByNickname(nickname);
-                if (a == null) return false;
-                a.lldid = ladderId;
-                a.lldst = stars;
-                a.ldid = 1;
-                a.ldst = 0;
-                core.State.Save();
-                return true;
-            }
-        }
+        return Change(nickname, a => { a.lldid = ladderId; a.lldst = stars; a.ldid = 1; a.ldst = 0; });
     }
 
     /// <summary>What a paid top-up leaves for the player with the nickname (the pay stand-ins never pay): the top-up count,
     /// the gift role and gift items owned, and shown by the next login's player data; false when no player has that nickname.</summary>
     public static bool TopUp(string nickname, int giftRole, params int[] giftItems)
     {
-        lock (startLock)
+        return Change(nickname, a =>
         {
-            if (core == null) return false;
-            lock (core.Sync)
+            a.pts++;
+            if (giftRole > 0) { a.roles[giftRole] = new RoleState(); a.gr.Add(giftRole); }
+            foreach (int item in giftItems)
             {
-                Account a = core.State.ByNickname(nickname);
-                if (a == null) return false;
-                a.pts++;
-                if (giftRole > 0) { a.roles[giftRole] = new RoleState(); a.gr.Add(giftRole); }
-                foreach (int item in giftItems)
-                {
-                    int n;
-                    a.knapsack[item] = (a.knapsack.TryGetValue(item, out n) ? n : 0) + 1;
-                    a.gp.Add(item);
-                }
-                core.State.Save();
-                return true;
+                int n;
+                a.knapsack[item] = (a.knapsack.TryGetValue(item, out n) ? n : 0) + 1;
+                a.gp.Add(item);
             }
-        }
+        });
     }
 
     /// <summary>Makes the server's draws (box contents, lucky wheel, sign-in coins) follow the seed from now on, so that a
@@ -161,6 +104,16 @@ public static class GameServer
     /// a purchase or a box would give); false when no player has that nickname.</summary>
     public static bool Give(string nickname, int item, int count)
     {
+        return Change(nickname, a =>
+        {
+            int n;
+            a.knapsack[item] = (a.knapsack.TryGetValue(item, out n) ? n : 0) + count;
+        });
+    }
+
+    // the test hooks' change of one account, saved; false when no player has that nickname
+    static bool Change(string nickname, Action<Account> change)
+    {
         lock (startLock)
         {
             if (core == null) return false;
@@ -168,8 +121,7 @@ public static class GameServer
             {
                 Account a = core.State.ByNickname(nickname);
                 if (a == null) return false;
-                int n;
-                a.knapsack[item] = (a.knapsack.TryGetValue(item, out n) ? n : 0) + count;
+                change(a);
                 core.State.Save();
                 return true;
             }
