@@ -39,7 +39,8 @@ public static class HostCommands
                 case "wait": Wait(rest); break;
                 case "show": output.Write(Show(rest)); break;
                 case "where": output.Write(Where(rest)); break;
-                default: Fail("unknown command '" + verb + "' (click PATH, type PATH TEXT, toggle PATH, stick X Y, key NAME down|up, wait SECONDS, show [PATH], where PATH, quit)"); break;
+                case "sprites": output.Write(Sprites(rest)); break;
+                default: Fail("unknown command '" + verb + "' (click PATH, type PATH TEXT, toggle PATH, stick X Y, key NAME down|up, wait SECONDS, show [PATH], where PATH, sprites PATH, quit)"); break;
             }
         }
         catch (CommandException e)
@@ -208,6 +209,22 @@ public static class HostCommands
             }
         }
         if (sb.Length == 0) Fail("no active object at '" + path + "'");
+        return sb.ToString();
+    }
+
+    /// <summary>The picture each active child of PATH shows, when only its sprite tells a state (e.g. an icon lit or not):
+    /// "name sprite" per child, from its Image, else its SpriteRenderer ("-" for none).</summary>
+    public static string Sprites(string path)
+    {
+        StringBuilder sb = new StringBuilder();
+        foreach (Transform t in Target(path).transform)
+        {
+            if (!t.gameObject.activeSelf) continue;
+            Image image = Get<Image>(t.gameObject);
+            SpriteRenderer renderer = Get<SpriteRenderer>(t.gameObject);
+            Sprite sprite = image != null ? image.sprite : renderer != null ? renderer.sprite : null;
+            sb.Append(t.name).Append(' ').Append(sprite != null ? sprite.name : "-").Append('\n');
+        }
         return sb.ToString();
     }
 

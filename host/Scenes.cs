@@ -30,6 +30,8 @@ public static class Scenes
         { UIType.IOSDownLoadHelp, typeof(IOSDownHelp) },
         { UIType.AndroidDownloadNewVersion, typeof(AndroidDownload) },
         { UIType.ShowAdsAgain, typeof(WatchAdsAgainPannel) },
+        { UIType.ShareGradeFirst, typeof(ShareGrade) },
+        { UIType.ShareGradeSecend, typeof(ShareGrade) },
         { UIType.ShareGradeThird, typeof(ShareGrade) },
         { UIType.ReConnecgtTips, typeof(ReConnectTips) },
     };
@@ -186,6 +188,12 @@ public static class Scenes
                 Child(go, "Stone", typeof(DG.Tweening.DOTweenAnimation));
             };
         }
+        // the team lightning counter's icons on the HUD, lit and unlit (LoadResourceUtils.Flash / unFlash take their sprites)
+        foreach (string icon in new[] { "Game/Prop/Flash", "Game/Prop/UnFlash" })
+        {
+            string name = icon.Substring(icon.LastIndexOf('/') + 1);
+            StubEngine.PrefabBuilders[icon] = go => go.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(4, 4) { name = name }, new Rect(0, 0, 4, 4), new Vector2(2, 2));
+        }
         StubEngine.Prefabs["Game/GameUI"] = typeof(GameUIManager);
         StubEngine.Prefabs["Game/GameUITeam"] = typeof(GameUIManager);
         StubEngine.Prefabs["Game/GameUIHunt"] = typeof(GameUIManager);
@@ -201,6 +209,13 @@ public static class Scenes
                 GameUIManager hud = go.GetComponent<GameUIManager>();
                 hud.teammateInfoSelf = Child(go, "TeammateInfoSelf", typeof(TeammateInfoSelf)).GetComponent<TeammateInfoSelf>();
                 hud.teammateInfoRival = Child(go, "TeammateInfoRival", typeof(TeammateInfoRival)).GetComponent<TeammateInfoRival>();
+                // each side's lightning counter: its icons in front of its "effect" (TeammateInfo*: GetChild(i), FindChild("effect"))
+                foreach (Component info in new Component[] { hud.teammateInfoSelf, hud.teammateInfoRival })
+                {
+                    GameObject flash = Child(info.gameObject, "Flash");
+                    for (int i = 1; i <= 5; i++) Child(flash, "Flash" + i, typeof(UnityEngine.UI.Image));
+                    Child(flash, "effect", typeof(DG.Tweening.DOTweenAnimation));
+                }
                 hud.currentProp = Child(go, "CurrentProp", typeof(UnityEngine.UI.Image), typeof(CurrentProp)).GetComponent<CurrentProp>();
                 hud.m_blood = Child(go, "Blood", typeof(UnityEngine.UI.Image)).GetComponent<UnityEngine.UI.Image>();
                 hud.speedUp = Child(go, "SpeedUpBtn", typeof(UnityEngine.UI.Image), typeof(SpeedUp)).GetComponent<SpeedUp>();
@@ -340,6 +355,8 @@ public static class Scenes
             }
         };
         StubEngine.ResourceFolders["UIInterface/Matching/MatchingNumber"] = Enumerable.Range(0, 11).Select(i => i.ToString()).ToArray();
+        // the forgotten-password window's resend countdown digits 0-9
+        StubEngine.ResourceFolders["UIInterface/RetrievePassword/Number"] = Enumerable.Range(0, 10).Select(i => i.ToString()).ToArray();
         StubEngine.ResourceFolders["Music"] = Enum.GetNames(typeof(SoundType)).Concat(Enum.GetNames(typeof(MusicType)))
             .Concat(new[] { "Sound_FireWork1", "Sound_FireWork2", "Sound_FireWork3" }).ToArray(); // the settlement's firework sounds, played by name
     }
@@ -433,11 +450,18 @@ public static class Scenes
                 Root("GameManager", typeof(GameManager));
                 Root("StartGameLoading", typeof(StartGameLoading));
                 Root("NotifyManaget", typeof(NotifyManaget));
-                // a player's prefab per role of the game's role table: the Player script and its network observer at the root
+                // a player's prefab per role of the game's role table: the Player script, its network observer, its (dynamic) body
+                // and its collider round the point the game takes as its map position (Player.getWorldPosition) at the root
                 foreach (RoleInfo role in GamePlayData.GetInstance().AllRoleInfoDic.Values)
                 {
                     StubEngine.Prefabs["Player/" + role.name] = typeof(Peekaboo.Player);
-                    StubEngine.PrefabBuilders["Player/" + role.name] = go => { go.tag = "Player"; go.AddComponent<PlayerPhotonViewObserver>(); };
+                    StubEngine.PrefabBuilders["Player/" + role.name] = go =>
+                    {
+                        go.tag = "Player";
+                        go.AddComponent<PlayerPhotonViewObserver>();
+                        go.AddComponent<Rigidbody2D>().gravityScale = 0f;
+                        go.AddComponent<CircleCollider2D>().offset = new Vector2(0f, 0.71428573f);
+                    };
                 }
                 break;
         }

@@ -1,8 +1,9 @@
 using Xunit;
 
 // Issue 14: the settlement at the end of a single, a hunt and a team match played from the lobby (sped up): the podium,
-// the exp summary, the achievement (when MVP) and the ladder, the final ranking table, a friend request from a row, and
-// leaving to the lobby.
+// the exp summary (and the share of a hunt place), the achievement (when MVP) and the ladder, the final ranking table, a
+// friend request from a row, and leaving to the lobby; watching the match once eliminated; the hunt kill feed.
+[Collection("MatchServer.GameSpeed")]
 public class SettleTests
 {
     const string Settle = "UI/UIRootFront/SettlementPanel/Settlement/";
@@ -43,12 +44,13 @@ public class SettleTests
         finally { MatchServer.GameSpeed = 1f; }
     }
 
-    [Fact]
-    public void SingleMatchEndsOnThePodiumThenLadderRanksAndTheLobby()
+    // a new player's single match from the lobby up to the start (sped up; the caller eliminates the player with MatchServer.Hurt)
+    static string[] SingleMatch(string nick)
     {
-        string shown = Play(GameRun.NewDevice(), Lobby, new[]
+        return new[]
         {
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName podium",
+            Lobby[0], Lobby[1], Lobby[2],
+            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName " + nick,
             "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
             "wait 3",
             "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1",
@@ -56,21 +58,97 @@ public class SettleTests
             "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Single",
             "wait 1",
             "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame",
-            "wait 400",
-        }, Settlement, new[]
+            "wait 20",
+        };
+    }
+
+    // eliminated first, the player goes through the exp summary and the ladder to the ranking while the AI play on; at the
+    // end of the match the ranking of all 4, a friend request from a row, and back to the lobby
+    [Fact]
+    public void SingleMatchEndsOnThePodiumThenLadderRanksAndTheLobby()
+    {
+        string before, shown;
+        MatchServer.GameSpeed = 10f;
+        try
         {
-            "click " + Result + "SingleRank/PlayerRankInfoItem(Clone)/AddFriend",
-            "show " + Result + "SingleRank",
-        }, Leave);
-        // the podium of the 4 players, the exp summary, then (after the ladder) the single ranking
-        Assert.Contains("SingleSettlement", shown);
-        Assert.Contains("SettlementRole(Clone)", shown);
-        Assert.Matches("AddExp \"\\+\\d+\"", shown);
+            using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
+            {
+                h.Send(SingleMatch("podium"));
+                Assert.True(MatchServer.Hurt("podium", 1000f));
+                before = h.Send(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(new[] { "wait 15" }, Settlement)));
+                shown = h.Send(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(new[]
+                {
+                    "wait 200",
+                    "click " + Result + "SingleRank/PlayerRankInfoItem(Clone)/AddFriend",
+                    "show " + Result + "SingleRank",
+                }, Leave)));
+            }
+        }
+        finally { MatchServer.GameSpeed = 1f; }
+        // the podium, the exp summary, then (after the ladder) the ranking: self 4th, the others not over yet
+        Assert.Contains("SingleSettlement", before);
+        Assert.Contains("SettlementRole(Clone)", before);
+        Assert.Matches("AddExp \"\\+\\d+\"", before);
+        Assert.Contains("SingleBg", before);
+        Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(before, "\n +NotOver\n").Count);
+        // the match ended: all 4 ranked
+        Assert.Equal(4, System.Text.RegularExpressions.Regex.Matches(shown, "\n +PlayerRankInfoItem\\(Clone\\)\n").Count);
+        Assert.DoesNotContain("NotOver", shown);
         Assert.Contains("Name \"podium\"", shown);
-        Assert.Contains("SingleBg", shown);
         // leaving: the lobby with the account exp the match gave
         Assert.Contains("MainInterfacePanel", shown.Substring(shown.LastIndexOf("\nUIRootFront\n")));
         Assert.Matches("Text-LevelExp \"[1-9]\\d*/100\"", shown.Substring(shown.LastIndexOf("\nUIRootFront\n")));
+    }
+
+    // eliminated, the player watches the match (the game view with the quit-watch button) and comes back to the settlement
+    [Fact]
+    public void EliminatedSinglePlayerWatchesThenReturnsToTheSettlement()
+    {
+        string watching, back;
+        MatchServer.GameSpeed = 10f;
+        try
+        {
+            using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
+            {
+                h.Send(SingleMatch("onlooker"));
+                Assert.True(MatchServer.Hurt("onlooker", 1000f));
+                watching = h.Send("wait 15", "click " + Settle + "SettleAddExpPanel(Clone)/Confirm", "wait 5",
+                    "click UI/UIRootFront/LadderPanel/Ladder/Button_Sure", "wait 3", "click " + Settle + "Button-Watch", "wait 3", "show");
+                back = h.Send("click GameUI(Clone)/Button-QuitWatch", "wait 3", "show UI/UIRootFront");
+            }
+        }
+        finally { MatchServer.GameSpeed = 1f; }
+        Assert.Contains("Button-QuitWatch", watching);
+        Assert.DoesNotContain("SettlementPanel", watching);
+        Assert.Contains("Button-Watch", back);
+    }
+
+    // a returning player starts a single match from the lobby while the announcement still covers it, is eliminated,
+    // goes through the settlement and leaves: back in the lobby, not in the login
+    [Fact]
+    public void EliminatedSinglePlayerLeavesToTheLobbyNotTheLogin()
+    {
+        string device = GameRun.NewDevice();
+        GameRun.Play(device, Lobby[0], Lobby[1], Lobby[2],
+            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName spectator",
+            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure", "wait 3");
+        Assert.True(GameServer.SetLevel("spectator", 3, 9));
+        MatchServer.GameSpeed = 10f;
+        try
+        {
+            using (LiveHost h = GameRun.Start(device))
+            {
+                h.Send("wait 20", "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 5",
+                    "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Single", "wait 1",
+                    "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 20");
+                Assert.True(MatchServer.Hurt("spectator", 1000f));
+                string shown = h.Send("wait 15", "click " + Settle + "SettleAddExpPanel(Clone)/Confirm", "wait 5",
+                    "click UI/UIRootFront/LadderPanel/Ladder/Button_Sure", "wait 3", "click " + Result + "QuitGame", "wait 8", "show UI");
+                Assert.Contains("MainInterfacePanel", shown);
+                Assert.DoesNotContain("LoginAutoPanel", shown);
+            }
+        }
+        finally { MatchServer.GameSpeed = 1f; }
     }
 
     [Fact]
@@ -93,7 +171,93 @@ public class SettleTests
         Assert.Contains("KillNumDesTxt", shown);
         Assert.Contains("PlayerRankInfoItemHunt_Self", shown);
         Assert.Equal(10, System.Text.RegularExpressions.Regex.Matches(shown, "\n +PlayerRankInfoItemHunt\\(Clone\\)").Count);
-        Assert.Contains("MainInterfacePanel", shown.Substring(shown.LastIndexOf("\nUIRootFront\n")));
+        // back in the lobby: the tutorial's next step (after the first hunt match) over it
+        Assert.Contains("Guidancedialog6Panel", shown.Substring(shown.LastIndexOf("\nUIRootFront\n")));
+    }
+
+    // the world places "x y" of the objects at the path (`where`)
+    static System.Collections.Generic.List<float[]> Where(LiveHost h, string path)
+    {
+        return System.Linq.Enumerable.ToList(System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<System.Text.RegularExpressions.Match>(
+            System.Text.RegularExpressions.Regex.Matches(h.Send("where " + path), @"^(?:\S+ )?(-?[\d.]+) (-?[\d.]+)$", System.Text.RegularExpressions.RegexOptions.Multiline)),
+            m => new[] { float.Parse(m.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture) }));
+    }
+
+    // walks the self player (the first of the role's roots: a new player's role is the first) to the nearest other object
+    // at the path, then stops; returns what the hunt HUD showed on the way
+    static string WalkToNearest(LiveHost h, string path)
+    {
+        float[] self = Where(h, "xiaohei(Clone)")[0];
+        float[] target = System.Linq.Enumerable.First(System.Linq.Enumerable.OrderBy(
+            System.Linq.Enumerable.Where(Where(h, path), t => t[0] != self[0] || t[1] != self[1]), t => System.Math.Abs(t[0] - self[0]) + System.Math.Abs(t[1] - self[1])));
+        System.Text.StringBuilder seen = new System.Text.StringBuilder();
+        const string Feed = "show GameUIHunt(Clone)/HuntGameModePanel/KillPeopleDialoge";
+        for (int i = 0; i < 200; i++)
+        {
+            self = Where(h, "xiaohei(Clone)")[0];
+            float dx = target[0] - self[0], dy = target[1] - self[1], d = (float)System.Math.Sqrt(dx * dx + dy * dy);
+            if (d < 0.3f) break;
+            seen.Append(h.Send(System.FormattableString.Invariant($"stick {dx / d:0.###} {dy / d:0.###}"), System.FormattableString.Invariant($"wait {System.Math.Min(0.3f, System.Math.Max(0.04f, d / 12)):0.###}"), Feed));
+        }
+        h.Send("stick 0 0");
+        // there: a moment for what the meeting sets off
+        for (int i = 0; i < 10; i++) seen.Append(h.Send("wait 0.1", Feed));
+        return seen.ToString();
+    }
+
+    // a hunt: the player takes a ghost mark and catches a player: the kill feed shows it
+    [Fact]
+    public void HuntCatchShowsInTheKillFeed()
+    {
+        string feed;
+        MatchServer.GameSpeed = 3f;
+        try
+        {
+            using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
+            {
+                h.Send(Lobby[0], Lobby[1], Lobby[2],
+                    "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName catcher",
+                    "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure", "wait 3",
+                    "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1", "wait 1",
+                    "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival", "wait 3",
+                    "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 8");
+                WalkToNearest(h, "Ghosts/*");
+                h.Send("wait 3");
+                feed = WalkToNearest(h, "xiaohei(Clone)");
+            }
+        }
+        finally { MatchServer.GameSpeed = 1f; }
+        Assert.Contains("MurdererNickName \"catcher\"", feed);
+        Assert.Matches("DeadNickName \"[^\"]+\"", feed);
+    }
+
+    // a hunt where the player catches one and so ends 1st (by kills): the exp summary offers to share the place
+    [Fact]
+    public void HuntFirstPlaceIsSharedFromTheExpSummary()
+    {
+        string shared;
+        MatchServer.GameSpeed = 10f;
+        try
+        {
+            using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
+            {
+                h.Send(Lobby[0], Lobby[1], Lobby[2],
+                    "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName sharer",
+                    "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure", "wait 3",
+                    "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1", "wait 1",
+                    "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival", "wait 3",
+                    "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 8");
+                WalkToNearest(h, "Ghosts/*");
+                h.Send("wait 3");
+                WalkToNearest(h, "xiaohei(Clone)");
+                shared = h.Send("wait 300", "click " + Settle + "SettleAddExpPanel(Clone)/Display", "wait 1",
+                    "show UI/UIRootFront/ShareGradeFirstPanel", "click UI/UIRootFront/ShareGradeFirstPanel/ShareGradeFirst/ShareFriend", "wait 1");
+            }
+        }
+        finally { MatchServer.GameSpeed = 1f; }
+        // the share card, and its picture sent to WeChat
+        Assert.Contains("PlayerName \"<color=#00FF00>sharer</color> 在猎杀模式中击杀1人获得第一名\"", shared);
+        Assert.Contains("分享到 WeChat", shared);
     }
 
     [Fact]

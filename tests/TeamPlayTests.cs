@@ -1,7 +1,11 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // Match play in team mode (issue 12), for a player past level 3: the team match from the lobby runs its clock (sped up)
-// and ends on time in the settlement.
+// and ends on time in the settlement; a knocked-down teammate is revived by standing on its tombstone.
 [Collection("MatchServer.GameSpeed")]
 public class TeamPlayTests
 {
@@ -39,5 +43,58 @@ public class TeamPlayTests
         Assert.Contains("GameUITeam(Clone)", shown);
         Assert.Contains("Text-Name \"teamster\"", shown);
         Assert.Contains("TeamSettlement", shown);
+    }
+
+    [Fact]
+    public void KnockedDownTeammateIsRevivedAtItsTombstone()
+    {
+        string device = GameRun.NewDevice();
+        GameRun.Play(device,
+            "wait 12",
+            "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
+            "wait 5",
+            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName reviver",
+            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
+            "wait 3");
+        Assert.True(GameServer.SetLevel("reviver", 3, 9));
+        using (LiveHost h = GameRun.Start(device))
+        {
+            h.Send("wait 20",
+                "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login",
+                "wait 5",
+                "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
+                "wait 3",
+                "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
+                "wait 25");
+            // the nearest teammate (a team starts on one side of the map) goes down to 0 hp and lies as a tombstone
+            string shown = h.Send("show", "where xiaohei(Clone)");
+            var names = Regex.Matches(shown, "\nxiaohei\\(Clone\\)\n(?:  .*\n)*?    Text-Name \"(.*?)\"").Select(m => m.Groups[1].Value).ToList();
+            var places = Places(shown);
+            int self = names.IndexOf("reviver");
+            int mate = Enumerable.Range(0, names.Count).Where(i => i != self && Math.Abs(places[i][0] - places[self][0]) < 1f)
+                .OrderBy(i => Math.Abs(places[i][1] - places[self][1])).First();
+            Assert.True(MatchServer.Hurt(names[mate], 1000f));
+            shown = h.Send("wait 1", "show");
+            Assert.Contains("DeadWaitForResume(Clone)", shown);
+            // self walks (along the side) onto it until its revive bar shows and stays there for the revive time (3 s): the teammate is back
+            // with 50 hp, self pays 20
+            for (int i = 0; i < 100 && !Regex.IsMatch(shown, "DeadWaitForResume\\(Clone\\)\\n +Stone\\n +Canvas"); i++)
+            {
+                float dy = places[mate][1] - places[self][1];
+                shown = h.Send("stick 0 " + Math.Sign(dy), Math.Abs(dy) > 1.5f ? "wait 0.5" : "wait 0.1", "stick 0 0", "show", "where xiaohei(Clone)");
+                places = Places(shown);
+            }
+            shown = h.Send("wait 4", "show");
+            Assert.DoesNotContain("DeadWaitForResume(Clone)", shown);
+            Assert.Matches("team[AB]HPText \"76 %\"", shown);
+            Assert.DoesNotContain("OnTriggerExit2D", h.Output);
+        }
+    }
+
+    // the players' positions "x y" as where prints them (in the order show lists the players)
+    static System.Collections.Generic.List<float[]> Places(string shown)
+    {
+        return Regex.Matches(shown, "^(-?[\\d.]+) (-?[\\d.]+)$", RegexOptions.Multiline)
+            .Select(m => new[] { float.Parse(m.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(m.Groups[2].Value, CultureInfo.InvariantCulture) }).ToList();
     }
 }

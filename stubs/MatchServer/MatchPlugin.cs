@@ -52,6 +52,7 @@ namespace PhotonStub.Server
         public int Caught, Catches, PropsEaten, PropsUsed, FlashEaten, PowerNum, Revives, Deaths, BeGhostTimes, Kills, GhostMarks;
         public float ImmuneUntil;
         public int HuntLevel = 1, HuntExp;  // the level and exp inside a hunt match
+        public bool Credited;               // the match exp has reached the account
     }
 
     /// <summary>A map item the server keeps: a prop box, a power, a lightning, a ghost or angel mark.</summary>
@@ -82,6 +83,7 @@ namespace PhotonStub.Server
         readonly Dictionary<Cell, Item> lightns = new Dictionary<Cell, Item>();
         readonly Dictionary<Cell, Item> ghosts = new Dictionary<Cell, Item>();
         readonly Dictionary<Cell, Item> angels = new Dictionary<Cell, Item>();
+        readonly Dictionary<Cell, Item> empirs = new Dictionary<Cell, Item>();
 
         // the items whose respawn time has come, present again
         static List<Item> Respawn(Dictionary<Cell, Item> items, float now)
@@ -215,6 +217,9 @@ namespace PhotonStub.Server
                 case GA.LeavetGhost: OnLeave(ghosts, Int(c, 1), Int(c, 2), Int(c, 0), EV.LeftGhost); break;
                 case GA.ContactAngel: OnContact(angels, Int(c, 0), Int(c, 1), Int(c, 3), EV.CanOpenAngel, rules["GetDemonMarkTime"]); break;
                 case GA.LeavetAngel: OnLeave(angels, Int(c, 1), Int(c, 2), Int(c, 0), EV.LeftAngel); break;
+                // exp potions: the opening bar is local on every client (no answer), leaving sends only [player]
+                case GA.ContactEmpir: OnContact(empirs, Int(c, 0), Int(c, 1), Int(c, 3), 0, rules["GetExpPotionTime"]); break;
+                case GA.LeavetEmpir: foreach (Item i in empirs.Values.Where(i => i.Opener == Int(c, 0))) i.Opener = 0; break;
                 case GA.PursuerCantchLamster: OnCatch(Int(c, 1), Int(c, 0)); break;
                 case GA.AngelCatchLamster: OnAngelCatch(Int(c, 1), Int(c, 0)); break;
                 case GA.PursuerCatchPursuer: Send(EV.GhostBumped, new object[] { Int(c, 0), Int(c, 1) }, StartedActors); break;
@@ -359,6 +364,7 @@ namespace PhotonStub.Server
                         EverySecond(now);
                     }
                     CheckItems(now);
+                    CheckEmpirs(now);
                     break;
             }
         }
@@ -487,6 +493,7 @@ namespace PhotonStub.Server
                 int i = 0;
                 for (int k = 0; k < (int)rules["DemonMarkNum"] && i < roads.Count; k++, i++) ghosts[roads[i]] = new Item { Cell = roads[i], Present = true, Value = 1 };
                 for (int k = 0; k < Math.Max(1, (int)rules["AngelMarkNum"]) && i < roads.Count; k++, i++) angels[roads[i]] = new Item { Cell = roads[i], Present = true, Value = 1 };
+                for (int k = 0; k < (int)rules["ExpPotionMaxNum"] && i < roads.Count; k++, i++) empirs[roads[i]] = new Item { Cell = roads[i], Present = true, Value = 1 };
             }
         }
 
@@ -540,7 +547,9 @@ namespace PhotonStub.Server
             foreach (Item i in ghosts.Values) g[map.Key(i.Cell)] = i.Present ? 1 : 0;
             Dictionary<string, int> a = new Dictionary<string, int>();
             foreach (Item i in angels.Values) a[map.Key(i.Cell)] = i.Present ? 1 : 0;
-            return new object[] { new object[0], boxes, new object[0], mapName, flash, g, new Dictionary<string, int>(), a };
+            Dictionary<string, int> e = new Dictionary<string, int>();
+            foreach (Item i in empirs.Values) e[map.Key(i.Cell)] = i.Present ? i.Value : 0;
+            return new object[] { new object[0], boxes, new object[0], mapName, flash, g, e, a };
         }
 
         object[] PlayersPayload(bool unused)
@@ -640,7 +649,7 @@ namespace PhotonStub.Server
             }
             i.Opener = photonId;
             i.OpenDoneAt = Now + Math.Max(0.2f, openTime);
-            Send(canOpen, new object[] { x + "A" + y, photonId }, StartedActors);
+            if (canOpen != 0) Send(canOpen, new object[] { x + "A" + y, photonId }, StartedActors);
         }
 
         void SendToPlayerOrMaster(int photonId, byte code, object payload)
@@ -747,6 +756,23 @@ namespace PhotonStub.Server
                     Send(150, new object[] { map.Key(c), 1 }, StartedActors);
                 });
             }
+        }
+
+        /// <summary>Exp potions (hunt): taken after GetExpPotionTime, 142 [key, taker], the taker gains a turn's exp (no
+        /// potion exp in the tables); back after RenewalofExpPotion with 140 [key, level].</summary>
+        void CheckEmpirs(float now)
+        {
+            foreach (Item i in empirs.Values.Where(i => i.Opener != 0 && now >= i.OpenDoneAt).ToList())
+            {
+                int who = i.Opener;
+                i.Opener = 0;
+                i.Present = false;
+                i.RespawnAt = now + Math.Max(1f, rules["RenewalofExpPotion"]);
+                Send(142, new object[] { map.Key(i.Cell), who }, StartedActors);
+                MatchPlayer p = Find(who);
+                if (p != null && p.Alive) GainExp(p, (int)rules["AddExpPerTurn"], true);
+            }
+            foreach (Item i in Respawn(empirs, now)) Send(140, new object[] { map.Key(i.Cell), i.Value }, StartedActors);
         }
 
         void OnUseProp(int propType, int photonId)
@@ -923,9 +949,9 @@ namespace PhotonStub.Server
                 List<MatchPlayer> alive = players.Where(x => x.Alive).ToList();
                 p.Rank = alive.Count + 1;
                 SendSingleResult(p);
-                if (alive.Count <= 1 || !alive.Any(x => !x.IsAI && x.Actor != null))
+                if (alive.Count <= 1 || !ActiveHumans.Any())
                 {
-                    // the last ones standing: best hp first
+                    // the last ones standing, or no human left to watch (the dead watch on till then): best hp first
                     foreach (MatchPlayer w in alive.OrderBy(x => x.Hp).ToList())
                     {
                         w.Alive = false;
@@ -988,6 +1014,13 @@ namespace PhotonStub.Server
             return p.Rank > 0 ? 10 + (n - p.Rank) * 5 : win ? 30 : 15;
         }
 
+        /// <summary>The account level after the match: a human's exp reaches the account once (MatchServer.AccountExp).</summary>
+        int LevelAfter(MatchPlayer p, int ae)
+        {
+            if (!p.IsAI && !p.Credited && MatchServer.AccountExp != null) { p.Credited = true; p.Level = Math.Max(p.Level, MatchServer.AccountExp(p.PlayerId, ae)); }
+            return p.Level;
+        }
+
         void SendSingleResult(MatchPlayer p)
         {
             int ae = AddedExp(p, p.Rank == 1);
@@ -996,7 +1029,7 @@ namespace PhotonStub.Server
             {
                 p.PlayerId, p.Caught, p.Catches, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, p.Rank,
                 playingSince >= 0 ? Now - playingSince : 0f, p.Hp, p.Rank == 1, p.BeGhostTimes, EndRank(), p.Country, p.Region, p.Name, p.RoleId, players.Count,
-                p.Team, ae, p.Level, p.BeGhostTimes, p.LadderId, p.LadderStars, stars, p.LadderId, p.LadderStars + stars,
+                p.Team, ae, LevelAfter(p, ae), p.BeGhostTimes, p.LadderId, p.LadderStars, stars, p.LadderId, p.LadderStars + stars,
                 p.Skills[0], p.Skills[1], p.Skills[2], 0, 0
             };
             Send(EV.SingleResult, row, StartedActors);
@@ -1022,7 +1055,7 @@ namespace PhotonStub.Server
                 rows.Add(new object[]
                 {
                     p.PlayerId, p.Caught, p.Catches, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, p.Rank,
-                    time, p.Hp, win, p.BeGhostTimes, EndRank(), p.Country, p.Region, p.Name, p.RoleId, players.Count, p.Team, AddedExp(p, win), p.Level, p.BeGhostTimes,
+                    time, p.Hp, win, p.BeGhostTimes, EndRank(), p.Country, p.Region, p.Name, p.RoleId, players.Count, p.Team, AddedExp(p, win), LevelAfter(p, AddedExp(p, win)), p.BeGhostTimes,
                     p.PhotonId, p.Skills[0], p.Skills[1], p.Skills[2], 0, 0, p.LadderId, p.LadderStars, stars, p.LadderId, p.LadderStars + stars
                 });
             }
@@ -1045,7 +1078,7 @@ namespace PhotonStub.Server
             {
                 p.PlayerId, p.Caught, p.Catches, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, rank,
                 playingSince >= 0 ? Now - playingSince : 0f, p.Hp, win, p.BeGhostTimes, EndRank(), p.Country, p.Region, p.Name, p.RoleId, players.Count, p.Team,
-                AddedExp(p, win), p.Level, p.BeGhostTimes, p.PhotonId, p.Kills, players.Sum(x => x.Kills), 1, p.Skills[0], p.Skills[1], p.Skills[2], 0, 0,
+                AddedExp(p, win), LevelAfter(p, AddedExp(p, win)), p.BeGhostTimes, p.PhotonId, p.Kills, players.Sum(x => x.Kills), 1, p.Skills[0], p.Skills[1], p.Skills[2], 0, 0,
                 (float)(p.Kills * 10 + p.PropsEaten), p.LadderId, p.LadderStars, stars, p.LadderId, p.LadderStars + stars, p.GhostMarks
             };
         }

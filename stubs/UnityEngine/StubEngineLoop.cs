@@ -437,6 +437,9 @@ namespace UnityEngine
         {
             List<GameObject> all = new List<GameObject>();
             CollectTree(go.transform, all);
+            // the trigger contacts end first, while the object still has its components (OnTriggerExit2D may read them)
+            foreach (GameObject g in all)
+                foreach (Collider2D col in g.components.OfType<Collider2D>().ToList()) StubPhysics.ComponentDestroyed(col);
             // OnDisable for what was enabled, then OnDestroy for what had woken
             foreach (GameObject g in all)
                 foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())

@@ -1,0 +1,54 @@
+using Xunit;
+
+// The tutorial (issue 12): a new player's first login shows guide dialog 1 and highlights the hunt button, whose rules
+// start the first guided hunt; back in the lobby dialog 6 follows, the second guided hunt ends with dialog 7 and the
+// guide at its last step (sped up).
+[Collection("MatchServer.GameSpeed")]
+public class TutorialTests
+{
+    const string Front = "UI/UIRootFront/";
+    const string Settle = Front + "SettlementPanel/Settlement/";
+
+    // a guided hunt on time (300 s) to the settlement, then back to the lobby
+    static string HuntToLobby(LiveHost h, params string[] start)
+    {
+        h.Send(start);
+        h.Send("wait 330", "click " + Settle + "SettleAddExpPanel(Clone)/Confirm", "wait 10",
+            "click " + Front + "LadderPanel/Ladder/Button_Sure", "wait 3");
+        // the host idles in real time until the game has left the match server, as a device does behind the lobby's
+        // loading screen (a sped-up wait would load the lobby first)
+        if (!h.Send("click " + Settle + "SettleResultPanel(Clone)/QuitGame").Contains("OnDisconnectedFromPhoton"))
+            h.WaitFor("OnDisconnectedFromPhoton", 10);
+        return h.Send("wait 3", "show " + Front);
+    }
+
+    [Fact]
+    public void TutorialRunsFromTheFirstLoginThroughTwoGuidedHuntsToItsLastDialog()
+    {
+        MatchServer.GameSpeed = 10f;
+        try
+        {
+            using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
+            {
+                string shown = h.Send("wait 12", "click " + Front + "LoginPanel/Login/Button-LoginTourist", "wait 5",
+                    "type " + Front + "NickNamePanel/NickName/InputField-NickName tutee",
+                    "click " + Front + "NickNamePanel/NickName/Button-Sure", "wait 5", "show " + Front);
+                Assert.Contains("Guidancedialog1Panel", shown);
+                shown = h.Send("click " + Front + "Guidancedialog1Panel/Guidancedialog1", "wait 1", "show " + Front);
+                Assert.Matches("Button-Survival\\n +GuidanceHunt", shown);
+
+                shown = HuntToLobby(h, "click " + Front + "MainInterfacePanel/MainInterface/Button-Survival", "wait 2",
+                    "click " + Front + "GameRuleHelpPanel/GameRuleHelp/Button-StartGame");
+                Assert.Contains("Guidancedialog6Panel", shown);
+
+                // the rules were seen: the hunt button starts the second guided hunt straight away
+                shown = HuntToLobby(h, "click " + Front + "Guidancedialog6Panel/Guidancedialog6", "wait 1",
+                    "click " + Front + "MainInterfacePanel/MainInterface/Button-Survival");
+                Assert.Contains("Guidancedialog7Panel", shown);
+                Assert.DoesNotContain("GuidanceHunt", shown);
+                Assert.Contains("[Analytics] GuidanceBegin 9", h.Output);
+            }
+        }
+        finally { MatchServer.GameSpeed = 1f; }
+    }
+}
