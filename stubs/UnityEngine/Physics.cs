@@ -459,6 +459,9 @@ namespace UnityEngine
             public float MinX, MaxX, MinY, MaxY;
         }
 
+        // the body on the collider's own object (read without building one)
+        static Rigidbody2D Body(GameObject g) { return g.components.OfType<Rigidbody2D>().FirstOrDefault(); }
+
         static bool Overlap(ref Shape a, ref Shape b)
         {
             if (a.Radius >= 0f && b.Radius >= 0f) return (a.Center - b.Center).sqrMagnitude < (a.Radius + b.Radius) * (a.Radius + b.Radius);
@@ -480,6 +483,20 @@ namespace UnityEngine
                 sh.MinX = sh.Center.x - ext.x; sh.MaxX = sh.Center.x + ext.x;
                 sh.MinY = sh.Center.y - ext.y; sh.MaxY = sh.Center.y + ext.y;
                 shapes.Add(sh);
+            }
+            // solid contacts: a collider on a dynamic Rigidbody2D is pushed out of the solid colliders that have no body
+            // (walls), along the shorter overlap
+            foreach (Shape mover in shapes.Where(x => !x.Trigger && Body(x.Go) != null && !Body(x.Go).isKinematic))
+            {
+                Shape m = mover;
+                foreach (Shape w in shapes.Where(x => !x.Trigger && Body(x.Go) == null))
+                {
+                    float ox = Math.Min(m.MaxX, w.MaxX) - Math.Max(m.MinX, w.MinX), oy = Math.Min(m.MaxY, w.MaxY) - Math.Max(m.MinY, w.MinY);
+                    if (ox <= 0f || oy <= 0f) continue;
+                    float dx = ox < oy ? (m.Center.x < w.Center.x ? -ox : ox) : 0f, dy = ox < oy ? 0f : (m.Center.y < w.Center.y ? -oy : oy);
+                    m.Center += new Vector2(dx, dy); m.MinX += dx; m.MaxX += dx; m.MinY += dy; m.MaxY += dy;
+                    m.Go.transform.position += new Vector3(dx, dy, 0f);
+                }
             }
             Shape[] arr = shapes.OrderBy(x => x.MinX).ToArray();
             Dictionary<long, KeyValuePair<Collider2D, Collider2D>> now = new Dictionary<long, KeyValuePair<Collider2D, Collider2D>>();

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Match play (issue 12) in hunt matches from the lobby: the self player walks with the joystick (`where` tells where
+// things are) to prop boxes and gets their props, each with its effect (held ones used with the prop button); takes a
+// ghost mark (night and its fog of war), an exp potion and then an angel; the map edge stops it.
+[Collection("MatchServer.GameSpeed")]
+public class PropTests
+{
+    const string Hud = "GameUIHunt(Clone)";
+
+    // what each prop shows once got: a hint over a head, a trap on the map, or, held, what the prop button does
+    static readonly Dictionary<string, string> Effects = new Dictionary<string, string>
+    {
+        { "SpeedUp", "Text-HintHub \"速度增加\"" }, { "LifeforcePotion", "Text-HintHub \"生命增加\"" },
+        { "EnergyPotion", "Text-HintHub \"能量增加\"" }, { "PoisonPotion", "Text-HintHub \"生命下降\"" },
+        { "BlindPotion", "Text-HintHub \"视野诅咒\"" }, { "SlowPotion", "Text-HintHub \"速度下降\"" },
+        { "ReversalPotion", "Text-HintHub \"方向诅咒\"" }, { "banana", "\nbanana(Clone)" }, { "Bomb", "\nBomb(Clone)" },
+        { "Cobweb", "\nCobweb(Clone)" }, { "Polymorph", "ChangeBodyImage" }, { "InvisblePotion", "" }, { "OracleElixir", "" }
+    };
+
+    static readonly string[] Held = { "Polymorph", "InvisblePotion", "OracleElixir" };
+
+    static LiveHost StartHunt(string nick)
+    {
+        LiveHost h = GameRun.Start(GameRun.NewDevice());
+        h.Send("wait 12",
+            "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
+            "wait 5",
+            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName " + nick,
+            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
+            "wait 3",
+            "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1",
+            "wait 1",
+            "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival",
+            "wait 3",
+            "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame",
+            "wait 8");
+        return h;
+    }
+
+    // the self player: its root's name and its place among the roots of that name (every role shares one)
+    static KeyValuePair<string, int> Self(LiveHost h, string nick)
+    {
+        Dictionary<string, int> seen = new Dictionary<string, int>();
+        foreach (string root in Regex.Split(h.Send("show"), "\n(?=\\S)"))
+        {
+            string name = root.Split('\n')[0].Trim();
+            int n;
+            seen.TryGetValue(name, out n);
+            if (root.Contains("\n    Text-Name \"" + nick + "\"")) return new KeyValuePair<string, int>(name, n);
+            seen[name] = n + 1;
+        }
+        throw new InvalidOperationException("no self player");
+    }
+
+    static List<Tuple<string, float, float>> Where(LiveHost h, string path)
+    {
+        return Regex.Matches(h.Send("where " + path), @"^(?:(\S+) )?(-?[\d.]+) (-?[\d.]+)$", RegexOptions.Multiline)
+            .Select(m => Tuple.Create(m.Groups[1].Value, F(m.Groups[2].Value), F(m.Groups[3].Value))).ToList();
+    }
+
+    static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+    static Tuple<string, float, float> At(LiveHost h, KeyValuePair<string, int> me) { return Where(h, me.Key)[me.Value]; }
+
+    // walks to the nearest of the items with the joystick; returns it
+    static Tuple<string, float, float> WalkToNearest(LiveHost h, KeyValuePair<string, int> me, string items)
+    {
+        Tuple<string, float, float> self = At(h, me);
+        Tuple<string, float, float> target = Where(h, items).OrderBy(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3)).First();
+        for (int i = 0; i < 400; i++)
+        {
+            self = At(h, me);
+            float dx = target.Item2 - self.Item2, dy = target.Item3 - self.Item3, d = (float)Math.Sqrt(dx * dx + dy * dy);
+            if (d < 0.5f) break;
+            h.Send(FormattableString.Invariant($"stick {dx / d:0.###} {dy / d:0.###}"), FormattableString.Invariant($"wait {Math.Min(0.3f, Math.Max(0.04f, d / 12)):0.###}"));
+        }
+        h.Send("stick 0 0");
+        return target;
+    }
+
+    [Fact]
+    public void PropBoxesGivePropsWhoseEffectsShow()
+    {
+        using (LiveHost h = StartHunt("propper"))
+        {
+            KeyValuePair<string, int> me = Self(h, "propper");
+            // the two nearest boxes one after the other (their props are the boxes' random content)
+            for (int i = 0; i < 2; i++)
+            {
+                Tuple<string, float, float> box = WalkToNearest(h, me, "Props/*");
+                // the bar (OpenBoxTime 2 s), then the box goes and its prop shows its effect
+                for (int t = 0; t < 16 && Where(h, "Props/*").Any(b => b.Equals(box)); t++) h.Send("wait 0.25");
+                string shown = h.Send("wait 0.2", "show");
+                // a held prop (assist type): the prop button uses it
+                if (Held.Contains(box.Item1)) shown = h.Send("click " + Hud + "/CurrentProp", "wait 0.5", "show");
+                Assert.Contains(Effects[box.Item1], shown);
+            }
+            Assert.DoesNotContain("[Exception]", h.Output);
+        }
+    }
+
+    [Fact]
+    public void HuntGhostMarkWithNightFogExpPotionThenAngel()
+    {
+        MatchServer.GameSpeed = 3f;
+        try
+        {
+            using (LiveHost h = StartHunt("trapper"))
+            {
+                KeyValuePair<string, int> me = Self(h, "trapper");
+                Assert.DoesNotContain("FogOfWar_Image", h.Send("show"));
+                // a ghost mark: self becomes the ghost, night falls with the fog of war round the self player
+                WalkToNearest(h, me, "Ghosts/*");
+                string shown = h.Send("wait 3", "show");
+                Assert.Contains("Text_PlayerIdentifyTips \"你变成恶魔了,快去抓人!\"", shown);
+                Assert.Contains("Text_Ghost \"trapper\"", shown);
+                Assert.Contains("Image_Night", shown);
+                Assert.Contains("FogOfWar_Image", shown);
+                // an exp potion (ghosts take them too): taken after GetExpPotionTime, its sprite goes
+                WalkToNearest(h, me, "Empirs/*");
+                Assert.Matches("  Empir\\(Clone\\)\\n(?!    PropBoxSprite)", h.Send("wait 3", "show Empirs"));
+                // the nearest map edge (the bound ring of the 20x14 maps, 2 units a tile) stops the ghost: its map tile stays
+                // inside the pathfinding grid
+                Tuple<string, float, float> p = At(h, me);
+                float[] edge = { -3.21f - p.Item3, p.Item3 + 26.21f, p.Item2 - 2.5f, 37.5f - p.Item2 };
+                int e = Array.IndexOf(edge, edge.Min());
+                h.Send(new[] { "stick 0 1", "stick 0 -1", "stick -1 0", "stick 1 0" }[e], FormattableString.Invariant($"wait {edge[e] / 0.7f + 1:0.#}"), "stick 0 0");
+                p = At(h, me);
+                Assert.InRange(new[] { p.Item3, -p.Item3, -p.Item2, p.Item2 }[e], new[] { -3.3f, 26.1f, -2.6f, 37.4f }[e], new[] { -3.1f, 26.3f, -2.4f, 37.6f }[e]);
+                // human again after BasicGhostTime: the angel shows at night; taking it makes self the angel (tries again when
+                // another player took it first)
+                for (int tries = 0; tries < 3 && !shown.Contains("你变成天使了"); tries++)
+                {
+                    for (int t = 0; t < 40 && Where(h, "Angels/*").Count == 0; t++) h.Send("wait 1");
+                    if (Where(h, "Angels/*").Count == 0) { shown = h.Send("show " + Hud); break; }
+                    WalkToNearest(h, me, "Angels/*");
+                    shown = h.Send("wait 3", "show " + Hud);
+                }
+                // the angel's taker is announced on the HUD by name (self, unless an AI beat self to it each time); a self caught by
+                // a ghost meanwhile is a ghost for good and sees no angel
+                Assert.Matches("Text_Angle \"(?!暂未出现)[^\"]+\"|Text_PlayerIdentifyTips \"你变成恶魔了", shown);
+                Assert.DoesNotContain("[Exception]", h.Output);
+            }
+        }
+        finally { MatchServer.GameSpeed = 1f; }
+    }
+}
