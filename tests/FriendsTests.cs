@@ -20,18 +20,11 @@ public class FriendsTests
         public string Nick;
     }
 
-    static string[] Cmds(params object[] parts)
-    {
-        return parts.SelectMany(p => p is string[] ? (string[])p : new[] { (string)p }).ToArray();
-    }
-
     // a new guest who picks a unique nickname and closes the first tutorial dialog: in the lobby
     static Player NewPlayer(string prefix)
     {
         Player p = new Player { Nick = prefix + Guid.NewGuid().ToString("N").Substring(0, 8) };
-        string shown = GameRun.Play(p.Device, "wait 20", "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist", "wait 5",
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName " + p.Nick, "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
-            "wait 3", "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1", "wait 1", "show " + Main + "Button-Friend");
+        string shown = GameRun.Play(p.Device, GameRun.Cmds(GameRun.ToLobby(p.Nick), "show " + Main + "Button-Friend"));
         Assert.Contains("Button-Friend", shown);
         return p;
     }
@@ -45,8 +38,6 @@ public class FriendsTests
         return string.Join("\n", lines.Skip(start).TakeWhile((l, i) => i == 0 || l.StartsWith(" ")));
     }
 
-    // the next start of the game on the player's device: automatic login into the lobby
-    static readonly string[] Relogin = { "wait 20", "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 5" };
 
     static readonly string[] OpenFriends = { "click " + Main + "Button-Friend", "wait 2" };
 
@@ -57,14 +48,14 @@ public class FriendsTests
 
     static string Request(Player from, Player to)
     {
-        return GameRun.Play(from.Device, Cmds(Relogin, OpenFriends, "click " + Friend + "Button-AddFriend", "wait 1", AddByNickname(to.Nick)));
+        return GameRun.Play(from.Device, GameRun.Cmds(GameRun.Relogin, OpenFriends, "click " + Friend + "Button-AddFriend", "wait 1", AddByNickname(to.Nick)));
     }
 
     static Player[] Friends()
     {
         Player a = NewPlayer("fa"), b = NewPlayer("fb");
         Request(a, b);
-        GameRun.Play(b.Device, Cmds(Relogin, OpenFriends, "click " + Item + "Button-Add", "wait 2"));
+        GameRun.Play(b.Device, GameRun.Cmds(GameRun.Relogin, OpenFriends, "click " + Item + "Button-Add", "wait 2"));
         return new[] { a, b };
     }
 
@@ -72,7 +63,7 @@ public class FriendsTests
     public void FriendListShowsFriendsAndLimit_AddingAFriendAgainIsRefused()
     {
         Player[] p = Friends();
-        string shown = GameRun.Play(p[0].Device, Cmds(Relogin, OpenFriends, "show " + Friend, "click " + Friend + "Button-AddFriend", "wait 1",
+        string shown = GameRun.Play(p[0].Device, GameRun.Cmds(GameRun.Relogin, OpenFriends, "show " + Friend, "click " + Friend + "Button-AddFriend", "wait 1",
             AddByNickname(p[1].Nick)));
         Assert.Contains("Text-Name \"" + p[1].Nick + "\"", shown);
         Assert.Contains("Button-Info", shown);
@@ -85,7 +76,7 @@ public class FriendsTests
     public void SendFriendRequestByNickname_OwnNameAndUnknownGetTheirTips()
     {
         Player a = NewPlayer("ra"), b = NewPlayer("rb");
-        string shown = GameRun.Play(a.Device, Cmds(Relogin, OpenFriends, "show " + Friend, "click " + Friend + "Button-AddFriend", "wait 1",
+        string shown = GameRun.Play(a.Device, GameRun.Cmds(GameRun.Relogin, OpenFriends, "show " + Friend, "click " + Friend + "Button-AddFriend", "wait 1",
             AddByNickname(a.Nick), AddByNickname("nobody" + Guid.NewGuid().ToString("N").Substring(0, 6)), AddByNickname(b.Nick)));
         Assert.Contains("Text-Number \"(0/0)\"", shown);
         Assert.Contains("Text-NoFriend", shown);
@@ -94,7 +85,7 @@ public class FriendsTests
         Assert.Contains("Text-WrongTips \"好友请求发送成功\"", shown);
         Assert.Contains("AddSuccess", shown);
 
-        shown = GameRun.Play(b.Device, Cmds(Relogin, "show " + Main + "Text-FriendInvite", OpenFriends, "show " + Friend));
+        shown = GameRun.Play(b.Device, GameRun.Cmds(GameRun.Relogin, "show " + Main + "Text-FriendInvite", OpenFriends, "show " + Friend));
         Assert.Contains("Text-FriendInvite \"1\"", shown);
         Assert.Contains("Text-Name \"" + a.Nick + "\"", shown);
         Assert.Contains("Button-Refuse", shown);
@@ -107,21 +98,21 @@ public class FriendsTests
         Request(b, a);
         Request(c, a);
         // requests are listed first, by player id: b's, then c's; once b is a friend, c's request comes first
-        string shown = GameRun.Play(a.Device, Cmds(Relogin, OpenFriends, "click " + Item + "Button-Add", "wait 2",
+        string shown = GameRun.Play(a.Device, GameRun.Cmds(GameRun.Relogin, OpenFriends, "click " + Item + "Button-Add", "wait 2",
             "click " + Item + "Button-Refuse", "wait 2", "show " + Friend));
         shown = Shown(shown, "Friend");
         Assert.Contains("Text-Name \"" + b.Nick + "\"", shown);
         Assert.DoesNotContain(c.Nick, shown);
         Assert.DoesNotContain("Button-Refuse", shown);
-        Assert.Contains("Text-Name \"" + a.Nick + "\"", GameRun.Play(b.Device, Cmds(Relogin, OpenFriends, "show " + Friend)));
-        Assert.DoesNotContain(a.Nick, GameRun.Play(c.Device, Cmds(Relogin, OpenFriends, "show " + Friend)));
+        Assert.Contains("Text-Name \"" + a.Nick + "\"", GameRun.Play(b.Device, GameRun.Cmds(GameRun.Relogin, OpenFriends, "show " + Friend)));
+        Assert.DoesNotContain(a.Nick, GameRun.Play(c.Device, GameRun.Cmds(GameRun.Relogin, OpenFriends, "show " + Friend)));
     }
 
     [Fact]
     public void ViewAFriendsStatistics()
     {
         Player[] p = Friends();
-        string shown = GameRun.Play(p[0].Device, Cmds(Relogin, OpenFriends, "click " + Item + "Button-Info", "wait 2", "show " + Message));
+        string shown = GameRun.Play(p[0].Device, GameRun.Cmds(GameRun.Relogin, OpenFriends, "click " + Item + "Button-Info", "wait 2", "show " + Message));
         Assert.Contains("Text-NickName \"" + p[1].Nick + "\"", shown);
         Assert.Contains("Text-FightTimesSingle", shown);
         Assert.Contains("Text-RankHunt", shown);
@@ -131,13 +122,13 @@ public class FriendsTests
     public void DeleteAFriend()
     {
         Player[] p = Friends();
-        string shown = GameRun.Play(p[0].Device, Cmds(Relogin, OpenFriends, "click " + Item + "Button-Info", "wait 2",
+        string shown = GameRun.Play(p[0].Device, GameRun.Cmds(GameRun.Relogin, OpenFriends, "click " + Item + "Button-Info", "wait 2",
             "click " + Message + "Button-ChangeName", "wait 1", "show UI/UIRootFront/FriendDeletePanel",
             "click UI/UIRootFront/FriendDeletePanel/FriendDelete/Button-Yes", "wait 2", "show " + Friend));
         Assert.Contains("是否确认删除好友", shown);
         Assert.Contains("Text-Number \"(0/0)\"", shown);
         Assert.Contains("Text-NoFriend", shown);
-        Assert.DoesNotContain(p[0].Nick, GameRun.Play(p[1].Device, Cmds(Relogin, OpenFriends, "show " + Friend)));
+        Assert.DoesNotContain(p[0].Nick, GameRun.Play(p[1].Device, GameRun.Cmds(GameRun.Relogin, OpenFriends, "show " + Friend)));
     }
 
     // both players online at once, seasoned enough for the friend mode; the first opens a friend room and invites the second
@@ -148,8 +139,8 @@ public class FriendsTests
         using (LiveHost a = GameRun.Start(p[0].Device))
         using (LiveHost b = GameRun.Start(p[1].Device))
         {
-            a.Send(Relogin);
-            b.Send(Relogin);
+            a.Send(GameRun.Relogin);
+            b.Send(GameRun.Relogin);
             // past the tutorial the lobby is the bottom window
             string shown = a.Send("click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Custom", "wait 2", "click UI/UIRootFront/MatchingPanel/Matching/customSingleRoom", "wait 3",
                 "click UI/UIRootFront/MatchingPanel/Matching/Matching_IngNewRoom/Button_InviteFriend", "wait 2", "show " + Friend,
@@ -190,12 +181,12 @@ public class FriendsTests
     {
         Player a = NewPlayer("ma"), b = NewPlayer("mb");
         string text = "hello" + Guid.NewGuid().ToString("N").Substring(0, 6);
-        string shown = GameRun.Play(a.Device, Cmds(Relogin, "click " + Main + "Button-BoardMessage", "wait 2",
+        string shown = GameRun.Play(a.Device, GameRun.Cmds(GameRun.Relogin, "click " + Main + "Button-BoardMessage", "wait 2",
             "type " + Board + "InputField_SendMessage " + text, "click " + Board + "Button_Send", "wait 2", "show " + Board));
         Assert.Contains("Text_message \"" + text + "\"", shown);
         Assert.Contains("Text_name \"" + a.Nick + "\"", shown);
         Assert.Contains("Text_Time \"刚刚\"", shown);
-        shown = GameRun.Play(b.Device, Cmds(Relogin, "click " + Main + "Button-BoardMessage", "wait 2", "show " + Board));
+        shown = GameRun.Play(b.Device, GameRun.Cmds(GameRun.Relogin, "click " + Main + "Button-BoardMessage", "wait 2", "show " + Board));
         Assert.Contains("Text_message \"" + text + "\"", shown);
     }
 
@@ -204,7 +195,7 @@ public class FriendsTests
     {
         Player a = NewPlayer("hn");
         // a new player has one small horn
-        string shown = GameRun.Play(a.Device, Cmds(Relogin, "click " + Main + "Button-BoardMessage", "wait 2",
+        string shown = GameRun.Play(a.Device, GameRun.Cmds(GameRun.Relogin, "click " + Main + "Button-BoardMessage", "wait 2",
             "click " + Board + "Button_Send", "wait 0.5", "show",
             "type " + Board + "InputField_SendMessage first", "click " + Board + "Button_Send", "wait 2",
             "type " + Board + "InputField_SendMessage second", "click " + Board + "Button_Send", "wait 0.5", "show"));

@@ -3,6 +3,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 
 public static class GameRun
@@ -42,6 +43,38 @@ public static class GameRun
         string dir = Path.Combine(Path.GetTempPath(), "peekaboo-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         return dir;
+    }
+
+    /// <summary>Commands joined in order: each part is a command or an array of them.</summary>
+    public static string[] Cmds(params object[] parts)
+    {
+        return parts.SelectMany(p => p is string[] ? (string[])p : new[] { (string)p }).ToArray();
+    }
+
+    /// <summary>A new guest from the start through the nickname window into the lobby, under the tutorial's first dialog.</summary>
+    public static string[] Guest(string nick)
+    {
+        return new[] { "wait 20", "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist", "wait 5",
+            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName " + nick, "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure", "wait 5" };
+    }
+
+    /// <summary>A new guest into the lobby, past the tutorial's first dialog.</summary>
+    public static string[] ToLobby(string nick)
+    {
+        return Cmds(Guest(nick), "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1", "wait 1");
+    }
+
+    /// <summary>The next start of the game on the player's device: automatic login into the lobby.</summary>
+    public static readonly string[] Relogin = { "wait 20", "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 5" };
+
+    /// <summary>A new guest's device, the player then raised on the server to the level (exp into it) with the tutorial
+    /// done; the next run on the device logs in with Relogin.</summary>
+    public static string Seasoned(string nick, int level, int exp = 0)
+    {
+        string device = NewDevice();
+        Play(device, Guest(nick));
+        if (!GameServer.SetLevel(nick, level, 9, exp)) throw new InvalidOperationException("no player " + nick);
+        return device;
     }
 
     /// <summary>The match server address the hosts are given (null: the test process's match server).</summary>

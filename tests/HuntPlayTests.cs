@@ -13,14 +13,7 @@ public class HuntPlayTests
         try
         {
             shown = GameRun.Play(GameRun.NewDevice(),
-                "wait 12",
-                "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
-                "wait 5",
-                "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName nightowl",
-                "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
-                "wait 3",
-                "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1",
-                "wait 1",
+                GameRun.Cmds(GameRun.ToLobby("nightowl"),
                 "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival",
                 "wait 3",
                 "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame",
@@ -31,7 +24,7 @@ public class HuntPlayTests
                 "wait 52",
                 "show GameUIHunt(Clone)",
                 "wait 260",
-                "show");
+                "show"));
         }
         finally { MatchServer.GameSpeed = 1f; }
         // a minute in: turns of AddExpPerTurn 10 toward the 100 of level 1

@@ -4,28 +4,9 @@ using Xunit;
 // single-mode and hunt matches against the match server stand-in, the room filled up with AI players.
 public class MatchTests
 {
-    static string[] ToLobby(string nick)
-    {
-        return new[]
-        {
-            "wait 12",
-            "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
-            "wait 5",
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName " + nick,
-            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
-            "wait 3",
-            "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1",
-            "wait 1",
-        };
-    }
-
     static string[] Then(string nick, params string[] more)
     {
-        string[] lobby = ToLobby(nick);
-        string[] all = new string[lobby.Length + more.Length];
-        lobby.CopyTo(all, 0);
-        more.CopyTo(all, lobby.Length);
-        return all;
+        return GameRun.Cmds(GameRun.ToLobby(nick), more);
     }
 
     [Fact]

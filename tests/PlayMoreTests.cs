@@ -12,18 +12,11 @@ public class PlayMoreTests
     {
         using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
         {
-            h.Send("wait 12",
-                "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
-                "wait 5",
-                "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName deadeye",
-                "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
-                "wait 3",
-                "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1",
-                "wait 1",
+            h.Send(GameRun.Cmds(GameRun.ToLobby("deadeye"),
                 "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival",
                 "wait 3",
                 "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame",
-                "wait 12");
+                "wait 12"));
             // dead: the revive choice with the new player's one card; the lossless revive uses it
             Assert.True(MatchServer.Hurt("deadeye", 1000f));
             string shown = h.Send("wait 2", "show " + Panel);
@@ -50,24 +43,14 @@ public class PlayMoreTests
     [Fact]
     public void TeamPlayerKnockedDownLeavesATombstone()
     {
-        string device = GameRun.NewDevice();
-        GameRun.Play(device,
-            "wait 12",
-            "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
-            "wait 5",
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName downer",
-            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
-            "wait 3");
-        Assert.True(GameServer.SetLevel("downer", 3, 9));
+        string device = GameRun.Seasoned("downer", 3);
         using (LiveHost h = GameRun.Start(device))
         {
-            h.Send("wait 20",
-                "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login",
-                "wait 5",
+            h.Send(GameRun.Cmds(GameRun.Relogin,
                 "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
                 "wait 3",
                 "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
-                "wait 25");
+                "wait 25"));
             // down to 0 hp: the own team's bar loses a third (3 players), self lies as a tombstone for the teammates
             Assert.True(MatchServer.Hurt("downer", 1000f));
             string shown = h.Send("wait 3", "show");

@@ -8,14 +8,7 @@ public class PlayTests
     public void JoystickMovesAndSprintDrainsEnergy()
     {
         string shown = GameRun.Play(GameRun.NewDevice(),
-            "wait 12",
-            "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
-            "wait 5",
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName runner",
-            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
-            "wait 3",
-            "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1",
-            "wait 1",
+            GameRun.Cmds(GameRun.ToLobby("runner"),
             "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Single",
             "wait 3",
             "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame",
@@ -28,7 +21,7 @@ public class PlayTests
             "stick 0 0",
             "wait 0.5",
             "show GameUI(Clone)/SpeedUpBtn",
-            "show GameUI(Clone)/JoyStick");
+            "show GameUI(Clone)/JoyStick"));
         // held: the arrow shows; let go: it hides
         Assert.Matches("JoyStick\\n  Arrow\\n", shown);
         Assert.Matches("JoyStick\\n(?!  Arrow)", shown);

@@ -28,18 +28,11 @@ public class PropTests
     static LiveHost StartHunt(string nick)
     {
         LiveHost h = GameRun.Start(GameRun.NewDevice());
-        h.Send("wait 12",
-            "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
-            "wait 5",
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName " + nick,
-            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
-            "wait 3",
-            "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1",
-            "wait 1",
+        h.Send(GameRun.Cmds(GameRun.ToLobby(nick),
             "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival",
             "wait 3",
             "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame",
-            "wait 8");
+            "wait 8"));
         return h;
     }
 

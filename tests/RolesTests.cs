@@ -11,23 +11,14 @@ public class RolesTests
     const string Set = "UI/UIRootFront/SetPanel/Set/";
     const string Invite = "UI/UIRootFront/InviteInstallPanel/InviteInstall/InviteReplacement/";
 
-    static string[] Cmds(params object[] parts)
-    {
-        return parts.SelectMany(p => p is string[] ? (string[])p : new[] { (string)p }).ToArray();
-    }
-
     // a new guest with a unique nickname, in the lobby
     static string NewPlayer(string device)
     {
         string nick = "r" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        string shown = GameRun.Play(device, "wait 20", "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist", "wait 5",
-            "type " + Nick + "InputField-NickName " + nick, "click " + Nick + "Button-Sure", "wait 3",
-            "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1", "wait 1", "show " + Main + "Button-Role");
+        string shown = GameRun.Play(device, GameRun.Cmds(GameRun.ToLobby(nick), "show " + Main + "Button-Role"));
         Assert.Contains("Button-Role", shown);
         return nick;
     }
-
-    static readonly string[] Relogin = { "wait 20", "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 5" };
 
     static readonly string[] OpenRole = { "click " + Main + "Button-Role", "wait 1" };
 
@@ -36,7 +27,7 @@ public class RolesTests
     {
         string device = GameRun.NewDevice();
         NewPlayer(device);
-        string shown = GameRun.Play(device, Cmds(Relogin, OpenRole,
+        string shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, OpenRole,
             "toggle " + Role + "LevelClassificationToggleParents/Toggle_Level7", "wait 1", "show " + Role + "ChooseRole",
             "toggle " + Role + "LevelClassificationToggleParents/Toggle_AllRole", "wait 1", "show " + Role + "LevelToggleParents_AllRole",
             "toggle " + Role + "LevelToggleParents_AllRole/RoleTogglePrefab_AllRole(Clone)#2", "wait 1", "show " + Role + "ChooseRole",
@@ -50,7 +41,7 @@ public class RolesTests
         Assert.Contains("小黑", owned);
         Assert.Contains("小白", owned);
         Assert.DoesNotContain("兔子", owned);
-        shown = GameRun.Play(device, Cmds(Relogin, OpenRole, "show " + Role + "RoleInfoShow"));
+        shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, OpenRole, "show " + Role + "RoleInfoShow"));
         Assert.Contains("Text-RoleName \"小白\"", shown);
     }
 
@@ -60,7 +51,7 @@ public class RolesTests
         string device = GameRun.NewDevice();
         string nick = NewPlayer(device);
         Assert.True(GameServer.Give(nick, 111, 15));                    // runes A: 10 for level 1, 20 for level 2
-        string shown = GameRun.Play(device, Cmds(Relogin, OpenRole, "show " + Role + "RoleInfoShow",
+        string shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, OpenRole, "show " + Role + "RoleInfoShow",
             "click " + Role + "RoleInfoShow/Button-LevelUp", "wait 7", "show UI/UIRootFront/RoleLevelUpPanel",
             "click UI/UIRootFront/RoleLevelUpPanel/RoleLevelUp/Button-Sure", "wait 1", "show " + Role + "RoleInfoShow",
             "click " + Role + "RoleInfoShow/Button-LevelUp", "wait 0.5", "show UI"));
@@ -78,14 +69,14 @@ public class RolesTests
         string nick = NewPlayer(device);
         string[] rename = { "click " + Main + "Button-Self", "wait 1", "click UI/UIRootFront/PlayerSelfInfoPanel/PlayerSelfInfo/Button-ChangeName", "wait 1" };
         string newNick = "n" + nick.Substring(1);
-        string shown = GameRun.Play(device, Cmds(Relogin, rename,
+        string shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, rename,
             "type " + Nick + "InputField-NickName a@b", "click " + Nick + "Button-Sure", "wait 1", "show " + Nick,
             "type " + Nick + "InputField-NickName " + newNick, "click " + Nick + "Button-Sure", "wait 1", "show UI"));
         Assert.Contains("Text-WrongTips \"昵称为1-12位汉字、字母、数字或下划线\"", shown);
         Assert.Contains("Text-Tips \"改名卡不足\"", shown);
         Assert.Contains("Toggle-Prop [on]", shown);                     // sent to the shop's prop tab
         Assert.True(GameServer.Give(nick, 101, 1));
-        shown = GameRun.Play(device, Cmds(Relogin, rename,
+        shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, rename,
             "type " + Nick + "InputField-NickName " + newNick, "click " + Nick + "Button-Sure", "wait 1", "show UI"));
         Assert.Contains("Text-Tips \"修改成功\"", shown);
         Assert.Contains("Text-NickName \"" + newNick + "\"", shown);
@@ -96,7 +87,7 @@ public class RolesTests
     {
         string device = GameRun.NewDevice();
         string nick = NewPlayer(device);
-        string shown = GameRun.Play(device, Cmds(Relogin, "show " + Main + "RollAnnouncement",
+        string shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, "show " + Main + "RollAnnouncement",
             "click " + Main + "Button-Announcement", "wait 1", "click UI/UIRootFront/AnnouncementPanel/Announcement/Tabs/Button-Tab1",
             "show UI/UIRootFront/AnnouncementPanel", "click UI/UIRootFront/AnnouncementPanel/Announcement/Button-Close", "wait 1",
             "click " + Main + "Button-Rank", "wait 2", "show UI/UIRootFront/RankPanel"));
@@ -112,7 +103,7 @@ public class RolesTests
         string device = GameRun.NewDevice();
         NewPlayer(device);
         string help = "UI/UIRootFront/HelpPanel/Help/";
-        string shown = GameRun.Play(device, Cmds(Relogin, "click " + Main + "Button-Set", "wait 1", "toggle " + Set + "Toggle-Music",
+        string shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, "click " + Main + "Button-Set", "wait 1", "toggle " + Set + "Toggle-Music",
             "show " + Set, "click " + Set + "Button-Help", "wait 1", "show " + help + "Text_Rule", "click " + help + "Button_GoLeft",
             "show " + help + "Text_Rule", "click " + help + "Button-Close", "wait 1", "click " + Set + "Button-ChangeAccoument", "wait 15", "show UI"));
         Assert.Contains("Toggle-Music [off]", shown);
@@ -127,9 +118,9 @@ public class RolesTests
     {
         string device = GameRun.NewDevice();
         NewPlayer(device);
-        string shown = GameRun.Play(device, Cmds(Relogin, "click " + Main + "Button-Single", "wait 1", "show UI/UIRootFront"));
+        string shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, "click " + Main + "Button-Single", "wait 1", "show UI/UIRootFront"));
         Assert.Contains("Image_SingleMode", shown);
-        shown = GameRun.Play(device, Cmds(Relogin, "click " + Main + "Button-Single", "wait 2", "show UI/UIRootFront"));
+        shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, "click " + Main + "Button-Single", "wait 2", "show UI/UIRootFront"));
         Assert.DoesNotContain("Image_SingleMode", shown);
         Assert.Contains("Matching_InGamePanel", shown);
     }
@@ -142,7 +133,7 @@ public class RolesTests
         Assert.True(GameServer.SetLevel(nick, 1, 9));
         Assert.True(GameServer.EndSeason(nick, 3, 2));                 // gold: 2000 coins, 30 diamonds, a silver box
         string grade = "UI/UIRootFront/GradeAwardPanel/GradeAward/";
-        string shown = GameRun.Play(device, Cmds(Relogin, "show " + grade, "click " + grade + "Button-Sure", "wait 2",
+        string shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, "show " + grade, "click " + grade + "Button-Sure", "wait 2",
             "show UI/UIRootFront", "click UI/UIRootFront/AnnouncementPanel/Announcement/Button-Close", "wait 1", "show " + Main + "AssetCoin",
             "show " + Main + "AssetDiamond", "click " + Main + "Button-Set", "wait 1", "click " + Set + "Button-ChangeAccoument", "wait 15",
             "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 5", "show UI/UIRootFront"));
@@ -165,7 +156,7 @@ public class RolesTests
         string login = "guest" + System.Text.RegularExpressions.Regex.Match(inviter, "Placeholder \"玩家(\\d+)\"").Groups[1].Value;
         string device = GameRun.NewDevice();
         NewPlayer(device);
-        string shown = GameRun.Play(device, Cmds(Relogin, "click " + Main + "Button-FreeCoin", "wait 1",
+        string shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, "click " + Main + "Button-FreeCoin", "wait 1",
             "click UI/UIRootFront/InviteInstallPanel/InviteInstall/Button-GetCoin_", "wait 1",
             "type " + Invite + "InputField-UserName nobody123", "type " + Invite + "InputField-Phone 123", "click " + Invite + "Button-ReGet",
             "wait 1", "show " + Invite + "Text-WrongTip", "type " + Invite + "InputField-Phone 13800138000", "click " + Invite + "Button-ReGet",

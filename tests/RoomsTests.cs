@@ -11,15 +11,13 @@ public class RoomsTests
     const string Matching = "UI/UIRootFront/MatchingPanel/Matching/";
     const string Room = Matching + "Matching_IngNewRoom/";
     const string Friend = "UI/UIRootFront/FriendPanel/Friend/";
-    static readonly string[] Relogin = { "wait 20", "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 5",
-        "click UI/UIRootFront/AnnouncementPanel/Announcement/Button-Close", "wait 1" };
+    static readonly string[] Relogin = GameRun.Cmds(GameRun.Relogin, "click UI/UIRootFront/AnnouncementPanel/Announcement/Button-Close", "wait 1");
 
     // a guest past the tutorial at level 5 (friend rooms unlock there); returns the device, the nickname and the player id
     static Tuple<string, string, int> Seasoned(string prefix)
     {
         string device = GameRun.NewDevice(), nick = prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-        string shown = GameRun.Play(device, "wait 20", "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist", "wait 5",
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName " + nick, "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure", "wait 3");
+        string shown = GameRun.Play(device, GameRun.Guest(nick));
         Assert.True(GameServer.SetLevel(nick, 5, 9));
         return Tuple.Create(device, nick, int.Parse(Regex.Match(shown, "THIS  OPEN +(\\d+)").Groups[1].Value));
     }

@@ -9,13 +9,6 @@ public class SettleTests
     const string Settle = "UI/UIRootFront/SettlementPanel/Settlement/";
     const string Result = Settle + "SettleResultPanel(Clone)/";
 
-    static readonly string[] Lobby =
-    {
-        "wait 12",
-        "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
-        "wait 5",
-    };
-
     // from the exp summary through the achievement (if any) and the ladder to the ranking table, then the friend request
     // from the first row that offers one and back to the lobby
     static readonly string[] Settlement =
@@ -47,19 +40,15 @@ public class SettleTests
     // a new player's single match from the lobby up to the start (sped up; the caller eliminates the player with MatchServer.Hurt)
     static string[] SingleMatch(string nick)
     {
-        return new[]
-        {
-            Lobby[0], Lobby[1], Lobby[2],
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName " + nick,
-            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
-            "wait 3",
-            "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1",
-            "wait 1",
-            "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Single",
-            "wait 1",
-            "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame",
-            "wait 20",
-        };
+        return GameRun.Cmds(GameRun.ToLobby(nick), "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Single", "wait 1",
+            "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 20");
+    }
+
+    // a new player's hunt match from the lobby up to the start (the tutorial's rules window on the way)
+    static string[] HuntMatch(string nick)
+    {
+        return GameRun.Cmds(GameRun.ToLobby(nick), "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival", "wait 3",
+            "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 8");
     }
 
     // eliminated first, the player goes through the exp summary and the ladder to the ranking while the AI play on; at the
@@ -128,19 +117,15 @@ public class SettleTests
     [Fact]
     public void EliminatedSinglePlayerLeavesToTheLobbyNotTheLogin()
     {
-        string device = GameRun.NewDevice();
-        GameRun.Play(device, Lobby[0], Lobby[1], Lobby[2],
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName spectator",
-            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure", "wait 3");
-        Assert.True(GameServer.SetLevel("spectator", 3, 9));
+        string device = GameRun.Seasoned("spectator", 3);
         MatchServer.GameSpeed = 10f;
         try
         {
             using (LiveHost h = GameRun.Start(device))
             {
-                h.Send("wait 20", "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 5",
+                h.Send(GameRun.Cmds(GameRun.Relogin,
                     "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Single", "wait 1",
-                    "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 20");
+                    "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 20"));
                 Assert.True(MatchServer.Hurt("spectator", 1000f));
                 string shown = h.Send("wait 15", "click " + Settle + "SettleAddExpPanel(Clone)/Confirm", "wait 5",
                     "click UI/UIRootFront/LadderPanel/Ladder/Button_Sure", "wait 3", "click " + Result + "QuitGame", "wait 8", "show UI");
@@ -154,13 +139,8 @@ public class SettleTests
     [Fact]
     public void HuntMatchEndsInTheHuntRankingTable()
     {
-        string shown = Play(GameRun.NewDevice(), Lobby, new[]
+        string shown = Play(GameRun.NewDevice(), GameRun.ToLobby("settlehunt"), new[]
         {
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName settlehunt",
-            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
-            "wait 3",
-            "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1",
-            "wait 1",
             "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival",
             "wait 3",
             "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame",
@@ -215,12 +195,7 @@ public class SettleTests
         {
             using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
             {
-                h.Send(Lobby[0], Lobby[1], Lobby[2],
-                    "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName catcher",
-                    "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure", "wait 3",
-                    "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1", "wait 1",
-                    "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival", "wait 3",
-                    "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 8");
+                h.Send(HuntMatch("catcher"));
                 WalkToNearest(h, "Ghosts/*");
                 h.Send("wait 3");
                 feed = WalkToNearest(h, "xiaohei(Clone)");
@@ -241,12 +216,7 @@ public class SettleTests
         {
             using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
             {
-                h.Send(Lobby[0], Lobby[1], Lobby[2],
-                    "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName sharer",
-                    "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure", "wait 3",
-                    "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1", "wait 1",
-                    "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival", "wait 3",
-                    "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 8");
+                h.Send(HuntMatch("sharer"));
                 WalkToNearest(h, "Ghosts/*");
                 h.Send("wait 3");
                 WalkToNearest(h, "xiaohei(Clone)");
@@ -263,17 +233,9 @@ public class SettleTests
     [Fact]
     public void TeamMatchEndsWithBothSidesRanked()
     {
-        string device = GameRun.NewDevice();
-        GameRun.Play(device, Lobby[0], Lobby[1], Lobby[2],
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName winners",
-            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
-            "wait 3");
-        Assert.True(GameServer.SetLevel("winners", 3, 9));
-        string shown = Play(device, new[]
+        string device = GameRun.Seasoned("winners", 3);
+        string shown = Play(device, GameRun.Relogin, new[]
         {
-            "wait 20",
-            "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login",
-            "wait 5",
             "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
             "wait 3",
             "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",

@@ -17,14 +17,7 @@ public class ShopTests
     // a new guest (nicknames are unique on the server) on a new device reaches the lobby, then the commands run
     static string Play(params string[] commands)
     {
-        const string nick = "UI/UIRootFront/NickNamePanel/NickName/";
-        string[] start = { "wait 15", "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist", "wait 5",
-            "type " + nick + "InputField-NickName s" + System.Guid.NewGuid().ToString("N").Substring(0, 10), "click " + nick + "Button-Sure", "wait 5",
-            "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1", "wait 2" };
-        string[] all = new string[start.Length + commands.Length];
-        start.CopyTo(all, 0);
-        commands.CopyTo(all, start.Length);
-        return GameRun.Play(GameRun.NewDevice(), all);
+        return GameRun.Play(GameRun.NewDevice(), GameRun.Cmds(GameRun.ToLobby("s" + System.Guid.NewGuid().ToString("N").Substring(0, 10)), "wait 1", commands));
     }
 
     [Fact]
@@ -147,10 +140,9 @@ public class ShopGiftTests
     static string Return(string nick, System.Action change, params string[] commands)
     {
         string device = GameRun.NewDevice();
-        GameRun.Play(device, "wait 15", "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist", "wait 5",
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName " + nick, "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure", "wait 5");
+        GameRun.Play(device, GameRun.Guest(nick));
         change();
-        return GameRun.Play(device, new[] { "wait 20", "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 6" }.Concat(commands).ToArray());
+        return GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, commands));
     }
 
     [Fact]
@@ -258,18 +250,15 @@ public class ShopLevelUpTests
     public void LevelGainedInAMatchShowsItsRewardsInTheLobby()
     {
         const string settle = "UI/UIRootFront/SettlementPanel/Settlement/";
-        string device = GameRun.NewDevice();
-        GameRun.Play(device, "wait 15", "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist", "wait 5",
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName h8lvup", "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure", "wait 3");
-        Assert.True(GameServer.SetLevel("h8lvup", 1, 9, 95));      // 5 exp short of level 2
+        string device = GameRun.Seasoned("h8lvup", 1, 95);      // 5 exp short of level 2
         MatchServer.GameSpeed = 10f;
         try
         {
             using (LiveHost h = GameRun.Start(device))
             {
-                h.Send("wait 20", "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 5",
+                h.Send(GameRun.Cmds(GameRun.Relogin,
                     "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Single", "wait 1",
-                    "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 20");
+                    "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 20"));
                 Assert.True(MatchServer.Hurt("h8lvup", 1000f));
                 string shown = h.Send("wait 15", "click " + settle + "SettleAddExpPanel(Clone)/Confirm", "wait 5",
                     "click UI/UIRootFront/LadderPanel/Ladder/Button_Sure", "wait 3", "click " + settle + "Button-Watch", "wait 3",

@@ -12,23 +12,13 @@ public class TeamPlayTests
     [Fact]
     public void TeamMatchEndsOnTimeInTheSettlement()
     {
-        string device = GameRun.NewDevice();
-        GameRun.Play(device,
-            "wait 12",
-            "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
-            "wait 5",
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName teamster",
-            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
-            "wait 3");
-        Assert.True(GameServer.SetLevel("teamster", 3, 9));
+        string device = GameRun.Seasoned("teamster", 3);
         MatchServer.GameSpeed = 10f;
         string shown;
         try
         {
             shown = GameRun.Play(device,
-                "wait 20",
-                "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login",
-                "wait 5",
+                GameRun.Cmds(GameRun.Relogin,
                 "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
                 "wait 3",
                 // the first time shows the team rules; the second click matches
@@ -36,7 +26,7 @@ public class TeamPlayTests
                 "wait 30",
                 "show",
                 "wait 300",
-                "show");
+                "show"));
         }
         finally { MatchServer.GameSpeed = 1f; }
         // the team HUD with self among its teammates, then on time (300 s) the team settlement
@@ -48,24 +38,14 @@ public class TeamPlayTests
     [Fact]
     public void KnockedDownTeammateIsRevivedAtItsTombstone()
     {
-        string device = GameRun.NewDevice();
-        GameRun.Play(device,
-            "wait 12",
-            "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist",
-            "wait 5",
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName reviver",
-            "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
-            "wait 3");
-        Assert.True(GameServer.SetLevel("reviver", 3, 9));
+        string device = GameRun.Seasoned("reviver", 3);
         using (LiveHost h = GameRun.Start(device))
         {
-            h.Send("wait 20",
-                "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login",
-                "wait 5",
+            h.Send(GameRun.Cmds(GameRun.Relogin,
                 "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
                 "wait 3",
                 "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
-                "wait 25");
+                "wait 25"));
             // the nearest teammate (a team starts on one side of the map) goes down to 0 hp and lies as a tombstone
             string shown = h.Send("show", "where xiaohei(Clone)");
             var names = Regex.Matches(shown, "\nxiaohei\\(Clone\\)\n(?:  .*\n)*?    Text-Name \"(.*?)\"").Select(m => m.Groups[1].Value).ToList();

@@ -9,13 +9,11 @@ public class VoiceChatTests
     public void PushToTalkInAMatch_CountsDownThenTheChannelCyclesToMuteAndEveryone()
     {
         const string voice = "GameUIHunt(Clone)/VoiceChatControl/";
-        string shown = GameRun.Play(GameRun.NewDevice(), "wait 20", "click UI/UIRootFront/LoginPanel/Login/Button-LoginTourist", "wait 5",
-            "type UI/UIRootFront/NickNamePanel/NickName/InputField-NickName talker", "click UI/UIRootFront/NickNamePanel/NickName/Button-Sure",
-            "wait 3", "click UI/UIRootFront/Guidancedialog1Panel/Guidancedialog1", "wait 1",
+        string shown = GameRun.Play(GameRun.NewDevice(), GameRun.Cmds(GameRun.ToLobby("talker"),
             "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival", "wait 3",
             "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 12",
             "click " + voice + "Button_StartSpeak", "wait 1", "show " + voice, "wait 15", "show " + voice,
-            "click " + voice + "Button_ChangeTarget", "show " + voice + "Text_Target", "click " + voice + "Button_ChangeTarget", "show " + voice + "Text_Target");
+            "click " + voice + "Button_ChangeTarget", "show " + voice + "Text_Target", "click " + voice + "Button_ChangeTarget", "show " + voice + "Text_Target"));
         // hunt mode talks to everyone ("聊天"); speaking 5 s, then the button rests 10 s; the channel cycles to mute and back
         Assert.Contains("Text_SpeakCountDown_MiddleDown \"你正在说话（5）\"", shown);
         Assert.Single(Regex.Matches(shown, "Image_SelfSpeak"));
