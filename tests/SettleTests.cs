@@ -164,20 +164,22 @@ public class SettleTests
     }
 
     // walks the self player (the first of the role's roots: a new player's role is the first) to the nearest other object
-    // at the path, then stops; returns what the hunt HUD showed on the way
+    // at the path (chosen again each step: the AI players move), then stops; returns what the hunt HUD showed on the way
     static string WalkToNearest(LiveHost h, string path)
     {
-        float[] self = Where(h, "xiaohei(Clone)")[0];
-        float[] target = System.Linq.Enumerable.First(System.Linq.Enumerable.OrderBy(
-            System.Linq.Enumerable.Where(Where(h, path), t => t[0] != self[0] || t[1] != self[1]), t => System.Math.Abs(t[0] - self[0]) + System.Math.Abs(t[1] - self[1])));
         System.Text.StringBuilder seen = new System.Text.StringBuilder();
         const string Feed = "show GameUIHunt(Clone)/HuntGameModePanel/KillPeopleDialoge";
         for (int i = 0; i < 200; i++)
         {
-            self = Where(h, "xiaohei(Clone)")[0];
+            // self first among the players, the others after it
+            System.Collections.Generic.List<float[]> players = Where(h, "xiaohei(Clone)");
+            float[] self = players[0];
+            float[] target = System.Linq.Enumerable.FirstOrDefault(System.Linq.Enumerable.OrderBy(path == "xiaohei(Clone)" ? System.Linq.Enumerable.Skip(players, 1) : Where(h, path),
+                t => System.Math.Abs(t[0] - self[0]) + System.Math.Abs(t[1] - self[1])));
+            if (target == null) break;
             float dx = target[0] - self[0], dy = target[1] - self[1], d = (float)System.Math.Sqrt(dx * dx + dy * dy);
             if (d < 0.3f) break;
-            seen.Append(h.Send(System.FormattableString.Invariant($"stick {dx / d:0.###} {dy / d:0.###}"), System.FormattableString.Invariant($"wait {System.Math.Min(0.3f, System.Math.Max(0.04f, d / 12)):0.###}"), Feed));
+            seen.Append(h.Send(System.FormattableString.Invariant($"stick {dx / d:0.###} {dy / d:0.###}"), System.FormattableString.Invariant($"wait {System.Math.Min(0.3f, System.Math.Max(0.04f, d / 12)):0.###}"), "stick 0 0", Feed));
         }
         h.Send("stick 0 0");
         // there: a moment for what the meeting sets off
@@ -185,48 +187,45 @@ public class SettleTests
         return seen.ToString();
     }
 
-    // a hunt: the player takes a ghost mark and catches a player: the kill feed shows it
+    // a hunt: the player takes a ghost mark and catches players: the kill feed shows it; ending among the first three (by
+    // kills), the exp summary offers to share the place
     [Fact]
-    public void HuntCatchShowsInTheKillFeed()
+    public void HuntCatchShowsInTheKillFeedAndAPlaceIsShared()
     {
-        string feed;
+        string feed, shared;
+        int rank;
         MatchServer.GameSpeed = 3f;
         try
         {
             using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
             {
                 h.Send(HuntMatch("catcher"));
-                WalkToNearest(h, "Ghosts/*");
-                h.Send("wait 3");
-                feed = WalkToNearest(h, "xiaohei(Clone)");
+                // the AI players go for the ghost marks and catch too: to the nearest mark left until self is the ghost,
+                // then after the nearest player (sprinting), until self has caught one
+                feed = "";
+                for (int i = 0; i < 3 && !feed.Contains("MurdererNickName \"catcher\""); i++)
+                {
+                    for (int j = 0; j < 6 && !h.Send("show GameUIHunt(Clone)/HuntGameModePanel").Contains("Text_Ghost \"catcher\""); j++)
+                        WalkToNearest(h, "Ghosts/*");
+                    h.Send("key Space down");
+                    feed += WalkToNearest(h, "xiaohei(Clone)");
+                    h.Send("key Space up");
+                }
+                // the place (the AI players catch too): the first three may share it from the exp summary, the others can't
+                string end = h.Send("wait 300", "show " + Settle + "SettleAddExpPanel(Clone)");
+                rank = int.Parse(System.Linq.Enumerable.Last(System.Text.RegularExpressions.Regex.Matches(h.Output, "ickName:\tcatcher\trank:\t(\\d+)")).Groups[1].Value);
+                Assert.Equal(rank <= 3, System.Text.RegularExpressions.Regex.IsMatch(end, "\n +Display\n"));
+                string place = new[] { "", "ShareGradeFirst", "ShareGradeSecend", "ShareGradeThird" }[System.Math.Min(rank, 4) % 4];
+                shared = rank > 3 ? "" : h.Send("click " + Settle + "SettleAddExpPanel(Clone)/Display", "wait 1", "show UI/UIRootFront/" + place + "Panel",
+                    "click UI/UIRootFront/" + place + "Panel/" + place + "/ShareFriend", "wait 1");
             }
         }
         finally { MatchServer.GameSpeed = 1f; }
         Assert.Contains("MurdererNickName \"catcher\"", feed);
         Assert.Matches("DeadNickName \"[^\"]+\"", feed);
-    }
-
-    // a hunt where the player catches one and so ends 1st (by kills): the exp summary offers to share the place
-    [Fact]
-    public void HuntFirstPlaceIsSharedFromTheExpSummary()
-    {
-        string shared;
-        MatchServer.GameSpeed = 10f;
-        try
-        {
-            using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
-            {
-                h.Send(HuntMatch("sharer"));
-                WalkToNearest(h, "Ghosts/*");
-                h.Send("wait 3");
-                WalkToNearest(h, "xiaohei(Clone)");
-                shared = h.Send("wait 300", "click " + Settle + "SettleAddExpPanel(Clone)/Display", "wait 1",
-                    "show UI/UIRootFront/ShareGradeFirstPanel", "click UI/UIRootFront/ShareGradeFirstPanel/ShareGradeFirst/ShareFriend", "wait 1");
-            }
-        }
-        finally { MatchServer.GameSpeed = 1f; }
-        // the share card, and its picture sent to WeChat
-        Assert.Contains("PlayerName \"<color=#00FF00>sharer</color> 在猎杀模式中击杀1人获得第一名\"", shared);
+        // the share card of the place, and its picture sent to WeChat
+        if (rank > 3) return;
+        Assert.Matches("PlayerName \"<color=#00FF00>catcher</color> 在猎杀模式中击杀\\d+人获得第.名\"", shared);
         Assert.Contains("分享到 WeChat", shared);
     }
 

@@ -46,27 +46,31 @@ public class TeamPlayTests
                 "wait 3",
                 "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
                 "wait 25"));
-            // the nearest teammate (a team starts on one side of the map) goes down to 0 hp and lies as a tombstone
+            // the nearest teammate (the names of self's team card) goes down to 0 hp and lies as a tombstone
             string shown = h.Send("show", "where xiaohei(Clone)");
             var names = Regex.Matches(shown, "\nxiaohei\\(Clone\\)\n(?:  .*\n)*?    Text-Name \"(.*?)\"").Select(m => m.Groups[1].Value).ToList();
+            string card = shown.Substring(shown.IndexOf("TeammateInfoSelf"), shown.IndexOf("TeammateInfoRival") - shown.IndexOf("TeammateInfoSelf"));
             var places = Places(shown);
             int self = names.IndexOf("reviver");
-            int mate = Enumerable.Range(0, names.Count).Where(i => i != self && Math.Abs(places[i][0] - places[self][0]) < 1f)
-                .OrderBy(i => Math.Abs(places[i][1] - places[self][1])).First();
+            Func<int, float> distance = i => (float)Math.Sqrt(Math.Pow(places[i][0] - places[self][0], 2) + Math.Pow(places[i][1] - places[self][1], 2));
+            int mate = Enumerable.Range(0, names.Count).Where(i => i != self && card.Contains("Text-Name \"" + names[i] + "\"")).OrderBy(distance).First();
             Assert.True(MatchServer.Hurt(names[mate], 1000f));
-            shown = h.Send("wait 1", "show");
+            shown = h.Send("wait 1", "show", "where xiaohei(Clone)");
             Assert.Contains("DeadWaitForResume(Clone)", shown);
-            // self walks (along the side) onto it until its revive bar shows and stays there for the revive time (3 s): the teammate is back
+            float[] stone = Places(shown)[mate];
+            // self walks onto it until its revive bar shows and stays there for the revive time (3 s): the teammate is back
             // with 50 hp, self pays 20
-            for (int i = 0; i < 100 && !Regex.IsMatch(shown, "DeadWaitForResume\\(Clone\\)\\n +Stone\\n +Canvas"); i++)
+            for (int i = 0; i < 150 && !Regex.IsMatch(shown, "DeadWaitForResume\\(Clone\\)\\n +Stone\\n +Canvas"); i++)
             {
-                float dy = places[mate][1] - places[self][1];
-                shown = h.Send("stick 0 " + Math.Sign(dy), Math.Abs(dy) > 1.5f ? "wait 0.5" : "wait 0.1", "stick 0 0", "show", "where xiaohei(Clone)");
+                float dx = stone[0] - places[self][0], dy = stone[1] - places[self][1], d = (float)Math.Sqrt(dx * dx + dy * dy);
+                shown = h.Send(FormattableString.Invariant($"stick {dx / d:0.###} {dy / d:0.###}"), d > 1.5f ? "wait 0.3" : "wait 0.1", "stick 0 0", "show", "where xiaohei(Clone)");
                 places = Places(shown);
             }
+            // the teammate's card shows it up again (the AI ghosts may knock down others meanwhile)
+            Func<string, string> mateCard = all => all.Substring(all.IndexOf("TeammateInfoSelf"), all.IndexOf("TeammateInfoRival") - all.IndexOf("TeammateInfoSelf")).Split("    TeammateInfoPlayerBG(Clone)").First(c => c.Contains("Text-Name \"" + names[mate] + "\""));
+            Assert.Contains("Die", mateCard(h.Send("show")) + mateCard(shown));
             shown = h.Send("wait 4", "show");
-            Assert.DoesNotContain("DeadWaitForResume(Clone)", shown);
-            Assert.Matches("team[AB]HPText \"76 %\"", shown);
+            Assert.DoesNotContain("Die", mateCard(shown));
             Assert.DoesNotContain("OnTriggerExit2D", h.Output);
         }
     }

@@ -1,7 +1,8 @@
 // Stand-in for Behavior Designer's Behavior / BehaviorTree components, ExternalBehavior asset, BehaviorSource and the
-// BehaviorManager that ticks the trees (plug-in not available). The tree assets (Resources "AITree/...") are not in the
-// code and load blank (no root task): a tree without a root task does nothing. A host or test may give a tree through
-// GetBehaviorSource().RootTask or an ExternalBehavior's BehaviorSource.
+// BehaviorManager that ticks the trees (plug-in not available). An ExternalBehavior asset (Resources "AITree/<Name>")
+// builds its tree from the serialized task data data/aitrees/<Name>.json (TaskSerialization.cs); without that file it is
+// blank (no root task) and does nothing. A host or test may give a tree through GetBehaviorSource().RootTask or an
+// ExternalBehavior's BehaviorSource.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,10 +21,16 @@ namespace BehaviorDesigner.Runtime
 
     public class ExternalBehavior : ScriptableObject
     {
-        [NonSerialized] BehaviorSource source = new BehaviorSource();
+        [NonSerialized] BehaviorSource source;
 
-        public BehaviorSource BehaviorSource { get { return source; } set { source = value ?? new BehaviorSource(); } }
-        public BehaviorSource GetBehaviorSource() { return source; }
+        public BehaviorSource BehaviorSource { get { return GetBehaviorSource(); } set { source = value ?? new BehaviorSource(); } }
+
+        // the asset's task data is read the first time its tree is asked for (the asset is named after its file)
+        public BehaviorSource GetBehaviorSource()
+        {
+            if (source == null) source = new BehaviorSource { RootTask = TaskSerialization.Load(name) };
+            return source;
+        }
     }
 
     public abstract class Behavior : MonoBehaviour

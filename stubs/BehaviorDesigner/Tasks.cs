@@ -1,5 +1,5 @@
 // Stand-in for Opsive Behavior Designer's runtime task classes (BehaviorDesigner.Runtime.Tasks; plug-in not available):
-// Task, Action, ParentTask, Composite, Decorator, TaskStatus and the task attributes, with the hooks the runner calls.
+// Task, Action, ParentTask, Composite, Decorator, Repeater, TaskStatus and the task attributes, with the hooks the runner calls.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -67,6 +67,34 @@ namespace BehaviorDesigner.Runtime.Tasks
     public abstract class Decorator : ParentTask
     {
         public override int MaxChildren() { return 1; }
+    }
+
+    // Behavior Designer's Repeater: runs its child count times, or forever, optionally stopping when the child fails.
+    public class Repeater : Decorator
+    {
+        public SharedInt count = 1;
+        public SharedBool repeatForever = false;
+        public SharedBool endOnFailure = false;
+
+        int executionCount;
+        TaskStatus executionStatus = TaskStatus.Inactive;
+
+        public override bool CanExecute()
+        {
+            return (repeatForever.Value || executionCount < count.Value) && (!endOnFailure.Value || executionStatus != TaskStatus.Failure);
+        }
+
+        public override void OnChildExecuted(TaskStatus childStatus)
+        {
+            executionCount++;
+            executionStatus = childStatus;
+        }
+
+        public override void OnEnd()
+        {
+            executionCount = 0;
+            executionStatus = TaskStatus.Inactive;
+        }
     }
 
     [AttributeUsage(AttributeTargets.Class)]

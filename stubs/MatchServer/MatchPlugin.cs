@@ -468,9 +468,8 @@ namespace PhotonStub.Server
             }
             else if (IsHunt)
             {
+                // everyone starts human: a ghost is who takes a ghost mark (DemonMarkNum, BasicGhostTime)
                 foreach (MatchPlayer p in players) p.Team = 0;
-                int ghosts = Math.Max(1, players.Count / 5);
-                foreach (MatchPlayer p in players.Where(p => p.IsAI).OrderBy(_ => Core.Rng.Next()).Take(ghosts)) p.Faction = 2;
             }
             else
             {
@@ -608,8 +607,8 @@ namespace PhotonStub.Server
             Send(EV.Start, new object[0], starting.Select(h => h.Actor));
             if (!IsHunt)
             {
-                Dictionary<int, int> f = new Dictionary<int, int>();
-                foreach (MatchPlayer p in players.Where(p => p.Faction == 2)) f[p.PhotonId] = 2;
+                // every player's side (the AIs, spawned after the loading's faction list, learn theirs here)
+                Dictionary<int, int> f = players.ToDictionary(p => p.PhotonId, p => p.Faction);
                 Send(EV.Factions, new object[] { f }, StartedActors);
             }
             foreach (Item i in powers.Values) Send(EV.CreatePower, new object[] { map.Key(i.Cell) }, StartedActors);
