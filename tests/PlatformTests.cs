@@ -251,7 +251,7 @@ public class PlatformTests
             kt, "wait 1", "@sleep 33", "click SKStoreProductView/Button-Done", "wait 1" });
         string shown = Play(new Dictionary<string, string> { { "PEEKABOO_KTPLAY_LINK", "AppStore.Rate" } }, c.ToArray());
         Assert.Contains("Button-Done", shown);
-        Assert.Single(System.Text.RegularExpressions.Regex.Matches(shown, "HTTP /api/ios/rate"));
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(shown, "HTTP /api/ios/rate -> 500"));
     }
 
     [Fact]

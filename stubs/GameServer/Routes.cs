@@ -103,7 +103,7 @@ namespace GameServerStandIn
                     return new Res(500);
                 case "/api/invite/replacement": return InviteReplacement(a, req.Str("name"), req.Str("phone"));
                 case "/api/share": a.shares++; return new Res(500);
-                case "/api/ios/rate": return Res.Msg(302, "未评分");
+                case "/api/ios/rate": if (a.rated) return Res.Msg(302, "已评分"); a.rated = true; return new Res(500);   // reported once (the reward has no data here)
                 case "/api/ios/verify": return Res.Msg(302, "支付凭证无效");
                 case "/socket.io/open": return SocketOpen(req);
                 case "/socket.io/close": return SocketClose(req);

@@ -34,6 +34,7 @@ namespace GameServerStandIn
         public string region { get; set; } = "北京";
         public int guide { get; set; }
         public int inside { get; set; }
+        public bool rated { get; set; }   // the App Store rating was reported (once)
         public int pg { get; set; }
         public int pwin { get; set; }
         public int pw { get; set; }
