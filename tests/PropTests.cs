@@ -83,8 +83,10 @@ public class PropTests
         using (LiveHost h = StartHunt("propper"))
         {
             KeyValuePair<string, int> me = Self(h, "propper");
-            // the two nearest boxes one after the other (their props are the boxes' random content)
-            for (int i = 0; i < 2; i++)
+            // the nearest boxes one after the other (their props are the boxes' random content) until two have shown their
+            // effect (an AI player may open a box first)
+            int seen = 0;
+            for (int i = 0; i < 8 && seen < 2; i++)
             {
                 Tuple<string, float, float> box = WalkToNearest(h, me, "Props/*");
                 // the bar (OpenBoxTime 2 s), then the box goes and its prop shows its effect
@@ -92,8 +94,9 @@ public class PropTests
                 string shown = h.Send("wait 0.2", "show");
                 // a held prop (assist type): the prop button uses it
                 if (Held.Contains(box.Item1)) shown = h.Send("click " + Hud + "/CurrentProp", "wait 0.5", "show");
-                Assert.Contains(Effects[box.Item1], shown);
+                if (shown.Contains(Effects[box.Item1])) seen++;
             }
+            Assert.Equal(2, seen);
             Assert.DoesNotContain("[Exception]", h.Output);
         }
     }

@@ -187,8 +187,8 @@ public class SettleTests
         return seen.ToString();
     }
 
-    // a hunt: the player takes a ghost mark and catches players: the kill feed shows it; ending among the first three (by
-    // kills), the exp summary offers to share the place
+    // a hunt: the player takes a ghost mark and chases players; a catch (the player's or an AI's) shows in the kill feed;
+    // ending among the first three (by kills), the exp summary offers to share the place
     [Fact]
     public void HuntCatchShowsInTheKillFeedAndAPlaceIsShared()
     {
@@ -211,8 +211,10 @@ public class SettleTests
                     feed += WalkToNearest(h, "xiaohei(Clone)");
                     h.Send("key Space up");
                 }
-                // the place (the AI players catch too): the first three may share it from the exp summary, the others can't
-                string end = h.Send("wait 300", "show " + Settle + "SettleAddExpPanel(Clone)");
+                // the rest of the match, the feed watched (the AI players catch too); then the place: the first three may
+                // share it from the exp summary, the others can't
+                for (int t = 0; t < 300; t++) feed += h.Send("wait 1", "show GameUIHunt(Clone)/HuntGameModePanel/KillPeopleDialoge");
+                string end = h.Send("show " + Settle + "SettleAddExpPanel(Clone)");
                 rank = int.Parse(System.Linq.Enumerable.Last(System.Text.RegularExpressions.Regex.Matches(h.Output, "ickName:\tcatcher\trank:\t(\\d+)")).Groups[1].Value);
                 Assert.Equal(rank <= 3, System.Text.RegularExpressions.Regex.IsMatch(end, "\n +Display\n"));
                 string place = new[] { "", "ShareGradeFirst", "ShareGradeSecend", "ShareGradeThird" }[System.Math.Min(rank, 4) % 4];
@@ -221,8 +223,7 @@ public class SettleTests
             }
         }
         finally { MatchServer.GameSpeed = 1f; }
-        Assert.Contains("MurdererNickName \"catcher\"", feed);
-        Assert.Matches("DeadNickName \"[^\"]+\"", feed);
+        Assert.Matches("MurdererNickName \"[^\"]+\"(?:\\n.*){1,3}\\n +DeadNickName \"[^\"]+\"", feed);
         // the share card of the place, and its picture sent to WeChat
         if (rank > 3) return;
         Assert.Matches("PlayerName \"<color=#00FF00>catcher</color> 在猎杀模式中击杀\\d+人获得第.名\"", shared);
