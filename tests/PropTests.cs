@@ -112,8 +112,12 @@ public class PropTests
                 KeyValuePair<string, int> me = Self(h, "trapper");
                 Assert.DoesNotContain("FogOfWar_Image", h.Send("show"));
                 // a ghost mark: self becomes the ghost, night falls with the fog of war round the self player
-                WalkToNearest(h, me, "Ghosts/*");
-                string shown = h.Send("wait 3", "show");
+                string shown = "";
+                for (int i = 0; i < 6 && !shown.Contains("Text_Ghost \"trapper\""); i++)   // an AI player may take the mark first
+                {
+                    WalkToNearest(h, me, "Ghosts/*");
+                    shown = h.Send("wait 3", "show");
+                }
                 Assert.Contains("Text_PlayerIdentifyTips \"你变成恶魔了,快去抓人!\"", shown);
                 Assert.Contains("Text_Ghost \"trapper\"", shown);
                 Assert.Contains("Image_Night", shown);
@@ -131,11 +135,10 @@ public class PropTests
                 Assert.InRange(new[] { p.Item3, -p.Item3, -p.Item2, p.Item2 }[e], new[] { -3.3f, 26.1f, -2.6f, 37.4f }[e], new[] { -3.1f, 26.3f, -2.4f, 37.6f }[e]);
                 // human again after BasicGhostTime: the angel shows at night; taking it makes self the angel (tries again when
                 // another player took it first)
-                for (int tries = 0; tries < 3 && !shown.Contains("你变成天使了"); tries++)
+                for (int tries = 0; tries < 4 && !shown.Contains("你变成天使了"); tries++)
                 {
-                    for (int t = 0; t < 40 && Where(h, "Angels/*").Count == 0; t++) h.Send("wait 1");
-                    if (Where(h, "Angels/*").Count == 0) { shown = h.Send("show " + Hud); break; }
-                    WalkToNearest(h, me, "Angels/*");
+                    for (int t = 0; t < 60 && Where(h, "Angels/*").Count == 0; t++) h.Send("wait 1");
+                    if (Where(h, "Angels/*").Count > 0) WalkToNearest(h, me, "Angels/*");
                     shown = h.Send("wait 3", "show " + Hud);
                 }
                 // the angel's taker is announced on the HUD by name (self, unless an AI beat self to it each time); a self caught by
