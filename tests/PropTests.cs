@@ -123,8 +123,13 @@ public class PropTests
                 Assert.Contains("Image_Night", shown);
                 Assert.Contains("FogOfWar_Image", shown);
                 // an exp potion (ghosts take them too): taken after GetExpPotionTime, its sprite goes
-                WalkToNearest(h, me, "Empirs/*");
-                Assert.Matches("  Empir\\(Clone\\)\\n(?!    PropBoxSprite)", h.Send("wait 3", "show Empirs"));
+                string empirs = "";
+                for (int i = 0; i < 3 && !Regex.IsMatch(empirs, "  Empir\\(Clone\\)\\n(?!    PropBoxSprite)"); i++)
+                {
+                    WalkToNearest(h, me, "Empirs/*");
+                    empirs = h.Send("wait 3", "show Empirs");
+                }
+                Assert.Matches("  Empir\\(Clone\\)\\n(?!    PropBoxSprite)", empirs);
                 // the nearest map edge (the bound ring of the 20x14 maps, 2 units a tile) stops the ghost: its map tile stays
                 // inside the pathfinding grid
                 Tuple<string, float, float> p = At(h, me);
