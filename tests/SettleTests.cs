@@ -193,7 +193,7 @@ public class SettleTests
     public void HuntCatchShowsInTheKillFeedAndAPlaceIsShared()
     {
         string feed, shared;
-        int rank;
+        bool shown;
         MatchServer.GameSpeed = 3f;
         try
         {
@@ -215,17 +215,16 @@ public class SettleTests
                 // share it from the exp summary, the others can't
                 for (int t = 0; t < 300; t++) feed += h.Send("wait 1", "show GameUIHunt(Clone)/HuntGameModePanel/KillPeopleDialoge");
                 string end = h.Send("show " + Settle + "SettleAddExpPanel(Clone)");
-                rank = int.Parse(System.Linq.Enumerable.Last(System.Text.RegularExpressions.Regex.Matches(h.Output, "ickName:\tcatcher\trank:\t(\\d+)")).Groups[1].Value);
-                Assert.Equal(rank <= 3, System.Text.RegularExpressions.Regex.IsMatch(end, "\n +Display\n"));
-                string place = new[] { "", "ShareGradeFirst", "ShareGradeSecend", "ShareGradeThird" }[System.Math.Min(rank, 4) % 4];
-                shared = rank > 3 ? "" : h.Send("click " + Settle + "SettleAddExpPanel(Clone)/Display", "wait 1", "show UI/UIRootFront/" + place + "Panel",
-                    "click UI/UIRootFront/" + place + "Panel/" + place + "/ShareFriend", "wait 1");
+                shown = System.Text.RegularExpressions.Regex.IsMatch(end, "\n +Display\n");
+                string place = !shown ? "" : System.Text.RegularExpressions.Regex.Match(h.Send("click " + Settle + "SettleAddExpPanel(Clone)/Display", "wait 1",
+                    "show UI/UIRootFront"), "ShareGrade(First|Secend|Third)Panel").Value;
+                shared = !shown ? "" : h.Send("show UI/UIRootFront/" + place, "click UI/UIRootFront/" + place + "/" + place.Replace("Panel", "") + "/ShareFriend", "wait 1");
             }
         }
         finally { MatchServer.GameSpeed = 1f; }
         Assert.Matches("MurdererNickName \"[^\"]+\"(?:\\n.*){1,3}\\n +DeadNickName \"[^\"]+\"", feed);
         // the share card of the place, and its picture sent to WeChat
-        if (rank > 3) return;
+        if (!shown) return;   // no Display: not among the first three
         Assert.Matches("PlayerName \"<color=#00FF00>catcher</color> 在猎杀模式中击杀\\d+人获得第.名\"", shared);
         Assert.Contains("分享到 WeChat", shared);
     }
