@@ -32,26 +32,18 @@ public class BindDingAccount : UIBaseWindow
         wrongTipsTxt.text = string.Empty;
     }
 
-    //用户名、密码不合法时提示904、903（同登录界面）
-    void LogErrorInUI(int code)
-    {
-        ResponseData responseData = new ResponseData(new System.Collections.Hashtable());
-        responseData.code = code;
-        wrongTipsTxt.text = HttpHelper.LogError(responseData);
-    }
-
     void OnClickSureBtn()
     {
         AudioManager.instance.PlayEffect(SoundType.Button);
         wrongTipsTxt.text = string.Empty;
         if (!ConvertManager.IsTypeOfUsername(userNameInput.text))
         {
-            LogErrorInUI(904);
+            wrongTipsTxt.text = HttpHelper.LogError(904);   //用户名不合法（同登录界面）
             return;
         }
         if (!ConvertManager.IsTypeOfPassword(passwordInput.text))
         {
-            LogErrorInUI(903);
+            wrongTipsTxt.text = HttpHelper.LogError(903);   //密码不合法
             return;
         }
         LoginManager.GetInstance().BindAccount(userNameInput.text, passwordInput.text, (ResponseData r_data) =>

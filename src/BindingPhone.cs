@@ -41,9 +41,7 @@ public class BindingPhone : UIBaseWindow
         {
             return true;
         }
-        ResponseData responseData = new ResponseData(new System.Collections.Hashtable());
-        responseData.code = 911;
-        wrongTipsTxt.text = HttpHelper.LogError(responseData);
+        wrongTipsTxt.text = HttpHelper.LogError(911);
         return false;
     }
 

@@ -69,12 +69,18 @@ public class LoginManager
     /// </summary>
     public void Login(string userName, string password, Action<ResponseData> callback)
     {
+        PostAccount("/api/account/login", userName, password, 201, callback);
+    }
+
+    // 用户名与密码发往服务器（登录、注册）：成功码时同登录成功（保存账号），204 账号被锁
+    private void PostAccount(string route, string userName, string password, int successCode, Action<ResponseData> callback)
+    {
         Hashtable param = new Hashtable();
         param["name"] = userName;
         param["pwd"] = password;
-        HttpHelper.Post("/api/account/login", param, r_data =>
+        HttpHelper.Post(route, param, r_data =>
         {
-            if (r_data.code == 201)
+            if (r_data.code == successCode)
             {
                 OnLoginSuccess(r_data, userName, password);
             }
@@ -115,17 +121,7 @@ public class LoginManager
     /// </summary>
     public void Register(string userName, string password, Action<ResponseData> callback)
     {
-        Hashtable param = new Hashtable();
-        param["name"] = userName;
-        param["pwd"] = password;
-        HttpHelper.Post("/api/account/register", param, r_data =>
-        {
-            if (r_data.code == 101)
-            {
-                OnLoginSuccess(r_data, userName, password);
-            }
-            callback(r_data);
-        });
+        PostAccount("/api/account/register", userName, password, 101, callback);
     }
 
     /// <summary>

@@ -60,9 +60,7 @@ public class RetrievePassword : UIBaseWindow
         {
             return true;
         }
-        ResponseData responseData = new ResponseData(new Hashtable());
-        responseData.code = 911;
-        wrongTipsTxt.text = HttpHelper.LogError(responseData);
+        wrongTipsTxt.text = HttpHelper.LogError(911);
         return false;
     }
 
@@ -113,9 +111,7 @@ public class RetrievePassword : UIBaseWindow
         }
         if (!ConvertManager.IsTypeOfPassword(passwordInput.text))
         {
-            ResponseData responseData = new ResponseData(new Hashtable());
-            responseData.code = 903;
-            wrongTipsTxt.text = HttpHelper.LogError(responseData);
+            wrongTipsTxt.text = HttpHelper.LogError(903);
             return;
         }
         string phone = phoneInput.text;

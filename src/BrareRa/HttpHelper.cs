@@ -179,6 +179,16 @@ namespace BrareRa
 
         #region 返回码
         /// <summary>
+        /// 界面自己检查出的错误（904用户名、903密码、911手机号不合法）的提示文字
+        /// </summary>
+        public static string LogError(int code)
+        {
+            ResponseData r_data = new ResponseData(new Hashtable());
+            r_data.code = code;
+            return LogError(r_data);
+        }
+
+        /// <summary>
         /// 返回码对应的提示文字；服务器返回了msg时用服务器的文字
         /// </summary>
         public static string LogError(ResponseData r_data)
