@@ -46,11 +46,7 @@ public class PlayMoreTests
         string device = GameRun.Seasoned("downer", 3);
         using (LiveHost h = GameRun.Start(device))
         {
-            h.Send(GameRun.Cmds(GameRun.Relogin,
-                "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
-                "wait 3",
-                "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
-                "wait 25"));
+            h.Send(GameRun.ReloginTeamMatch);
             // down to 0 hp: the own team's bar loses a third (3 players), self lies as a tombstone for the teammates
             Assert.True(MatchServer.Hurt("downer", 1000f));
             string shown = h.Send("wait 3", "show");

@@ -123,9 +123,7 @@ public class SettleTests
         {
             using (LiveHost h = GameRun.Start(device))
             {
-                h.Send(GameRun.Cmds(GameRun.Relogin,
-                    "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Single", "wait 1",
-                    "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 20"));
+                h.Send(GameRun.ReloginSingleMatch);
                 Assert.True(MatchServer.Hurt("spectator", 1000f));
                 string shown = h.Send("wait 15", "click " + Settle + "SettleAddExpPanel(Clone)/Confirm", "wait 5",
                     "click UI/UIRootFront/LadderPanel/Ladder/Button_Sure", "wait 3", "click " + Result + "QuitGame", "wait 8", "show UI");

@@ -256,9 +256,7 @@ public class ShopLevelUpTests
         {
             using (LiveHost h = GameRun.Start(device))
             {
-                h.Send(GameRun.Cmds(GameRun.Relogin,
-                    "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Single", "wait 1",
-                    "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 20"));
+                h.Send(GameRun.ReloginSingleMatch);
                 Assert.True(MatchServer.Hurt("h8lvup", 1000f));
                 string shown = h.Send("wait 15", "click " + settle + "SettleAddExpPanel(Clone)/Confirm", "wait 5",
                     "click UI/UIRootFront/LadderPanel/Ladder/Button_Sure", "wait 3", "click " + settle + "Button-Watch", "wait 3",

@@ -41,11 +41,7 @@ public class TeamPlayTests
         string device = GameRun.Seasoned("reviver", 3);
         using (LiveHost h = GameRun.Start(device))
         {
-            h.Send(GameRun.Cmds(GameRun.Relogin,
-                "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
-                "wait 3",
-                "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
-                "wait 25"));
+            h.Send(GameRun.ReloginTeamMatch);
             // the nearest teammate (the names of self's team card) goes down to 0 hp and lies as a tombstone
             string shown = h.Send("show", "where xiaohei(Clone)");
             var names = Regex.Matches(shown, "\nxiaohei\\(Clone\\)\n(?:  .*\n)*?    Text-Name \"(.*?)\"").Select(m => m.Groups[1].Value).ToList();

@@ -85,6 +85,19 @@ namespace PhotonStub.Server
         readonly Dictionary<Cell, Item> angels = new Dictionary<Cell, Item>();
         readonly Dictionary<Cell, Item> empirs = new Dictionary<Cell, Item>();
 
+        // the items whose opening bar ran its time, taken (gone until respawnSeconds later), each with its opener
+        static List<(Item item, int who)> Taken(Dictionary<Cell, Item> items, float now, float respawnSeconds)
+        {
+            List<(Item item, int who)> done = items.Values.Where(i => i.Opener != 0 && now >= i.OpenDoneAt).Select(i => (i, i.Opener)).ToList();
+            foreach ((Item i, int who) in done)
+            {
+                i.Opener = 0;
+                i.Present = false;
+                i.RespawnAt = now + Math.Max(1f, respawnSeconds);
+            }
+            return done;
+        }
+
         // the items whose respawn time has come, present again
         static List<Item> Respawn(Dictionary<Cell, Item> items, float now)
         {
@@ -669,12 +682,8 @@ namespace PhotonStub.Server
         /// <summary>Opening bars that ran their time, items whose respawn time came.</summary>
         void CheckItems(float now)
         {
-            foreach (Item i in props.Values.Where(i => i.Opener != 0 && now >= i.OpenDoneAt).ToList())
+            foreach ((Item i, int who) in Taken(props, now, rules["RenewalofTools"]))
             {
-                int who = i.Opener;
-                i.Opener = 0;
-                i.Present = false;
-                i.RespawnAt = now + Math.Max(1f, rules["RenewalofTools"]);
                 MatchPlayer p = Find(who);
                 if (p != null) p.PropsEaten++;
                 Send(EV.PropEaten, new object[] { map.Key(i.Cell), i.Value, who }, StartedActors);
@@ -688,12 +697,8 @@ namespace PhotonStub.Server
             {
                 Send(EV.CreatePower, new object[] { map.Key(i.Cell) }, StartedActors);
             }
-            foreach (Item i in lightns.Values.Where(i => i.Opener != 0 && now >= i.OpenDoneAt).ToList())
+            foreach ((Item i, int who) in Taken(lightns, now, rules["RenewalofLighting"]))
             {
-                int who = i.Opener;
-                i.Opener = 0;
-                i.Present = false;
-                i.RespawnAt = now + Math.Max(1f, rules["RenewalofLighting"]);
                 MatchPlayer p = Find(who);
                 if (p != null)
                 {
@@ -710,12 +715,8 @@ namespace PhotonStub.Server
             {
                 Send(EV.CreateLightn, new object[] { map.Key(i.Cell) }, StartedActors);
             }
-            foreach (Item i in ghosts.Values.Where(i => i.Opener != 0 && now >= i.OpenDoneAt).ToList())
+            foreach ((Item i, int who) in Taken(ghosts, now, rules["DemonMarkRebornTime"]))
             {
-                int who = i.Opener;
-                i.Opener = 0;
-                i.Present = false;
-                i.RespawnAt = now + Math.Max(1f, rules["DemonMarkRebornTime"]);
                 MatchPlayer p = Find(who);
                 Send(EV.GhostEaten, new object[] { map.Key(i.Cell), who }, StartedActors);
                 if (p != null && p.Alive && p.Faction != 2)
@@ -761,12 +762,8 @@ namespace PhotonStub.Server
         /// potion exp in the tables); back after RenewalofExpPotion with 140 [key, level].</summary>
         void CheckEmpirs(float now)
         {
-            foreach (Item i in empirs.Values.Where(i => i.Opener != 0 && now >= i.OpenDoneAt).ToList())
+            foreach ((Item i, int who) in Taken(empirs, now, rules["RenewalofExpPotion"]))
             {
-                int who = i.Opener;
-                i.Opener = 0;
-                i.Present = false;
-                i.RespawnAt = now + Math.Max(1f, rules["RenewalofExpPotion"]);
                 Send(142, new object[] { map.Key(i.Cell), who }, StartedActors);
                 MatchPlayer p = Find(who);
                 if (p != null && p.Alive) GainExp(p, (int)rules["AddExpPerTurn"], true);
