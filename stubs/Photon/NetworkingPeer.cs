@@ -33,7 +33,7 @@ public class NetworkingPeer : PhotonPeer
     int generation;
     bool initialConnect;
     float serializeTimer;
-    float pingTimer;
+    float pingTimer, connectingSince;
     readonly Stopwatch clock = Stopwatch.StartNew();
 
     static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
@@ -102,6 +102,7 @@ public class NetworkingPeer : PhotonPeer
         int gen = ++generation;
         PeerState = PeerStateValue.Connecting;
         State = ClientState.ConnectingToMasterserver;
+        connectingSince = Time.realtimeSinceStartup;
         initialConnect = true;
         string userId = PhotonNetwork.AuthValues != null && !string.IsNullOrEmpty(PhotonNetwork.AuthValues.UserId) ? PhotonNetwork.AuthValues.UserId : Guid.NewGuid().ToString();
         LocalPlayer.userId = userId;
@@ -674,6 +675,8 @@ public class NetworkingPeer : PhotonPeer
 
     void OnFrame()
     {
+        // a server that takes the connection but never answers: the connect times out as PUN's does (10 s)
+        if (PeerState == PeerStateValue.Connecting && Time.realtimeSinceStartup - connectingSince > 10f) OnConnectionLost(generation, DisconnectCause.DisconnectByClientTimeout);
         if (!IsConnected) return;
         Pace();
         float step = StubEngine.FixedStep;
