@@ -111,10 +111,12 @@ public static class GameRun
         }
     }
 
-    /// <summary>Starts the host on the device and keeps it running (for two players at once); see LiveHost.</summary>
-    public static LiveHost Start(string device)
+    /// <summary>Starts the host on the device and keeps it running (for two players at once); see LiveHost. stillAi: the AI
+    /// players have no behavior trees (an empty aitrees folder) and stand still, for the walks to items or players that a
+    /// moving AI player would take first.</summary>
+    public static LiveHost Start(string device, bool stillAi = false)
     {
-        return new LiveHost(device);
+        return new LiveHost(device, stillAi);
     }
 }
 
@@ -125,7 +127,7 @@ public sealed class LiveHost : IDisposable
     readonly System.Text.StringBuilder output = new System.Text.StringBuilder();
     int read, marks;
 
-    public LiveHost(string device)
+    public LiveHost(string device, bool stillAi = false)
     {
         ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Host.dll") + "\"");
         psi.WorkingDirectory = GameRun.Root;
@@ -135,6 +137,7 @@ public sealed class LiveHost : IDisposable
         psi.Environment["PEEKABOO_SERVER"] = GameRun.Server;
         psi.Environment["PEEKABOO_PHOTON"] = MatchServer.Address;
         psi.Environment["PEEKABOO_DATA"] = device;
+        if (stillAi) psi.Environment["PEEKABOO_GAME_DATA"] = Directory.CreateDirectory(Path.Combine(device, "game", "aitrees")).Parent.FullName;
         p = new Process { StartInfo = psi };
         p.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
         p.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };

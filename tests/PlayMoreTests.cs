@@ -10,7 +10,7 @@ public class PlayMoreTests
     [Fact]
     public void HuntDeathRevivesWithACardOrABoughtOneOrQuitsToTheLobby()
     {
-        using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
+        using (LiveHost h = GameRun.Start(GameRun.NewDevice(), true))
         {
             h.Send(GameRun.Cmds(GameRun.ToLobby("deadeye"),
                 "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival",
@@ -44,7 +44,7 @@ public class PlayMoreTests
     public void TeamPlayerKnockedDownLeavesATombstone()
     {
         string device = GameRun.Seasoned("downer", 3);
-        using (LiveHost h = GameRun.Start(device))
+        using (LiveHost h = GameRun.Start(device, true))
         {
             h.Send(GameRun.ReloginTeamMatch);
             // down to 0 hp: the own team's bar loses a third (3 players), self lies as a tombstone for the teammates

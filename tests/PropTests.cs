@@ -27,7 +27,7 @@ public class PropTests
 
     static LiveHost StartHunt(string nick)
     {
-        LiveHost h = GameRun.Start(GameRun.NewDevice());
+        LiveHost h = GameRun.Start(GameRun.NewDevice(), true);
         h.Send(GameRun.Cmds(GameRun.ToLobby(nick),
             "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival",
             "wait 3",
@@ -61,11 +61,11 @@ public class PropTests
 
     static Tuple<string, float, float> At(LiveHost h, KeyValuePair<string, int> me) { return Where(h, me.Key)[me.Value]; }
 
-    // walks to the nearest of the items with the joystick; returns it
+    // walks to the nearest of the items (other than self) with the joystick; returns it
     static Tuple<string, float, float> WalkToNearest(LiveHost h, KeyValuePair<string, int> me, string items)
     {
         Tuple<string, float, float> self = At(h, me);
-        Tuple<string, float, float> target = Where(h, items).OrderBy(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3)).First();
+        Tuple<string, float, float> target = Where(h, items).Where(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3) > 0.05f).OrderBy(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3)).First();
         for (int i = 0; i < 400; i++)
         {
             self = At(h, me);
@@ -110,7 +110,9 @@ public class PropTests
             using (LiveHost h = StartHunt("trapper"))
             {
                 KeyValuePair<string, int> me = Self(h, "trapper");
-                Assert.DoesNotContain("FogOfWar_Image", h.Send("show"));
+                // no fog by day (a player born on a ghost mark may have brought the night already)
+                string start = h.Send("show");
+                Assert.Equal(start.Contains("Image_Night"), start.Contains("FogOfWar_Image"));
                 // a ghost mark: self becomes the ghost, night falls with the fog of war round the self player
                 string shown = "";
                 for (int i = 0; i < 6 && !shown.Contains("Text_Ghost \"trapper\""); i++)   // an AI player may take the mark first
@@ -122,6 +124,9 @@ public class PropTests
                 Assert.Contains("Text_Ghost \"trapper\"", shown);
                 Assert.Contains("Image_Night", shown);
                 Assert.Contains("FogOfWar_Image", shown);
+                // the ghost catches the nearest player, who stays a ghost: the night goes on after self's ghost time
+                WalkToNearest(h, me, me.Key);
+                h.Send("wait 1");
                 // an exp potion (ghosts take them too): taken after GetExpPotionTime, its sprite goes
                 string empirs = "";
                 for (int i = 0; i < 3 && !Regex.IsMatch(empirs, "  Empir\\(Clone\\)\\n(?!    PropBoxSprite)"); i++)
@@ -135,10 +140,15 @@ public class PropTests
                 Tuple<string, float, float> p = At(h, me);
                 float[] edge = { -3.21f - p.Item3, p.Item3 + 26.21f, p.Item2 - 2.5f, 37.5f - p.Item2 };
                 int e = Array.IndexOf(edge, edge.Min());
-                h.Send(new[] { "stick 0 1", "stick 0 -1", "stick -1 0", "stick 1 0" }[e], FormattableString.Invariant($"wait {edge[e] / 0.7f + 1:0.#}"), "stick 0 0");
-                p = At(h, me);
+                // (on until it stands: a bump with another ghost stuns it a while)
+                for (Tuple<string, float, float> last = null; last == null || Math.Abs(p.Item2 - last.Item2) + Math.Abs(p.Item3 - last.Item3) > 0.01f; p = At(h, me))
+                {
+                    last = p;
+                    h.Send(new[] { "stick 0 1", "stick 0 -1", "stick -1 0", "stick 1 0" }[e], FormattableString.Invariant($"wait {edge[e] / 0.7f + 1:0.#}"));
+                }
+                h.Send("stick 0 0");
                 Assert.InRange(new[] { p.Item3, -p.Item3, -p.Item2, p.Item2 }[e], new[] { -3.3f, 26.1f, -2.6f, 37.4f }[e], new[] { -3.1f, 26.3f, -2.4f, 37.6f }[e]);
-                // human again after BasicGhostTime: the angel shows at night; taking it makes self the angel (tries again when
+                // human again after BasicGhostTime: the angel shows at night (the caught player's); taking it makes self the angel (tries again when
                 // another player took it first)
                 for (int tries = 0; tries < 4 && !shown.Contains("你变成天使了"); tries++)
                 {

@@ -185,8 +185,8 @@ public class SettleTests
         return seen.ToString();
     }
 
-    // a hunt: the player takes a ghost mark and chases players; a catch (the player's or an AI's) shows in the kill feed;
-    // ending among the first three (by kills), the exp summary offers to share the place
+    // a hunt: the player takes a ghost mark and catches a player, which shows in the kill feed; ending among the first
+    // three (by kills), the exp summary offers to share the place
     [Fact]
     public void HuntCatchShowsInTheKillFeedAndAPlaceIsShared()
     {
@@ -195,11 +195,10 @@ public class SettleTests
         MatchServer.GameSpeed = 3f;
         try
         {
-            using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
+            using (LiveHost h = GameRun.Start(GameRun.NewDevice(), true))
             {
                 h.Send(HuntMatch("catcher"));
-                // the AI players go for the ghost marks and catch too: to the nearest mark left until self is the ghost,
-                // then after the nearest player (sprinting), until self has caught one
+                // to the nearest mark until self is the ghost, then after the nearest player (sprinting), until self has caught one
                 feed = "";
                 for (int i = 0; i < 3 && !feed.Contains("MurdererNickName \"catcher\""); i++)
                 {
@@ -209,8 +208,7 @@ public class SettleTests
                     feed += WalkToNearest(h, "xiaohei(Clone)");
                     h.Send("key Space up");
                 }
-                // the rest of the match, the feed watched (the AI players catch too); then the place: the first three may
-                // share it from the exp summary, the others can't
+                // the rest of the match, the feed watched; then the place (self first by kills) shared from the exp summary
                 for (int t = 0; t < 300; t++) feed += h.Send("wait 1", "show GameUIHunt(Clone)/HuntGameModePanel/KillPeopleDialoge");
                 string end = h.Send("show " + Settle + "SettleAddExpPanel(Clone)");
                 shown = System.Text.RegularExpressions.Regex.IsMatch(end, "\n +Display\n");
@@ -222,7 +220,7 @@ public class SettleTests
         finally { MatchServer.GameSpeed = 1f; }
         Assert.Matches("MurdererNickName \"[^\"]+\"(?:\\n.*){1,3}\\n +DeadNickName \"[^\"]+\"", feed);
         // the share card of the place, and its picture sent to WeChat
-        if (!shown) return;   // no Display: not among the first three
+        Assert.True(shown);
         Assert.Matches("PlayerName \"<color=#00FF00>catcher</color> 在猎杀模式中击杀\\d+人获得第.名\"", shared);
         Assert.Contains("分享到 WeChat", shared);
     }

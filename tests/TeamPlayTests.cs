@@ -39,7 +39,7 @@ public class TeamPlayTests
     public void KnockedDownTeammateIsRevivedAtItsTombstone()
     {
         string device = GameRun.Seasoned("reviver", 3);
-        using (LiveHost h = GameRun.Start(device))
+        using (LiveHost h = GameRun.Start(device, true))
         {
             h.Send(GameRun.ReloginTeamMatch);
             // the nearest teammate (the names of self's team card) goes down to 0 hp and lies as a tombstone

@@ -28,7 +28,7 @@ public class TutorialTests
         MatchServer.GameSpeed = 10f;
         try
         {
-            using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
+            using (LiveHost h = GameRun.Start(GameRun.NewDevice(), true))
             {
                 string shown = h.Send("wait 12", "click " + Front + "LoginPanel/Login/Button-LoginTourist", "wait 5",
                     "type " + Front + "NickNamePanel/NickName/InputField-NickName tutee",
