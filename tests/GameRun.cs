@@ -161,7 +161,7 @@ public sealed class LiveHost : IDisposable
         {
             string all = output.ToString();
             string since = all.Substring(read, all.IndexOf(mark, read) - read);
-            read = all.Length;
+            read = all.IndexOf(mark, read) + mark.Length;   // what came after the mark is for the next Send or WaitFor
             return since;
         }
     }

@@ -13,13 +13,17 @@ public class TutorialTests
     static string HuntToLobby(LiveHost h, params string[] start)
     {
         h.Send(start);
-        h.Send("wait 330", "click " + Settle + "SettleAddExpPanel(Clone)/Confirm", "wait 10",
+        // the hunt's 300 s from its start (the matching and loading before it take a while)
+        for (int i = 0; i < 20 && !h.Send(i == 0 ? "wait 300" : "wait 5", "show " + Settle).Contains("SettleAddExpPanel(Clone)"); i++) { }
+        h.Send("click " + Settle + "SettleAddExpPanel(Clone)/Confirm", "wait 10",
             "click " + Front + "LadderPanel/Ladder/Button_Sure", "wait 3");
         // the host idles in real time until the game has left the match server, as a device does behind the lobby's
         // loading screen (a sped-up wait would load the lobby first)
         if (!h.Send("click " + Settle + "SettleResultPanel(Clone)/QuitGame").Contains("OnDisconnectedFromPhoton"))
             h.WaitFor("OnDisconnectedFromPhoton", 10);
-        return h.Send("wait 3", "show " + Front);
+        string shown = "";
+        for (int i = 0; i < 10 && !shown.Contains("MainInterfacePanel"); i++) shown = h.Send("wait 3", "show " + Front);
+        return shown;
     }
 
     [Fact]
