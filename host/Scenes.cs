@@ -188,6 +188,17 @@ public static class Scenes
                 Child(go, "Stone", typeof(DG.Tweening.DOTweenAnimation));
             };
         }
+        // the traps a player lays (banana, bomb, cobweb): a trigger that sets them off for whoever steps on them (ManualProp),
+        // their type and layer from the instantiation data (PropPhotonViewObserver)
+        foreach (string trap in new[] { "Game/Prop/banana", "Game/Prop/Bomb", "Game/Prop/Cobweb" })
+        {
+            StubEngine.Prefabs[trap] = typeof(ManualProp);
+            StubEngine.PrefabBuilders[trap] = go =>
+            {
+                go.AddComponent<PropPhotonViewObserver>();
+                go.AddComponent<BoxCollider2D>().isTrigger = true;
+            };
+        }
         // the team lightning counter's icons on the HUD, lit and unlit (LoadResourceUtils.Flash / unFlash take their sprites)
         foreach (string icon in new[] { "Game/Prop/Flash", "Game/Prop/UnFlash" })
         {

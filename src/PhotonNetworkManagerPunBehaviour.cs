@@ -685,7 +685,7 @@ public class PhotonNetworkManagerPunBehaviour : Photon.PunBehaviour
                 targetPlayer.showStunEffect(GamePlayData.GetInstance().propData[GamePlayData.GetInstance().GetGameMode()][pid].value2);
                 if (targetPlayer.isSelf || targetPlayer.GetPhotonPlayerId() >= 1000)
                 {
-                    PhotonNetworkManager.TrampleProp(PropType.Bomb, targetPlayer.GetPhotonPlayerId());
+                    PhotonNetworkManager.TrampleProp(PropType.banana, targetPlayer.GetPhotonPlayerId());
                 }
 
                 targetPlayer.ShowBanansDoscale();

@@ -1003,7 +1003,7 @@ namespace Peekaboo
             {
                 huntHubText.color = Color.red;
             }
-            else if (prop.bufftype == 1)
+            else if (prop.bufftype == 2)
             {
                 huntHubText.color = new Color(1, 0, 1);
             }
