@@ -260,6 +260,10 @@ public class GameModeHelp : UIBaseWindow {
         {
             clostBtn.SetActive(true);
         }
+        else
+        {
+            startGame.SetActive(true);
+        }
         playerVideo.GetComponent<Image>().material = null;
         ruleMode = RuleMode.TEAM;
     }

@@ -400,6 +400,8 @@ public class Settlement : UIBaseWindow
                     PhotonNetwork.LeaveRoom();
                     LoadingOnce.pnmpbInstance.enabled = false;
                     PlayerManager.getInstance().Clear();
+                    GamePlayData.GetInstance().ClearmatchingPlayersInfo();
+                    PhotonNetworkManager.isReConn = false;
                 }
             }, false);
         }
@@ -1062,6 +1064,8 @@ public class Settlement : UIBaseWindow
         PhotonNetwork.LeaveRoom();
         LoadingOnce.pnmpbInstance.enabled = false;
         PlayerManager.getInstance().Clear();
+        GamePlayData.GetInstance().ClearmatchingPlayersInfo();
+        PhotonNetworkManager.isReConn = false;
     }
     /// <summary>
     /// 点击观看按钮

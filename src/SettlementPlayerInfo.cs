@@ -218,10 +218,7 @@ public class SettlementRole : MonoBehaviour
         set
         {
             isBlack = value;
-            if (isBlack)
-            {
-                lightingImg.transform.parent.gameObject.SetActive(false);
-            }
+            lightingImg.transform.parent.gameObject.SetActive(!isBlack);
         }
     }
 
