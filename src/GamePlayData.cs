@@ -1249,8 +1249,8 @@ public class GamePlayData {
 			return playerInfo.chapin_Single;
 		}
 		set {
+			oldPlayerChapinNumber_Single = playerInfo.chapin_Single;
 			playerInfo.chapin_Single = value;
-			oldPlayerChapinNumber_Single = value;
 		}
 	}
 
@@ -1261,8 +1261,8 @@ public class GamePlayData {
 			return playerInfo.winNumber_Team;
 		}
 		set {
+			oldPlayerWinNumber_Team = playerInfo.winNumber_Team;
 			playerInfo.winNumber_Team = value;
-			oldPlayerWinNumber_Team = value;
 		}
 	}
 
@@ -3193,7 +3193,7 @@ public class GamePlayData {
 	}
 	//获得第一条信息
 	public MessageBoardData GetFirstMessageBoardData() {
-		if (boardDataList.Count > 2) {
+		if (boardDataList.Count > 1) {
 			boardDataList.Sort((MessageBoardData mbd1, MessageBoardData mbd2) => {
 				return mbd2.oldTime.CompareTo(mbd1.oldTime);
 			});

@@ -203,7 +203,7 @@ public class MatchingSingleRoom : MonoBehaviour {
         }
         MapScrollView.SetActive(false);
         mapScrollViewBG.SetActive(false);
-        for (int i = 0; i < chatGameObject.transform.childCount; i++)
+        for (int i = chatGameObject.transform.childCount - 1; i >= 0; i--)
         {
             DestroyImmediate(chatGameObject.transform.GetChild(i).gameObject);
         }
@@ -220,7 +220,7 @@ public class MatchingSingleRoom : MonoBehaviour {
             }
             MapScrollView.SetActive(false);
         }
-        for (int i = 0; i < chatGameObject.transform.childCount; i++)
+        for (int i = chatGameObject.transform.childCount - 1; i >= 0; i--)
         {
             DestroyImmediate(chatGameObject.transform.GetChild(i).gameObject);
 
