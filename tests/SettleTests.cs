@@ -134,6 +134,27 @@ public class SettleTests
         finally { MatchServer.GameSpeed = 1f; }
     }
 
+    // eliminated, the player closes the settlement (its close button) and plays again: the next match starts
+    [Fact]
+    public void EliminatedSinglePlayerClosesTheSettlementThenTheNextMatchStarts()
+    {
+        string shown;
+        MatchServer.GameSpeed = 10f;
+        try
+        {
+            using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
+            {
+                h.Send(SingleMatch("closer"));
+                Assert.True(MatchServer.Hurt("closer", 1000f));
+                shown = h.Send("wait 15", "click " + Settle + "Button-Close", "wait 8",
+                    "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Single", "wait 25", "show");
+            }
+        }
+        finally { MatchServer.GameSpeed = 1f; }
+        Assert.Contains("GameUI(Clone)", shown);
+        Assert.DoesNotContain("Matching_InGamePanel", shown);
+    }
+
     [Fact]
     public void HuntMatchEndsInTheHuntRankingTable()
     {
