@@ -89,11 +89,12 @@ public class SettleTests
         Assert.Matches("Text-LevelExp \"[1-9]\\d*/100\"", shown.Substring(shown.LastIndexOf("\nUIRootFront\n")));
     }
 
-    // eliminated, the player watches the match (the game view with the quit-watch button) and comes back to the settlement
+    // eliminated, the player watches the match (the game view with the quit-watch button) and comes back to the settlement;
+    // closing it (its close button), the player plays again: the next match starts
     [Fact]
-    public void EliminatedSinglePlayerWatchesThenReturnsToTheSettlement()
+    public void EliminatedSinglePlayerWatchesReturnsToTheSettlementThenClosesItAndPlaysAgain()
     {
-        string watching, back;
+        string watching, back, next;
         MatchServer.GameSpeed = 10f;
         try
         {
@@ -104,12 +105,16 @@ public class SettleTests
                 watching = h.Send("wait 15", "click " + Settle + "SettleAddExpPanel(Clone)/Confirm", "wait 5",
                     "click UI/UIRootFront/LadderPanel/Ladder/Button_Sure", "wait 3", "click " + Settle + "Button-Watch", "wait 3", "show");
                 back = h.Send("click GameUI(Clone)/Button-QuitWatch", "wait 3", "show UI/UIRootFront");
+                next = h.Send("click " + Settle + "Button-Close", "wait 8",
+                    "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Single", "wait 25", "show");
             }
         }
         finally { MatchServer.GameSpeed = 1f; }
         Assert.Contains("Button-QuitWatch", watching);
         Assert.DoesNotContain("SettlementPanel", watching);
         Assert.Contains("Button-Watch", back);
+        Assert.Contains("GameUI(Clone)", next);
+        Assert.DoesNotContain("Matching_InGamePanel", next);
     }
 
     // a returning player starts a single match from the lobby while the announcement still covers it, is eliminated,
@@ -132,27 +137,6 @@ public class SettleTests
             }
         }
         finally { MatchServer.GameSpeed = 1f; }
-    }
-
-    // eliminated, the player closes the settlement (its close button) and plays again: the next match starts
-    [Fact]
-    public void EliminatedSinglePlayerClosesTheSettlementThenTheNextMatchStarts()
-    {
-        string shown;
-        MatchServer.GameSpeed = 10f;
-        try
-        {
-            using (LiveHost h = GameRun.Start(GameRun.NewDevice()))
-            {
-                h.Send(SingleMatch("closer"));
-                Assert.True(MatchServer.Hurt("closer", 1000f));
-                shown = h.Send("wait 15", "click " + Settle + "Button-Close", "wait 8",
-                    "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Single", "wait 25", "show");
-            }
-        }
-        finally { MatchServer.GameSpeed = 1f; }
-        Assert.Contains("GameUI(Clone)", shown);
-        Assert.DoesNotContain("Matching_InGamePanel", shown);
     }
 
     [Fact]
