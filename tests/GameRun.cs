@@ -67,9 +67,10 @@ public static class GameRun
     /// <summary>The next start of the game on the player's device: automatic login into the lobby.</summary>
     public static readonly string[] Relogin = { "wait 20", "click UI/UIRootFront/LoginAutoPanel/LoginAuto/Button-Login", "wait 5" };
 
-    /// <summary>A returning player's login, then a team match from the lobby (the first click shows the team rules).</summary>
+    /// <summary>A returning player's login, then a team match from the lobby (the first click shows the team rules, whose
+    /// start button matches).</summary>
     public static readonly string[] ReloginTeamMatch = Cmds(Relogin, "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team", "wait 3",
-        "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team", "wait 25");
+        "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 25");
 
     /// <summary>A returning player's login, then a single match from the lobby (the announcement still above it).</summary>
     public static readonly string[] ReloginSingleMatch = Cmds(Relogin, "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Single", "wait 1",
