@@ -395,13 +395,7 @@ public class Settlement : UIBaseWindow
                 {
                     isClick = false;
                     bl_SceneLoaderUtils.GetLoader.LoadLevel("UI");
-                    GameManager.getInstance().isSettment = true;
-                    GamePlayData.GetInstance().ClearInGameData();
-                    PhotonNetwork.LeaveRoom();
-                    LoadingOnce.pnmpbInstance.enabled = false;
-                    PlayerManager.getInstance().Clear();
-                    GamePlayData.GetInstance().ClearmatchingPlayersInfo();
-                    PhotonNetworkManager.isReConn = false;
+                    GameManager.getInstance().quitGame();
                 }
             }, false);
         }
@@ -1059,13 +1053,7 @@ public class Settlement : UIBaseWindow
         closeBtn.GetComponent<Button>().enabled = false;
         AudioManager.instance.PlayEffect(SoundType.Button);
         bl_SceneLoaderUtils.GetLoader.LoadLevel("UI");
-        GameManager.getInstance().isSettment = true;
-        GamePlayData.GetInstance().ClearInGameData();
-        PhotonNetwork.LeaveRoom();
-        LoadingOnce.pnmpbInstance.enabled = false;
-        PlayerManager.getInstance().Clear();
-        GamePlayData.GetInstance().ClearmatchingPlayersInfo();
-        PhotonNetworkManager.isReConn = false;
+        GameManager.getInstance().quitGame();
     }
     /// <summary>
     /// 点击观看按钮
