@@ -83,10 +83,8 @@ public class PropTests
         using (LiveHost h = StartHunt("propper"))
         {
             KeyValuePair<string, int> me = Self(h, "propper");
-            // the nearest boxes one after the other (their props are the boxes' random content) until two have shown their
-            // effect (an AI player may open a box first)
-            int seen = 0;
-            for (int i = 0; i < 8 && seen < 2; i++)
+            // the two nearest boxes one after the other (their props are the boxes' random content)
+            for (int i = 0; i < 2; i++)
             {
                 Tuple<string, float, float> box = WalkToNearest(h, me, "Props/*");
                 // the bar (OpenBoxTime 2 s), then the box goes and its prop shows its effect
@@ -94,9 +92,8 @@ public class PropTests
                 string shown = h.Send("wait 0.2", "show");
                 // a held prop (assist type): the prop button uses it
                 if (Held.Contains(box.Item1)) shown = h.Send("click " + Hud + "/CurrentProp", "wait 0.5", "show");
-                if (shown.Contains(Effects[box.Item1])) seen++;
+                Assert.Contains(Effects[box.Item1], shown);
             }
-            Assert.Equal(2, seen);
             Assert.DoesNotContain("[Exception]", h.Output);
         }
     }
@@ -115,7 +112,7 @@ public class PropTests
                 Assert.Equal(start.Contains("Image_Night"), start.Contains("FogOfWar_Image"));
                 // a ghost mark: self becomes the ghost, night falls with the fog of war round the self player
                 string shown = "";
-                for (int i = 0; i < 6 && !shown.Contains("Text_Ghost \"trapper\""); i++)   // an AI player may take the mark first
+                for (int i = 0; i < 6 && !shown.Contains("Text_Ghost \"trapper\""); i++)   // a player born on a mark may have taken it
                 {
                     WalkToNearest(h, me, "Ghosts/*");
                     shown = h.Send("wait 3", "show");

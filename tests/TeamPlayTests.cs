@@ -62,11 +62,9 @@ public class TeamPlayTests
                 shown = h.Send(FormattableString.Invariant($"stick {dx / d:0.###} {dy / d:0.###}"), d > 1.5f ? "wait 0.3" : "wait 0.1", "stick 0 0", "show", "where xiaohei(Clone)");
                 places = Places(shown);
             }
-            // the teammate's card shows it up again (the AI ghosts may knock down others meanwhile)
-            Func<string, string> mateCard = all => all.Substring(all.IndexOf("TeammateInfoSelf"), all.IndexOf("TeammateInfoRival") - all.IndexOf("TeammateInfoSelf")).Split("    TeammateInfoPlayerBG(Clone)").First(c => c.Contains("Text-Name \"" + names[mate] + "\""));
-            Assert.Contains("Die", mateCard(h.Send("show")) + mateCard(shown));
             shown = h.Send("wait 4", "show");
-            Assert.DoesNotContain("Die", mateCard(shown));
+            Assert.DoesNotContain("DeadWaitForResume(Clone)", shown);
+            Assert.Matches("team[AB]HPText \"76 %\"", shown);
             Assert.DoesNotContain("OnTriggerExit2D", h.Output);
         }
     }
