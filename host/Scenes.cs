@@ -205,6 +205,12 @@ public static class Scenes
             string name = icon.Substring(icon.LastIndexOf('/') + 1);
             StubEngine.PrefabBuilders[icon] = go => go.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(4, 4) { name = name }, new Rect(0, 0, 4, 4), new Vector2(2, 2));
         }
+        // a team lightning's renewal countdown: its two digit images (tens, units) under Num (Lightn.TurnNumnerToImage)
+        StubEngine.PrefabBuilders["Game/Prop/Lightn"] = go =>
+        {
+            GameObject num = Child(Child(go, "CoutTimeCanvas"), "Num");
+            for (int i = 0; i < 2; i++) Child(num, "Digit" + i, typeof(UnityEngine.UI.Image));
+        };
         StubEngine.Prefabs["Game/GameUI"] = typeof(GameUIManager);
         StubEngine.Prefabs["Game/GameUITeam"] = typeof(GameUIManager);
         StubEngine.Prefabs["Game/GameUIHunt"] = typeof(GameUIManager);
@@ -268,8 +274,22 @@ public static class Scenes
             RoleTab(go, "RoleTogglePrefab_AllRole").SetActive(false);
             Stars(Child(go, "RoleInfoShow", typeof(RoleInfoShow)), typeof(UnityEngine.UI.Image));
         };
-        // the own profile carries the name widget (nickname, level, exp)
-        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.PlayerSelfInfo)] = go => Child(go, "PlayerInfo", typeof(PlayerInfoShow));
+        // the own profile carries the name widget (nickname, level, exp) and its two tabs (PlayerSelfToggle: own info, grade), one group
+        StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.PlayerSelfInfo)] = go =>
+        {
+            Child(go, "PlayerInfo", typeof(PlayerInfoShow));
+            GameObject tabs = Child(go, "PlayerSelfToggles");
+            UnityEngine.UI.ToggleGroup group = tabs.AddComponent<UnityEngine.UI.ToggleGroup>();
+            foreach (PlayerSelfInfoType type in new[] { PlayerSelfInfoType.SelfInfo, PlayerSelfInfoType.Grade })
+            {
+                GameObject tab = Child(tabs, "Toggle-" + type, typeof(UnityEngine.UI.Toggle));
+                tab.GetComponent<UnityEngine.UI.Toggle>().isOn = type == PlayerSelfInfoType.SelfInfo;
+                tab.GetComponent<UnityEngine.UI.Toggle>().group = group;
+                Child(tab, "SelectedImage", typeof(UnityEngine.UI.Image)).SetActive(type == PlayerSelfInfoType.SelfInfo);
+                Child(tab, "UnSelectedImage", typeof(UnityEngine.UI.Image)).SetActive(type != PlayerSelfInfoType.SelfInfo);
+                tab.AddComponent<PlayerSelfToggle>().currentType = type;
+            }
+        };
         // the help pages: one picture each, captioned by the inspector list stringList
         StubEngine.ResourceFolders["UIInterface/Help/HelpSprite"] = new[] { "Help1", "Help2", "Help3" };
         StubEngine.PrefabBuilders[UIResourceDefines.GetUIPrefabPath(UIType.Help)] = go => go.GetComponent<Help>().stringList = new List<string>
@@ -280,6 +300,16 @@ public static class Scenes
         };
         // a role card's 3 level stars
         StubEngine.PrefabBuilders["UIInterface/Role/RoleItem"] = go => Stars(go, typeof(SpriteRenderer));
+        // a skill of the skill book: its 3 unlock roles, each with its 3 level stars
+        StubEngine.PrefabBuilders["UIInterface/RoleSkill/RoleSkillItem"] = go =>
+        {
+            for (int i = 1; i <= 3; i++)
+            {
+                GameObject role = Child(go, "Image_UnLockRole" + i);
+                Stars(role, typeof(UnityEngine.UI.Image), "StarParent");
+                role.AddComponent<RoleSkillUnlockRole>();
+            }
+        };
         // a skill of the equip-skill list: a toggle with its frame
         StubEngine.Prefabs["UIInterface/RoleSkill/EquipSkillItem"] = typeof(EquipSkillItem);
         StubEngine.PrefabBuilders["UIInterface/RoleSkill/EquipSkillItem"] = go =>
@@ -390,10 +420,10 @@ public static class Scenes
         return go;
     }
 
-    // a "RoleLevelStar" holder with the 3 level stars
-    static void Stars(GameObject parent, Type star)
+    // a "RoleLevelStar" holder (or the named one) with the 3 level stars
+    static void Stars(GameObject parent, Type star, string holder = "RoleLevelStar")
     {
-        GameObject stars = Child(parent, "RoleLevelStar");
+        GameObject stars = Child(parent, holder);
         for (int i = 1; i <= 3; i++) Child(stars, "Star" + i, star);
     }
 

@@ -60,6 +60,11 @@ public class RolesTests
         Assert.Contains("Text-RuneNum \"5/20\"", shown);
         Assert.Contains("Star1", shown);
         Assert.Contains("Text-Tips \"符文不足\"", shown);
+        // the skill book with a levelled role: all 12 skills with their unlock roles
+        shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, "click " + Main + "Button-Skill", "wait 1", "show UI/UIRootFront/RoleSkillPanel"));
+        Assert.Equal(12, shown.Split("RoleSkillItem(Clone)").Length - 1);
+        Assert.Equal(36, shown.Split("Text_Rolename").Length - 1);
+        Assert.DoesNotContain("Exception", shown);
     }
 
     [Fact]
@@ -77,9 +82,15 @@ public class RolesTests
         Assert.Contains("Toggle-Prop [on]", shown);                     // sent to the shop's prop tab
         Assert.True(GameServer.Give(nick, 101, 1));
         shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, rename,
-            "type " + Nick + "InputField-NickName " + newNick, "click " + Nick + "Button-Sure", "wait 1", "show UI"));
+            "type " + Nick + "InputField-NickName " + newNick, "click " + Nick + "Button-Sure", "wait 1", "show UI",
+            "click UI/UIRootFront/PlayerSelfInfoPanel/PlayerSelfInfo/PlayerSelfToggles/Toggle-Grade", "wait 1", "show UI/UIRootFront/PlayerSelfInfoPanel"));
         Assert.Contains("Text-Tips \"修改成功\"", shown);
         Assert.Contains("Text-NickName \"" + newNick + "\"", shown);
+        // the profile's grade tab replaces the own info
+        string tabs = shown.Substring(shown.LastIndexOf("PlayerSelfInfoPanel\n", StringComparison.Ordinal));
+        Assert.Contains("Toggle-Grade [on]", tabs);
+        Assert.Contains("\n    Grade\n", tabs);
+        Assert.DoesNotContain("\n    PlayerSelf\n", tabs);
     }
 
     [Fact]
