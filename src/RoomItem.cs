@@ -78,7 +78,7 @@ public class RoomItem : MonoBehaviour
         frameImg.sprite = UIResourceManager.GetInstance().GetRoomItemFrame(data.isRoomMaster ? 1 : 0);
         roomMasterGo.SetActive(data.isRoomMaster);
         IsPrePared = data.isReady || data.isRoomMaster;
-        addFriendBtn.SetActive(data.id != GamePlayData.GetInstance().PlayerID && data.id > 0);
+        addFriendBtn.SetActive(data.id != GamePlayData.GetInstance().PlayerID && data.id > 0 && !FriendsManager.defaultManager.GetIsFriend(data.id));
 
         string roleName = GamePlayData.GetInstance().getSelectedRolePlayerInfoByID(data.selectedRoleId).name;
         roleSkeleton.gameObject.SetActive(true);
