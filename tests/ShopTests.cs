@@ -186,13 +186,16 @@ public class ShopGiftTests
         string shown = Return("h8gift", () => Assert.True(GameServer.TopUp("h8gift", 10, 121, 122)),
             "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Shop", "wait 1", "click UI/UIRootFront/ShopPanel/Shop/Button-Close", "wait 1",
             "show " + gift, "click " + gift + "Button-BuySccess", "wait 1", "show " + gift, "click " + gift + "Button-BuySccess", "wait 1",
-            "show " + gift, "click " + gift + "Button-BuySccess", "wait 1", "show UI/UIRootFront");
+            "show " + gift, "click " + gift + "Button-BuySccess", "wait 1", "show UI/UIRootFront",
+            "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Knapsack", "wait 1", "toggle " + Bag + "KnapsackPropTypePanel/Toggle-Box", "wait 1", "show " + Bag + "KnapsackPropItemPanel");
         string[] steps = Regex.Split(shown, "(?m)^(?=GiftRole\n|UIRootFront\n)");
         Assert.Contains("Text-SuccessRoleName \"皇帝\"", steps[1]);
         Assert.Contains("Text-SuccessRoleName \"青铜宝箱\"", steps[2]);
         Assert.Contains("Text-SuccessRoleName \"白银宝箱\"", steps[3]);
         Assert.DoesNotContain("GiftRolePanel", steps[4]);
         Assert.Contains("Text \"续充\"", steps[4]);                         // the banner now offers the repeat top-up
+        // the two gift boxes once each in the knapsack, as the server holds them
+        Assert.Equal(2, Regex.Matches(steps[4].Substring(steps[4].IndexOf("KnapsackPropItemPanel")), "Text_PropNum \"1\"").Count);
     }
 }
 

@@ -21,6 +21,8 @@ public class TeamPlayTests
                 GameRun.Cmds(GameRun.Relogin,
                 "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
                 "wait 3",
+                // the rules' teaching video loads from the server
+                "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-Video", "wait 3", "show UI/UIRootFront/GameRuleHelpPanel",
                 // the first time shows the team rules; the second click matches
                 "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Team",
                 "wait 30",
@@ -29,10 +31,13 @@ public class TeamPlayTests
                 "show"));
         }
         finally { MatchServer.GameSpeed = 1f; }
+        Assert.Contains("Image_WebBG", shown);
+        Assert.DoesNotContain("加载错误", shown);
         // the team HUD with self among its teammates, then on time (300 s) the team settlement
         Assert.Contains("GameUITeam(Clone)", shown);
         Assert.Contains("Text-Name \"teamster\"", shown);
         Assert.Contains("TeamSettlement", shown);
+        Assert.DoesNotContain("Exception", shown);
     }
 
     [Fact]

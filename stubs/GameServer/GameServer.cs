@@ -378,6 +378,12 @@ namespace GameServerStandIn
                     Reply(ctx, 200, "PK-apk " + GameServer.MinVersion);
                     return;
                 }
+                if (path == "/video/team" || path == "/video/hunt")
+                {
+                    // the rules window's teaching videos (player data "tv" / "hv"): blank placeholders
+                    Reply(ctx, 200, "video " + path);
+                    return;
+                }
                 if (path == "/20160715/tfgg.txt")
                 {
                     // the maintenance notice the loader shows on 910 (the game's CDN file)

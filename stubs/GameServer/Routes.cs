@@ -321,14 +321,13 @@ namespace GameServerStandIn
                 { "lts", Lotterys(a) }, { "nlt", a.nlt }, { "slt", SuperTimesToday(a) + 1 },
                 { "il", BaseUrl + "/invite?uid=" + a.id }, { "ipn", a.ipn }, { "rci", a.rci }, { "iiqr", string.Empty },
                 { "be", false }, { "bp", a.phone != null }, { "ba", !a.guest },
-                { "hv", string.Empty }, { "tv", string.Empty }, { "lcv", string.Empty }, { "ios", false },
+                { "hv", BaseUrl + "/video/hunt" }, { "tv", BaseUrl + "/video/team" }, { "lcv", string.Empty }, { "ios", false },
                 { "exp2r", a.exp2r }, { "exp2t", a.exp2t }, { "liv", Liveness(a) },
-                { "sd", a.signDays }, { "knapsack", KnapsackJson(a) }
+                { "sd", a.signDays }, { "knapsack", KnapsackJson(a, true) }
             };
             // last season's rank: only while a finished season's reward waits to be claimed
             if (a.lldid > 0) { d["lldid"] = a.lldid; d["lldst"] = a.lldst; }
             a.gr.Clear();
-            a.gp.Clear();
             return d;
         }
 
@@ -361,7 +360,9 @@ namespace GameServerStandIn
         {
             TodayMissions(a);
             List<Dictionary<string, object>> board = State.board.Select(BoardEvent).ToList();
-            return new Res(500).Set("knapsack", KnapsackJson(a)).Set("roles", RolesJson(a)).Set("missions", ToJson(a.missions))
+            string knapsack = KnapsackJson(a, true);
+            a.gp.Clear(); // the gifts the player data announced are counted by the lobby from here on
+            return new Res(500).Set("knapsack", knapsack).Set("roles", RolesJson(a)).Set("missions", ToJson(a.missions))
                 .Set("liveness", ToJson(a.liveness)).Set("board", board).Set("anv", Tables.AnnouncementVersion).Set("announcement", Tables.Announcements);
         }
 
@@ -414,9 +415,11 @@ namespace GameServerStandIn
         static int Count(Account a, int item) { int n; return a.knapsack.TryGetValue(item, out n) ? n : 0; }
         static void Add(Account a, int item, int n) { a.knapsack[item] = Count(a, item) + n; if (a.knapsack[item] <= 0) a.knapsack.Remove(item); }
 
-        static string KnapsackJson(Account a)
+        // the knapsack as the login answers show it: without the top-up gifts they announce (the lobby counts those itself)
+        static string KnapsackJson(Account a, bool lessGifts = false)
         {
-            return ToJson(a.knapsack.Where(kv => kv.Value > 0).ToDictionary(kv => kv.Key.ToString(), kv => kv.Value));
+            Func<KeyValuePair<int, int>, int> count = kv => kv.Value - (lessGifts ? a.gp.Count(g => g == kv.Key) : 0);
+            return ToJson(a.knapsack.Where(kv => count(kv) > 0).ToDictionary(kv => kv.Key.ToString(), count));
         }
 
         static string RolesJson(Account a)
