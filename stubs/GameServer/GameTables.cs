@@ -9,7 +9,7 @@ using Microsoft.Data.Sqlite;
 namespace GameServerStandIn
 {
     internal sealed class StoreRow { public int Id, GetItem, GetNum, Currency, Price, ForSale; public string Name, StoreType; }
-    internal sealed class RoleRow { public int Id, CostType, RuneReturn; public int[] Runes; public string Name, Price, Quality; }
+    internal sealed class RoleRow { public int Id, CostType, RuneReturn, UnlockLevel; public int[] Runes; public string Name, Price, Quality; }
     internal sealed class LotteryRow { public int Id, Item, Num, Chance; public string Quality; }
     internal sealed class SkillRow { public int Id; public int[] Roles; }
     internal sealed class SignRow { public int Id, Type, ShowNum, Min, Max, Day; }
@@ -79,7 +79,7 @@ namespace GameServerStandIn
             });
             Each(c, "Role", r => Roles[I(r, "id")] = new RoleRow
             {
-                Id = I(r, "id"), CostType = I(r, "cost_type"), RuneReturn = I(r, "rune_return"), Name = S(r, "name"),
+                Id = I(r, "id"), CostType = I(r, "cost_type"), RuneReturn = I(r, "rune_return"), UnlockLevel = I(r, "unlock_level"), Name = S(r, "name"),
                 Price = S(r, "price"), Quality = S(r, "quality"), Runes = new[] { I(r, "rune_one"), I(r, "rune_two"), I(r, "rune_three") }
             });
             Each(c, "lottery", r => Lottery.Add(new LotteryRow { Id = I(r, "id"), Item = I(r, "item"), Num = I(r, "num"), Chance = I(r, "chance"), Quality = S(r, "quality") }));

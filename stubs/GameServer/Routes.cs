@@ -68,6 +68,7 @@ namespace GameServerStandIn
                 case "/api/player/role/select": return SelectRole(a, req.Int("role"));
                 case "/api/player/role/skill": return EquipSkill(a, req.Int("role"), req.Int("skill"), req.Int("slot"));
                 case "/api/player/role/levelup": return LevelUpRole(a, req.Int("role"));
+                case "/api/player/role/buy": return BuyRole(a, req.Int("role"));
                 case "/api/player/position": return new Res(500);
                 case "/api/store/buy": return Buy(a, req.Int("id"));
                 case "/api/knapsack/expcard": return UseExpCard(a, req.Int("item"));
@@ -451,6 +452,18 @@ namespace GameServerStandIn
             rs.lv++;
             if (rs.sk[rs.lv - 1] < 0) rs.sk[rs.lv - 1] = 0;
             return new Res(301).Set("roles", RolesJson(a)).Set("knapsack", KnapsackJson(a)).Set("sk", UnlockedSkills(a));
+        }
+
+        // a coin (1) or diamond (2) role whose unlock level the player has reached, for the Role row's price
+        Res BuyRole(Account a, int role)
+        {
+            RoleRow row;
+            if (!Tables.Roles.TryGetValue(role, out row) || (row.CostType != 1 && row.CostType != 2) || a.lv < row.UnlockLevel) return Res.Msg(302, "该角色不能购买");
+            if (a.roles.ContainsKey(role)) return Res.Msg(302, "已拥有该角色");
+            Res refused = Pay(a, row.CostType, int.Parse(row.Price));
+            if (refused != null) return refused;
+            a.roles[role] = new RoleState();
+            return new Res(700).Merge(Wallet(a));
         }
 
         Res EquipSkill(Account a, int role, int skill, int slot)
