@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// 角色界面里正在显示的角色信息（RoleInfoShow）：人物模型（未拥有为黑色）、名字、描述、星级、
-/// 升级需要的符文、获得方式，五项属性的雷达图（Role.ChangePentacleOfRoleItem）；属性按钮打开角色属性界面
+/// 升级需要的符文、获得方式（到了解锁等级的金币、钻石角色有购买按钮），五项属性的雷达图（Role.ChangePentacleOfRoleItem）；属性按钮打开角色属性界面
 /// </summary>
 public class RoleInfoShow : MonoBehaviour
 {
@@ -27,6 +27,7 @@ public class RoleInfoShow : MonoBehaviour
     private List<Image> roleLevelStarList = new List<Image>();
     private GameObject attributeBtn;
     private GameObject levelUpBtn;
+    private GameObject buyBtn;
 
     void Awake()
     {
@@ -47,6 +48,8 @@ public class RoleInfoShow : MonoBehaviour
         EventTriggerListener.OnClickAddListener(attributeBtn, OnClickAttributeBtn);
         levelUpBtn = GameUtility.FindDeepChild(gameObject, "Button-LevelUp").gameObject;
         EventTriggerListener.OnClickAddListener(levelUpBtn, OnClickLevelUpBtn);
+        buyBtn = GameUtility.FindDeepChild(gameObject, "Button-Buy").gameObject;
+        EventTriggerListener.OnClickAddListener(buyBtn, OnClickBuyBtn);
     }
 
     void OnDestroy()
@@ -91,6 +94,7 @@ public class RoleInfoShow : MonoBehaviour
     {
         RoleInfo roleInfo = showRoleItem.roleInfo;
         costTypeImage.gameObject.SetActive(false);
+        buyBtn.SetActive(false);
         if (showRoleItem.IsBought)
         {
             getWayTxt.text = "已拥有";
@@ -105,6 +109,7 @@ public class RoleInfoShow : MonoBehaviour
             {
                 getWayTxt.text += "\n" + roleInfo.unlockLevel + "级解锁";
             }
+            buyBtn.SetActive(roleInfo.unlockLevel <= GamePlayData.GetInstance().PlayerLevel);
             return;
         }
         getWayTxt.text = "未拥有";
@@ -190,6 +195,27 @@ public class RoleInfoShow : MonoBehaviour
             EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent<int>("event_role_level_up", roleItem.roleInfo.id);
             UIMainController.GetInstance().Push(UIType.RoleLevelUp);
             UIWindowManager.GetInstance().GetWindow(UIType.RoleLevelUp).GetComponent<RoleLevelUp>().Init(roleItem, newSkills);
+        });
+    }
+
+    /// <summary>
+    /// 用金币、钻石购买角色：成功后加入已拥有的角色，刷新角色界面，显示获得的角色；金币、钻石不足时同商店购买一样提示并打开商店
+    /// </summary>
+    void OnClickBuyBtn()
+    {
+        AudioManager.instance.PlayEffect(SoundType.Button);
+        RoleInfo roleInfo = showRoleItem.roleInfo;
+        BrareRa.HttpHelper.BuyRole(roleInfo.id, r_data =>
+        {
+            if (r_data.code != 700)
+            {
+                ShopItem.DealNotEnoughMoney(r_data.code);
+                return;
+            }
+            GamePlayData.GetInstance().AddNewHaveRole(roleInfo.id);
+            rolePanel.Init(roleInfo.id);
+            EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent<int>(EventSystemDefine.EventBuyRole, roleInfo.id);
+            rolePanel.OnBuySuccess(roleInfo.human_name);
         });
     }
 

@@ -393,28 +393,33 @@ public class ShopItem : MonoBehaviour, IEventSystemHandler, IPointerDownHandler,
                     }
                 }
             }
-            else if (r_data.code == 701)
+            else if (DealNotEnoughMoney(r_data.code))
             {
-                GlobalHttpUIShield.GetInstance().Shielding = true;
-                GlobalHttpUIShield.GetInstance().ShieldEndWithOutStatusCode();
-                Debug.LogError("金币不足");
-                GameUtility.GetInstance().CreateDoMoveTips("金币不足");
                 DataAnalysisHelper.ShopBuyItem(item, false);
-                //商店选中金币
-                Shop.instance.Init(ShopItemType.Coin, false);
-            }
-            else if (r_data.code == 702)
-            {
-                GlobalHttpUIShield.GetInstance().Shielding = true;
-                GlobalHttpUIShield.GetInstance().ShieldEndWithOutStatusCode();
-                Debug.LogError("钻石不足");
-                GameUtility.GetInstance().CreateDoMoveTips("钻石不足");
-                DataAnalysisHelper.ShopBuyItem(item, false);
-                //商店选中钻石
-                Shop.instance.Init(ShopItemType.Diamond, false);
             }
             MainInterface.instance.updateKnapsack();
         });
+    }
+
+    /// <summary>
+    /// 金币不足（701）、钻石不足（702）：提示，商店选中金币、钻石页（不在商店时打开商店）；其它返回码返回false
+    /// </summary>
+    public static bool DealNotEnoughMoney(int code)
+    {
+        if (code != 701 && code != 702)
+        {
+            return false;
+        }
+        GlobalHttpUIShield.GetInstance().Shielding = true;
+        GlobalHttpUIShield.GetInstance().ShieldEndWithOutStatusCode();
+        Debug.LogError(HttpHelper.LogError(code));
+        GameUtility.GetInstance().CreateDoMoveTips(HttpHelper.LogError(code));
+        if (UIMainController.GetInstance().GetCurrentUIType() != UIType.Shop)
+        {
+            UIMainController.GetInstance().Push(UIType.Shop);
+        }
+        Shop.instance.Init(code == 701 ? ShopItemType.Coin : ShopItemType.Diamond, false);
+        return true;
     }
 
     /// <summary>

@@ -532,12 +532,27 @@ namespace BrareRa
         {
             Hashtable param = new Hashtable();
             param["type"] = type;
-            Post("/api/lottery", param, r_data =>
+            PostSpend("/api/lottery", param, 500, callback);
+        }
+
+        /// <summary>
+        /// 用金币或钻石购买角色：700 成功（coin, diamond, knapsack），701 金币不足，702 钻石不足
+        /// </summary>
+        public static void BuyRole(int roleId, ResponseCallback callback)
+        {
+            Hashtable param = new Hashtable();
+            param["role"] = roleId;
+            PostSpend("/api/player/role/buy", param, 700, callback);
+        }
+
+        //花金币钻石的请求：成功（okCode）时花掉的金币钻石、得到的道具更新，大厅的金币钻石和背包跟着刷新
+        private static void PostSpend(string path, Hashtable param, int okCode, ResponseCallback callback)
+        {
+            Post(path, param, r_data =>
             {
-                if (r_data.code == 500)
+                if (r_data.code == okCode)
                 {
                     LoginManager.FillPlayerInfo(r_data.data);
-                    //抽奖花掉的金币钻石、得到的道具：大厅的金币钻石和背包跟着刷新
                     EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent<int>(EventSystemDefine.EventCoinChange, GamePlayData.GetInstance().PlayerCoinNumber);
                     EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent<int>(EventSystemDefine.EventDiamondChange, GamePlayData.GetInstance().PlayerDiamondNummber);
                     EventDispatcher.GetInstance().GetEventManagerInstance.TriggerEvent(EventSystemDefine.EventUpdateKnapsackInfo);
