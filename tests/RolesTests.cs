@@ -46,20 +46,37 @@ public class RolesTests
     }
 
     [Fact]
-    public void RoleLevelsUpWithRunes_TooFewRunesIsRefused()
+    public void RoleLevelsUpWithRunes_RolesAreBought_TooFewRunesOrCoinsAreRefused()
     {
         string device = GameRun.NewDevice();
         string nick = NewPlayer(device);
         Assert.True(GameServer.Give(nick, 111, 15));                    // runes A: 10 for level 1, 20 for level 2
+        Assert.True(GameServer.SetLevel(nick, 8, 1));                   // 兔子 (200 diamonds) unlocks at 8
+        Assert.True(GameServer.SetWallet(nick, 5000, 200));
+        string card = Role + "ChooseRole/ChooseRolePanel/RoleItem(Clone)#";
+        string[] buy = { "click " + Role + "RoleInfoShow/Button-Buy", "wait 2", "show UI/UIRootFront/BuySuccessPanel",
+            "click UI/UIRootFront/BuySuccessPanel/BuySuccess/Button-Sure", "wait 1" };
         string shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, OpenRole, "show " + Role + "RoleInfoShow",
             "click " + Role + "RoleInfoShow/Button-LevelUp", "wait 7", "show UI/UIRootFront/RoleLevelUpPanel",
             "click UI/UIRootFront/RoleLevelUpPanel/RoleLevelUp/Button-Sure", "wait 1", "show " + Role + "RoleInfoShow",
-            "click " + Role + "RoleInfoShow/Button-LevelUp", "wait 0.5", "show UI"));
+            "click " + Role + "RoleInfoShow/Button-LevelUp", "wait 0.5", "show UI",
+            "click " + card + "3/Button-Role", "wait 1", buy, "toggle " + Role + "LevelClassificationToggleParents/Toggle_Level7", "wait 1",
+            "click " + card + "1/Button-Role", "wait 1", buy, "toggle " + Role + "LevelClassificationToggleParents/Toggle_Level1", "wait 1",
+            "click " + card + "4/Button-Role", "wait 1", "show " + Role + "RoleInfoShow", "click " + Role + "RoleInfoShow/Button-Buy", "wait 0.5", "show UI"));
         Assert.Contains("Text-RuneNum \"15/10\"", shown);
         Assert.Contains("Text_Next \"66\"", shown);                     // face score at level 1
         Assert.Contains("Text-RuneNum \"5/20\"", shown);
         Assert.Contains("Star1", shown);
         Assert.Contains("Text-Tips \"符文不足\"", shown);
+        // 大熊 for 3000 of the 5000 coins, 兔子 for the 200 diamonds; 狐狸's 5000 coins are more than the 2000 left
+        Assert.Contains("BuySuccess\n    Image-Role\n    Text-RoleName \"大熊\"", shown);
+        Assert.Contains("BuySuccess\n    Image-Role\n    Text-RoleName \"兔子\"", shown);
+        Assert.Contains("Text-RoleName \"狐狸\"\n  Text-RoleDes \"开箱速度快。\"\n  Text-GetWay \"5000\"", shown);
+        Assert.Contains("HTTP /api/player/role/buy -> 701", shown);
+        string refused = shown.Substring(shown.LastIndexOf("\nUI\n", StringComparison.Ordinal));
+        Assert.Contains("Text-Tips \"金币不足\"", refused);
+        Assert.Contains("Toggle-Coin [on]", refused);                   // sent to the shop's coin tab
+        Assert.Matches("AssetCoin\\s+(Button-Add\\s+)?Text-Number \"2000\"\\s+AssetDiamond\\s+(Button-Add\\s+)?Text-Number \"0\"", refused);
     }
 
     [Fact]

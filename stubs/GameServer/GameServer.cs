@@ -111,6 +111,13 @@ public static class GameServer
         });
     }
 
+    /// <summary>Sets the coins and diamonds of the player with the nickname (what matches, sign-ins or top-ups would have
+    /// brought); false when no player has that nickname.</summary>
+    public static bool SetWallet(string nickname, int coin, int diamond)
+    {
+        return Change(nickname, a => { a.coin = coin; a.diamond = diamond; });
+    }
+
     // the test hooks' change of one account, saved; false when no player has that nickname
     static bool Change(string nickname, Action<Account> change)
     {
