@@ -50,7 +50,8 @@ public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointe
 
     public void OnPointerClick(PointerEventData eventData)
     {
-        if (onClick != null)
+        // 物体上的按钮被禁用（enabled = false）时不响应点击
+        if (onClick != null && Array.TrueForAll(GetComponents<UnityEngine.UI.Button>(), b => b.enabled))
         {
             onClick(gameObject, transform.GetSiblingIndex());
         }

@@ -473,7 +473,7 @@ public class VoiceChatControl : MonoBehaviour, EventListener {
         {
             speakerList.Remove(speakerName);
             UpdatePlayerSpeakerListState();
-            HuntGameModePanel.instance.SetHuntModeInfoList(HuntGameModePanel.instance.huntModeInfoList);
+            if (HuntGameModePanel.instance != null) HuntGameModePanel.instance.SetHuntModeInfoList(HuntGameModePanel.instance.huntModeInfoList);
         }
     }
 
@@ -492,7 +492,7 @@ public class VoiceChatControl : MonoBehaviour, EventListener {
             
             UpdatePlayerSpeakerListState();
         }
-        HuntGameModePanel.instance.SetHuntModeInfoList(HuntGameModePanel.instance.huntModeInfoList);
+        if (HuntGameModePanel.instance != null) HuntGameModePanel.instance.SetHuntModeInfoList(HuntGameModePanel.instance.huntModeInfoList);
     }
 
     private void UpdatePlayerSpeakerListState()

@@ -48,6 +48,7 @@ public class RoomsTests
             string shown = hb.Send("wait 2", "click UI/UIRootFront/FriendsFightInvitePanel/FriendsFightInvite/Button_Agree", "wait 4", "show " + Room + "RoomItemParents");
             Assert.Contains("Text_NickName \"" + a.Item2 + "\"", shown);
             Assert.Contains("Text_NickName \"" + b.Item2 + "\"", shown);
+            Assert.DoesNotContain("Button_AddFriend", shown);                  // the two are friends already
             // the host picks the third map (冰原), the friend chats and gets ready
             ha.Send("wait 1", "click " + Room + "MapParent/CurrentMapItem/BG", "wait 1", "click " + Room + "Content/MapItem(Clone)#3", "wait 1");
             shown = hb.Send("type " + Room + "Chat/ChatInput/ChatInfo hello", "click " + Room + "Chat/ChatInput/SendBtn", "wait 2",
@@ -61,6 +62,11 @@ public class RoomsTests
             Assert.Contains("IceGround(Clone)", shown);
             Assert.Contains("Text-Name \"" + b.Item2 + "\"", shown);
             Assert.Contains("IceGround(Clone)", hb.Send("wait 1", "show"));
+            // the friend speaks: the host lists the speaker (no hunt panel in a single match)
+            hb.Send("click GameUI(Clone)/VoiceChatControl/Button_StartSpeak", "wait 1");
+            shown = ha.Send("wait 1", "show GameUI(Clone)/VoiceChatControl/ListSpeakerMessage", "wait 6");
+            Assert.Contains("VoiceChatTipsItem", shown);
+            Assert.DoesNotContain("NullReferenceException", ha.Output);
         }
     }
 
