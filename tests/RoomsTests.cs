@@ -99,6 +99,34 @@ public class RoomsTests
     }
 
     [Fact]
+    public void FriendHuntRoom_AFriendWhoLeftIsInvitedBack_TheMatchStartsForBoth()
+    {
+        const string HuntRoom = Matching + "Matching_IngHuntRoom/";
+        var a = Seasoned("rh");
+        var b = Seasoned("ri");
+        Befriend(a, b);
+        using (LiveHost ha = GameRun.Start(a.Item1))
+        using (LiveHost hb = GameRun.Start(b.Item1))
+        {
+            ha.Send(Relogin);
+            hb.Send(Relogin);
+            string[] invite = { "click " + HuntRoom + "Button_InviteFriend", "wait 2", "click " + Friend + "FriendsPanel/FriendItem(Clone)/Button-Invite", "wait 1",
+                "click " + Friend + "Button-Close", "wait 1" };
+            string[] agree = { "wait 2", "click UI/UIRootFront/FriendsFightInvitePanel/FriendsFightInvite/Button_Agree", "wait 4" };
+            ha.Send(GameRun.Cmds("click " + Main + "Button-Custom", "wait 2", "click " + Matching + "customHuntRoom", "wait 3", invite));
+            Assert.True(hb.WaitFor("socket event promise_fight"));
+            hb.Send(GameRun.Cmds(agree, "click " + HuntRoom + "Button_QuitRoom", "wait 1", "click " + Matching + "Button_AgreeQuitRoom", "wait 3"));
+            ha.Send(GameRun.Cmds("wait 1", invite));
+            Assert.True(hb.WaitFor("socket event promise_fight"));
+            hb.Send(GameRun.Cmds(agree, "click " + HuntRoom + "Button_Prepare", "wait 2"));
+            string shown = ha.Send("wait 1", "click " + HuntRoom + "Button_StartGame", "wait 15", "show");
+            Assert.Contains("Text-Name \"" + b.Item2 + "\"", shown);
+            Assert.Contains("Text-Name \"" + a.Item2 + "\"", hb.Send("wait 1", "show"));
+            Assert.DoesNotContain("NullReferenceException", ha.Output);
+        }
+    }
+
+    [Fact]
     public void TeamAndHuntRoomsOpenForTheHost_StartAloneIsRefused_LeavingReturnsToTheLobby()
     {
         var a = Seasoned("rt");

@@ -169,7 +169,7 @@ namespace PhotonStub.Server
             if (State == MatchState.Waiting)
             {
                 players.Remove(p);
-                SendMatchingList(room.Active);
+                if (!IsFriend) SendMatchingList(room.Active); // a friend room has no matching list (its seats follow the room)
                 return;
             }
             p.Actor = null;
