@@ -30,24 +30,44 @@ public class RoomsTests
         GameRun.Play(b.Item1, Relogin.Concat(new[] { "click " + Main + "Button-Friend", "wait 2", "click " + Friend + "FriendsPanel/FriendItem(Clone)/Button-Add", "wait 2" }).ToArray());
     }
 
-    [Fact]
-    public void FriendSingleRoom_InvitedFriendJoins_MapChatReadyAndStart()
+    // two friends past level 5, each in a host: a opens the custom room (customSingleRoom, customTeamRoom, customHuntRoom) whose
+    // panel is at path and invites b, who agrees; then play goes on with both hosts and the two nicknames
+    static void FriendRoom(string room, string path, Action<LiveHost, LiveHost, string, string> play)
     {
-        var a = Seasoned("ra");
-        var b = Seasoned("rb");
+        var a = Seasoned("fa");
+        var b = Seasoned("fb");
         Befriend(a, b);
         using (LiveHost ha = GameRun.Start(a.Item1))
         using (LiveHost hb = GameRun.Start(b.Item1))
         {
             ha.Send(Relogin);
             hb.Send(Relogin);
-            ha.Send("click " + Main + "Button-Custom", "wait 2", "click " + Matching + "customSingleRoom", "wait 3",
-                "click " + Room + "Button_InviteFriend", "wait 2", "click " + Friend + "FriendsPanel/FriendItem(Clone)/Button-Invite", "wait 1",
-                "click " + Friend + "Button-Close", "wait 1");
-            Assert.True(hb.WaitFor("socket event promise_fight"));
-            string shown = hb.Send("wait 2", "click UI/UIRootFront/FriendsFightInvitePanel/FriendsFightInvite/Button_Agree", "wait 4", "show " + Room + "RoomItemParents");
-            Assert.Contains("Text_NickName \"" + a.Item2 + "\"", shown);
-            Assert.Contains("Text_NickName \"" + b.Item2 + "\"", shown);
+            ha.Send(GameRun.Cmds("click " + Main + "Button-Custom", "wait 2", "click " + Matching + room, "wait 3", Invite(path)));
+            Agree(hb);
+            play(ha, hb, a.Item2, b.Item2);
+        }
+    }
+
+    static string[] Invite(string path)
+    {
+        return new[] { "click " + path + "Button_InviteFriend", "wait 2", "click " + Friend + "FriendsPanel/FriendItem(Clone)/Button-Invite", "wait 1",
+            "click " + Friend + "Button-Close", "wait 1" };
+    }
+
+    static void Agree(LiveHost hb)
+    {
+        Assert.True(hb.WaitFor("socket event promise_fight"));
+        hb.Send("wait 2", "click UI/UIRootFront/FriendsFightInvitePanel/FriendsFightInvite/Button_Agree", "wait 4");
+    }
+
+    [Fact]
+    public void FriendSingleRoom_InvitedFriendJoins_MapChatReadyAndStart()
+    {
+        FriendRoom("customSingleRoom", Room, (ha, hb, a, b) =>
+        {
+            string shown = hb.Send("show " + Room + "RoomItemParents");
+            Assert.Contains("Text_NickName \"" + a + "\"", shown);
+            Assert.Contains("Text_NickName \"" + b + "\"", shown);
             Assert.DoesNotContain("Button_AddFriend", shown);                  // the two are friends already
             // the host picks the third map (冰原), the friend chats and gets ready
             ha.Send("wait 1", "click " + Room + "MapParent/CurrentMapItem/BG", "wait 1", "click " + Room + "Content/MapItem(Clone)#3", "wait 1");
@@ -56,74 +76,53 @@ public class RoomsTests
             Assert.Contains("MapName \"冰原\"", shown);
             shown = ha.Send("wait 2", "show " + Room);
             Assert.Contains("ChatText \"hello\"", shown);
-            Assert.Contains(b.Item2 + "加入了房间", shown);
-            Assert.Matches("RoomItem1\\s+Content\\s+Text_NickName \"" + b.Item2 + "\"(\\s+\\S+)*?\\s+Image_PrePared", shown);
+            Assert.Contains(b + "加入了房间", shown);
+            Assert.Matches("RoomItem1\\s+Content\\s+Text_NickName \"" + b + "\"(\\s+\\S+)*?\\s+Image_PrePared", shown);
             shown = ha.Send("click " + Room + "Button_StartGame", "wait 15", "show");
             Assert.Contains("IceGround(Clone)", shown);
-            Assert.Contains("Text-Name \"" + b.Item2 + "\"", shown);
+            Assert.Contains("Text-Name \"" + b + "\"", shown);
             Assert.Contains("IceGround(Clone)", hb.Send("wait 1", "show"));
             // the friend speaks: the host lists the speaker (no hunt panel in a single match)
             hb.Send("click GameUI(Clone)/VoiceChatControl/Button_StartSpeak", "wait 1");
             shown = ha.Send("wait 1", "show GameUI(Clone)/VoiceChatControl/ListSpeakerMessage", "wait 6");
             Assert.Contains("VoiceChatTipsItem", shown);
             Assert.DoesNotContain("NullReferenceException", ha.Output);
-        }
+        });
     }
 
     [Fact]
     public void FriendTeamRoom_InvitedFriendJoinsTheOtherTeam_ReadyAndStart()
     {
         const string TeamRoom = Matching + "Matching_Team/Matching_IngNewRoomTeam/";
-        var a = Seasoned("ta");
-        var b = Seasoned("tb");
-        Befriend(a, b);
-        using (LiveHost ha = GameRun.Start(a.Item1))
-        using (LiveHost hb = GameRun.Start(b.Item1))
+        FriendRoom("customTeamRoom", TeamRoom, (ha, hb, a, b) =>
         {
-            ha.Send(Relogin);
-            hb.Send(Relogin);
-            ha.Send("click " + Main + "Button-Custom", "wait 2", "click " + Matching + "customTeamRoom", "wait 3",
-                "click " + TeamRoom + "Button_InviteFriend", "wait 2", "click " + Friend + "FriendsPanel/FriendItem(Clone)/Button-Invite", "wait 1",
-                "click " + Friend + "Button-Close", "wait 1");
-            Assert.True(hb.WaitFor("socket event promise_fight"));
-            hb.Send("wait 2", "click UI/UIRootFront/FriendsFightInvitePanel/FriendsFightInvite/Button_Agree", "wait 4", "click " + TeamRoom + "Button_Prepare", "wait 2");
+            hb.Send("click " + TeamRoom + "Button_Prepare", "wait 2");
             // the host's room: itself on the left, the friend on the right, ready
             string shown = ha.Send("wait 2", "show " + TeamRoom);
-            Assert.Matches("RoomItemParentsLeft\\s+RoomItem0\\s+Content\\s+Text_NickName \"" + a.Item2 + "\"", shown);
-            Assert.Matches("RoomItemParentsRight\\s+RoomItem0\\s+Content\\s+Text_NickName \"" + b.Item2 + "\"(\\s+\\S+)*?\\s+Image_PrePared", shown);
+            Assert.Matches("RoomItemParentsLeft\\s+RoomItem0\\s+Content\\s+Text_NickName \"" + a + "\"", shown);
+            Assert.Matches("RoomItemParentsRight\\s+RoomItem0\\s+Content\\s+Text_NickName \"" + b + "\"(\\s+\\S+)*?\\s+Image_PrePared", shown);
             shown = ha.Send("click " + TeamRoom + "Button_StartGame", "wait 20", "show");
             Assert.Contains("GameUITeam(Clone)", shown);
-            Assert.Contains("Text-Name \"" + b.Item2 + "\"", shown);
-            Assert.Contains("Text-Name \"" + a.Item2 + "\"", hb.Send("wait 1", "show GameUITeam(Clone)"));
-        }
+            Assert.Contains("Text-Name \"" + b + "\"", shown);
+            Assert.Contains("Text-Name \"" + a + "\"", hb.Send("wait 1", "show GameUITeam(Clone)"));
+        });
     }
 
     [Fact]
     public void FriendHuntRoom_AFriendWhoLeftIsInvitedBack_TheMatchStartsForBoth()
     {
         const string HuntRoom = Matching + "Matching_IngHuntRoom/";
-        var a = Seasoned("rh");
-        var b = Seasoned("ri");
-        Befriend(a, b);
-        using (LiveHost ha = GameRun.Start(a.Item1))
-        using (LiveHost hb = GameRun.Start(b.Item1))
+        FriendRoom("customHuntRoom", HuntRoom, (ha, hb, a, b) =>
         {
-            ha.Send(Relogin);
-            hb.Send(Relogin);
-            string[] invite = { "click " + HuntRoom + "Button_InviteFriend", "wait 2", "click " + Friend + "FriendsPanel/FriendItem(Clone)/Button-Invite", "wait 1",
-                "click " + Friend + "Button-Close", "wait 1" };
-            string[] agree = { "wait 2", "click UI/UIRootFront/FriendsFightInvitePanel/FriendsFightInvite/Button_Agree", "wait 4" };
-            ha.Send(GameRun.Cmds("click " + Main + "Button-Custom", "wait 2", "click " + Matching + "customHuntRoom", "wait 3", invite));
-            Assert.True(hb.WaitFor("socket event promise_fight"));
-            hb.Send(GameRun.Cmds(agree, "click " + HuntRoom + "Button_QuitRoom", "wait 1", "click " + Matching + "Button_AgreeQuitRoom", "wait 3"));
-            ha.Send(GameRun.Cmds("wait 1", invite));
-            Assert.True(hb.WaitFor("socket event promise_fight"));
-            hb.Send(GameRun.Cmds(agree, "click " + HuntRoom + "Button_Prepare", "wait 2"));
+            hb.Send("click " + HuntRoom + "Button_QuitRoom", "wait 1", "click " + Matching + "Button_AgreeQuitRoom", "wait 3");
+            ha.Send(GameRun.Cmds("wait 1", Invite(HuntRoom)));
+            Agree(hb);
+            hb.Send("click " + HuntRoom + "Button_Prepare", "wait 2");
             string shown = ha.Send("wait 1", "click " + HuntRoom + "Button_StartGame", "wait 15", "show");
-            Assert.Contains("Text-Name \"" + b.Item2 + "\"", shown);
-            Assert.Contains("Text-Name \"" + a.Item2 + "\"", hb.Send("wait 1", "show"));
+            Assert.Contains("Text-Name \"" + b + "\"", shown);
+            Assert.Contains("Text-Name \"" + a + "\"", hb.Send("wait 1", "show"));
             Assert.DoesNotContain("NullReferenceException", ha.Output);
-        }
+        });
     }
 
     [Fact]
