@@ -139,7 +139,7 @@ public static class GameServer
             c.Start(port);
             core = c;
             // the match results reach the accounts as the game's servers pass them on
-            MatchServer.AccountExp = (id, exp) => { lock (c.Sync) return c.AddExp(id, exp); };
+            MatchServer.AccountExp = (id, exp, mode, place, kills) => { lock (c.Sync) return c.AddExp(id, exp, mode, place, kills); };
             return core.BaseUrl;
         }
     }
@@ -425,11 +425,16 @@ namespace GameServerStandIn
         internal static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
         /// <summary>Adds a match's exp to the account: each level passed (Level table) pays its coins and diamonds, as the
-        /// client's level-up window shows them. Returns the account level (0: no such account).</summary>
-        internal int AddExp(int id, int exp)
+        /// client's level-up window shows them; the match counts for today's tasks (any match, a single top three, a team
+        /// win, hunt kills). Returns the account level (0: no such account).</summary>
+        internal int AddExp(int id, int exp, string mode, int place, int kills)
         {
             Account a = State.ById(id);
             if (a == null) return 0;
+            Mission(a, "Mission_Play", 1);
+            if (mode == "single" && place <= 3) Mission(a, "Mission_Single", 1);
+            if (mode == "team" && place == 1) Mission(a, "Mission_Team", 1);
+            if (mode == "hunt") Mission(a, "Mission_Hunt", kills);
             a.exp += exp;
             int need;
             while (Tables.LevelExp.TryGetValue(a.lv, out need) && Tables.LevelExp.ContainsKey(a.lv + 1) && a.exp >= need)

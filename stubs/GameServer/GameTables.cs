@@ -13,6 +13,7 @@ namespace GameServerStandIn
     internal sealed class LotteryRow { public int Id, Item, Num, Chance; public string Quality; }
     internal sealed class SkillRow { public int Id; public int[] Roles; }
     internal sealed class SignRow { public int Id, Type, ShowNum, Min, Max, Day; }
+    internal sealed class MissionRow { public int Id, Target, Activity; public string Icon; }
 
     internal sealed class GameTables
     {
@@ -29,6 +30,7 @@ namespace GameServerStandIn
         public readonly List<int> LadderIds = new List<int>();
         public readonly Dictionary<int, int[]> LadderRewards = new Dictionary<int, int[]>();   // id -> {type1, num1, type2, num2, type3, num3}
         public readonly List<SignRow> Sign = new List<SignRow>();   // Sighin: show_num < 0 the day's reward, > 0 cumulative
+        public readonly List<MissionRow> Missions = new List<MissionRow>();   // the daily tasks; icon names the action counted
         public string Announcements = "[]";                 // data/announcements.json: the announcement list (prt, type, tab, title, ctx)
         public int AnnouncementVersion;
 
@@ -95,6 +97,7 @@ namespace GameServerStandIn
             });
             LadderIds.Sort();
             Each(c, "Sighin", r => Sign.Add(new SignRow { Id = I(r, "reward_id"), Type = I(r, "reward_type"), ShowNum = I(r, "show_num"), Min = I(r, "min_num"), Max = I(r, "max_num"), Day = I(r, "day") }));
+            Each(c, "Mission", r => Missions.Add(new MissionRow { Id = I(r, "id"), Target = I(r, "target_num"), Activity = I(r, "activity"), Icon = S(r, "icon") }));
         }
 
         static void Each(SqliteConnection c, string table, Action<SqliteDataReader> row)

@@ -372,14 +372,22 @@ namespace GameServerStandIn
             a.missionDay = today;
             a.missions.Clear();
             a.liveness.Clear();
-            for (int i = 1; i <= 6; i++) a.missions[i] = 0;
+            foreach (MissionRow m in Tables.Missions) a.missions[m.Id] = 0;
             for (int i = 1; i <= 4; i++) a.liveness[i] = 0;
         }
 
+        /// <summary>Today's liveness: the activity of today's completed tasks (reward taken: -1).</summary>
         int Liveness(Account a)
         {
             TodayMissions(a);
-            return 0;
+            return Tables.Missions.Where(m => a.missions[m.Id] >= m.Target || a.missions[m.Id] == -1).Sum(m => m.Activity);
+        }
+
+        /// <summary>An action the server sees counts n for each of today's tasks whose icon names it (Mission table).</summary>
+        internal void Mission(Account a, string icon, int n)
+        {
+            TodayMissions(a);
+            foreach (MissionRow m in Tables.Missions.Where(m => m.Icon == icon && a.missions[m.Id] >= 0)) a.missions[m.Id] += n;
         }
 
         int SuperTimesToday(Account a)
@@ -519,6 +527,7 @@ namespace GameServerStandIn
         {
             if (item < 121 || item > 124 || Count(a, item) < 1) return Res.Msg(302, "没有该宝箱");
             Add(a, item, -1);
+            Mission(a, "Mission_Box", 1);
             int[] r = new int[6];    // A B C D R S
             int role = -1;
             switch (item)

@@ -1010,10 +1010,10 @@ namespace PhotonStub.Server
             return p.Rank > 0 ? 10 + (n - p.Rank) * 5 : win ? 30 : 15;
         }
 
-        /// <summary>The account level after the match: a human's exp reaches the account once (MatchServer.AccountExp).</summary>
+        /// <summary>The account level after the match: a human's exp and result reach the account once (MatchServer.AccountExp).</summary>
         int LevelAfter(MatchPlayer p, int ae)
         {
-            if (!p.IsAI && !p.Credited && MatchServer.AccountExp != null) { p.Credited = true; p.Level = Math.Max(p.Level, MatchServer.AccountExp(p.PlayerId, ae)); }
+            if (!p.IsAI && !p.Credited && MatchServer.AccountExp != null) { p.Credited = true; p.Level = Math.Max(p.Level, MatchServer.AccountExp(p.PlayerId, ae, IsHunt ? "hunt" : IsTeam ? "team" : "single", p.Rank, p.Kills)); }
             return p.Level;
         }
 

@@ -54,9 +54,10 @@ public static class MatchServer
     /// <summary>Speed of the match clocks (ghost hp loss, respawns, game time); 1 = real time. For tests.</summary>
     public static float GameSpeed = 1f;
 
-    /// <summary>Passes a human's match exp to the account (player id, exp) and returns the account level after it; set by the
-    /// game server stand-in when it runs in this process (null: the results carry the level the player joined with).</summary>
-    public static Func<int, int, int> AccountExp;
+    /// <summary>Passes a human's match result to the account (player id, exp, mode "single" / "team" / "hunt", place, kills)
+    /// and returns the account level after it; set by the game server stand-in when it runs in this process (null: the
+    /// results carry the level the player joined with).</summary>
+    public static Func<int, int, string, int, int, int> AccountExp;
 
     /// <summary>Folder of the map files (default: PEEKABOO_MAPS, else data/maps found upward from the working directory).</summary>
     public static string MapFolder;
