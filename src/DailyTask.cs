@@ -27,6 +27,12 @@ public class DailyTask : UIBaseWindow
         EventTriggerListener.OnClickAddListener(closeBtn, OnClickCloseBtn);
     }
 
+    //打开时从服务器取今天的任务和活跃度
+    void OnEnable()
+    {
+        BrareRa.HttpHelper.LoadMissions(UpdateDailyTaskPanel);
+    }
+
     /// <summary>
     /// 刷新任务和活跃度
     /// </summary>

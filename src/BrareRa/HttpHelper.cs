@@ -547,6 +547,22 @@ namespace BrareRa
         }
 
         /// <summary>
+        /// 今天的任务进度、活跃度奖励和活跃度（每日任务界面打开时刷新）
+        /// </summary>
+        public static void LoadMissions(Action loaded)
+        {
+            Post("/api/mission", null, r_data =>
+            {
+                if (r_data.code != 500) return;
+                GamePlayData gpd = GamePlayData.GetInstance();
+                gpd.DealMissions((string)r_data.data["missions"], null);
+                gpd.DealLivenessDataInfo((string)r_data.data["liveness"]);
+                gpd.PlayerDailyLiveness = (int)r_data.data["liv"];
+                loaded();
+            });
+        }
+
+        /// <summary>
         /// 测试：直接完成任务
         /// </summary>
         public static void MissionTest(int missionId, int nums)

@@ -78,6 +78,7 @@ namespace GameServerStandIn
                 case "/api/knapsack/box": return OpenBox(a, req.Int("item"));
                 case "/api/rune": return Rune(a, req.Int("rune"), req.Int("num"), req.Int("type"));
                 case "/api/lottery": return Lottery(a, req.Str("type"));
+                case "/api/mission": return Missions(a);
                 case "/api/mission/test":
                     if (a.inside != 1) return Res.Msg(302, "只有内测账号可以使用");
                     TodayMissions(a);
@@ -359,10 +360,16 @@ namespace GameServerStandIn
 
         Res GameData(Account a)
         {
-            TodayMissions(a);
             List<Dictionary<string, object>> board = State.board.Select(BoardEvent).ToList();
-            return new Res(500).Set("knapsack", KnapsackJson(a)).Set("roles", RolesJson(a)).Set("missions", ToJson(a.missions))
-                .Set("liveness", ToJson(a.liveness)).Set("board", board).Set("anv", Tables.AnnouncementVersion).Set("announcement", Tables.Announcements);
+            return Missions(a).Set("knapsack", KnapsackJson(a)).Set("roles", RolesJson(a))
+                .Set("board", board).Set("anv", Tables.AnnouncementVersion).Set("announcement", Tables.Announcements);
+        }
+
+        /// <summary>Today's tasks, liveness rewards and liveness.</summary>
+        Res Missions(Account a)
+        {
+            int liv = Liveness(a);
+            return new Res(500).Set("missions", ToJson(a.missions)).Set("liveness", ToJson(a.liveness)).Set("liv", liv);
         }
 
         void TodayMissions(Account a)
