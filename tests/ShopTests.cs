@@ -242,7 +242,7 @@ public class ShopRewardTests
 }
 
 // A level gained in a match: the match server passes the exp to the account, the result carries the new level, and the
-// lobby shows the level's rewards.
+// lobby shows the level's rewards; the match and a box opened move today's tasks.
 [Collection("MatchServer.GameSpeed")]
 public class ShopLevelUpTests
 {
@@ -251,6 +251,7 @@ public class ShopLevelUpTests
     {
         const string settle = "UI/UIRootFront/SettlementPanel/Settlement/";
         string device = GameRun.Seasoned("h8lvup", 1, 95);      // 5 exp short of level 2
+        Assert.True(GameServer.Give("h8lvup", 121, 1));
         MatchServer.GameSpeed = 10f;
         try
         {
@@ -266,6 +267,15 @@ public class ShopLevelUpTests
                 Assert.Contains("Text-LevelExp \"5/250\"", shown);
                 Assert.Matches("AssetCoin\\s+Button-Add\\s+Text-Number \"2250\"", shown);
                 Assert.Matches("UpLevelUnLockRolePanel\\s+UpLevelTips\\s+Close\\s+LevelNum \"2\"\\s+CoinNum \"金币x250\"", shown);
+                // a bronze box opened, then the daily tasks: a match played (1 of 3), the box, liveness 2 x 20
+                const string bag = "UI/UIRootFront/KnapsackPanel/Knapsack/";
+                shown = h.Send("click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Knapsack", "wait 1", "toggle " + bag + "KnapsackPropTypePanel/Toggle-Box",
+                    "wait 1", "click " + bag + "Button_UseSelectedItem", "wait 1", "click UI/UIRootFront/OpenBoxPanel/OpenBox/Close", "wait 1",
+                    "click " + bag + "Button_Close", "wait 1", "click UI/UIRootBack/MainInterfacePanel/MainInterface/Button-Task", "wait 1", "show UI/UIRootFront/DailyTaskPanel");
+                Assert.Matches("DailyTaskItem1\\s+(\\S+ \"[^\"]*\"\\s+){4}Text-Progress \"已完成\"", shown);
+                Assert.Matches("DailyTaskItem2\\s+(\\S+ \"[^\"]*\"\\s+){4}Text-Progress \"1/3\"", shown);
+                Assert.Matches("DailyTaskItem6\\s+(\\S+ \"[^\"]*\"\\s+){4}Text-Progress \"已完成\"", shown);
+                Assert.Contains("Text-Liveness \"40\"", shown);
             }
         }
         finally { MatchServer.GameSpeed = 1f; }
