@@ -79,6 +79,7 @@ namespace GameServerStandIn
                 case "/api/knapsack/box": return OpenBox(a, req.Int("item"));
                 case "/api/rune": return Rune(a, req.Int("rune"), req.Int("num"), req.Int("type"));
                 case "/api/lottery": return Lottery(a, req.Str("type"));
+                case "/api/mission": return Missions(a);
                 case "/api/mission/test":
                     if (a.inside != 1) return Res.Msg(302, "只有内测账号可以使用");
                     TodayMissions(a);
@@ -359,12 +360,18 @@ namespace GameServerStandIn
 
         Res GameData(Account a)
         {
-            TodayMissions(a);
             List<Dictionary<string, object>> board = State.board.Select(BoardEvent).ToList();
             string knapsack = KnapsackJson(a, true);
             a.gp.Clear(); // the gifts the player data announced are counted by the lobby from here on
-            return new Res(500).Set("knapsack", knapsack).Set("roles", RolesJson(a)).Set("missions", ToJson(a.missions))
-                .Set("liveness", ToJson(a.liveness)).Set("board", board).Set("anv", Tables.AnnouncementVersion).Set("announcement", Tables.Announcements);
+            return Missions(a).Set("knapsack", knapsack).Set("roles", RolesJson(a))
+                .Set("board", board).Set("anv", Tables.AnnouncementVersion).Set("announcement", Tables.Announcements);
+        }
+
+        /// <summary>Today's tasks, liveness rewards and liveness.</summary>
+        Res Missions(Account a)
+        {
+            int liv = Liveness(a);
+            return new Res(500).Set("missions", ToJson(a.missions)).Set("liveness", ToJson(a.liveness)).Set("liv", liv);
         }
 
         void TodayMissions(Account a)
@@ -374,14 +381,22 @@ namespace GameServerStandIn
             a.missionDay = today;
             a.missions.Clear();
             a.liveness.Clear();
-            for (int i = 1; i <= 6; i++) a.missions[i] = 0;
+            foreach (MissionRow m in Tables.Missions) a.missions[m.Id] = 0;
             for (int i = 1; i <= 4; i++) a.liveness[i] = 0;
         }
 
+        /// <summary>Today's liveness: the activity of today's completed tasks (reward taken: -1).</summary>
         int Liveness(Account a)
         {
             TodayMissions(a);
-            return 0;
+            return Tables.Missions.Where(m => a.missions[m.Id] >= m.Target || a.missions[m.Id] == -1).Sum(m => m.Activity);
+        }
+
+        /// <summary>An action the server sees counts n for each of today's tasks whose icon names it (Mission table).</summary>
+        internal void Mission(Account a, string icon, int n)
+        {
+            TodayMissions(a);
+            foreach (MissionRow m in Tables.Missions.Where(m => m.Icon == icon && a.missions[m.Id] >= 0)) a.missions[m.Id] += n;
         }
 
         int SuperTimesToday(Account a)
@@ -535,6 +550,7 @@ namespace GameServerStandIn
         {
             if (item < 121 || item > 124 || Count(a, item) < 1) return Res.Msg(302, "没有该宝箱");
             Add(a, item, -1);
+            Mission(a, "Mission_Box", 1);
             int[] r = new int[6];    // A B C D R S
             int role = -1;
             switch (item)
