@@ -213,7 +213,7 @@ public static class MapUtils
         MapUtils.empirs = new GameObject("Empirs");
 
         createHides(types);
-        //地图边界：实心碰撞体（Tiled2Unity 地图预设体的碰撞层），自己的玩家走不出地图
+        //地图边界：实心碰撞体（Tiled2Unity 地图预设体的碰撞层），玩家（自己、别人、AI）走不出地图
         GameObject bounds = new GameObject("Bounds");
         foreach (MapPos pos in mapData.bounds.Values)
         {

@@ -484,9 +484,9 @@ namespace UnityEngine
                 sh.MinY = sh.Center.y - ext.y; sh.MaxY = sh.Center.y + ext.y;
                 shapes.Add(sh);
             }
-            // solid contacts: a collider on a dynamic Rigidbody2D is pushed out of the solid colliders that have no body
-            // (walls), along the shorter overlap
-            foreach (Shape mover in shapes.Where(x => !x.Trigger && Body(x.Go) != null && !Body(x.Go).isKinematic))
+            // solid contacts: a collider on a dynamic Rigidbody2D (a trigger too: the other players' bodies) is pushed out of
+            // the solid colliders that have no body (walls), along the shorter overlap
+            foreach (Shape mover in shapes.Where(x => Body(x.Go) != null && !Body(x.Go).isKinematic))
             {
                 Shape m = mover;
                 foreach (Shape w in shapes.Where(x => !x.Trigger && Body(x.Go) == null))
