@@ -33,7 +33,8 @@ public class NetworkingPeer : PhotonPeer
     int generation;
     bool initialConnect;
     float serializeTimer;
-    float pingTimer, connectingSince;
+    float pingTimer;
+    double connectingSince;   // real seconds (clock): a connect times out on the real clock, as PUN's does
     readonly Stopwatch clock = Stopwatch.StartNew();
 
     static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
@@ -102,7 +103,7 @@ public class NetworkingPeer : PhotonPeer
         int gen = ++generation;
         PeerState = PeerStateValue.Connecting;
         State = ClientState.ConnectingToMasterserver;
-        connectingSince = Time.realtimeSinceStartup;
+        connectingSince = clock.Elapsed.TotalSeconds;
         initialConnect = true;
         string userId = PhotonNetwork.AuthValues != null && !string.IsNullOrEmpty(PhotonNetwork.AuthValues.UserId) ? PhotonNetwork.AuthValues.UserId : Guid.NewGuid().ToString();
         LocalPlayer.userId = userId;
@@ -676,7 +677,8 @@ public class NetworkingPeer : PhotonPeer
     void OnFrame()
     {
         // a server that takes the connection but never answers: the connect times out as PUN's does (10 s)
-        if (PeerState == PeerStateValue.Connecting && Time.realtimeSinceStartup - connectingSince > 10f) OnConnectionLost(generation, DisconnectCause.DisconnectByClientTimeout);
+        // (on the real clock: a quick `wait` of the host, whose simulated time runs ahead, does not time out a connect under way)
+        if (PeerState == PeerStateValue.Connecting && clock.Elapsed.TotalSeconds - connectingSince > 10) OnConnectionLost(generation, DisconnectCause.DisconnectByClientTimeout);
         if (!IsConnected) return;
         Pace();
         float step = StubEngine.FixedStep;
