@@ -279,6 +279,8 @@ public class ShopLevelUpTests
                 Assert.Matches("DailyTaskItem2\\s+(\\S+ \"[^\"]*\"\\s+){4}Text-Progress \"1/3\"", shown);
                 Assert.Matches("DailyTaskItem6\\s+(\\S+ \"[^\"]*\"\\s+){4}Text-Progress \"已完成\"", shown);
                 Assert.Contains("Text-Liveness \"40\"", shown);
+                // no AI player is taken off the map as the room is left (the Photon messages arrive in the Update phase)
+                Assert.DoesNotContain("IndexOutOfRangeException", h.Output);
             }
         }
         finally { MatchServer.GameSpeed = 1f; }

@@ -439,11 +439,11 @@ namespace GameServerStandIn
 
         /// <summary>Adds a match's exp to the account: each level passed (Level table) pays its coins and diamonds, as the
         /// client's level-up window shows them; the match counts for today's tasks (any match, a single top three, a team
-        /// win, hunt kills). Returns the account level (0: no such account).</summary>
-        internal int AddExp(int id, int exp, string mode, int place, int kills)
+        /// win, hunt kills). Returns the account level and coins (0: no such account).</summary>
+        internal int[] AddExp(int id, int exp, string mode, int place, int kills)
         {
             Account a = State.ById(id);
-            if (a == null) return 0;
+            if (a == null) return new[] { 0, 0 };
             Mission(a, "Mission_Play", 1);
             if (mode == "single" && place <= 3) Mission(a, "Mission_Single", 1);
             if (mode == "team" && place == 1) Mission(a, "Mission_Team", 1);
@@ -458,7 +458,7 @@ namespace GameServerStandIn
                 a.lv++;
             }
             State.Save();
-            return a.lv;
+            return new[] { a.lv, a.coin };
         }
     }
 }

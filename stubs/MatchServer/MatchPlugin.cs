@@ -49,7 +49,7 @@ namespace PhotonStub.Server
         public bool Sent101, Sent10, Sent110, Finished, Started;
         // statistics of the results
         public int Reviver;
-        public int Caught, Catches, PropsEaten, PropsUsed, FlashEaten, PowerNum, Revives, Deaths, BeGhostTimes, Kills, GhostMarks;
+        public int Coins, PropsEaten, PropsUsed, FlashEaten, PowerNum, Revives, Deaths, BeGhostTimes, Kills, GhostMarks;
         public float ImmuneUntil;
         public int HuntLevel = 1, HuntExp;  // the level and exp inside a hunt match
         public bool Credited;               // the match exp has reached the account
@@ -825,8 +825,6 @@ namespace PhotonStub.Server
             if (ghost == null || victim == null || !ghost.Alive || !victim.Alive || ghost.Faction != 2 || victim.Faction == 2) return;
             if (IsTeam && ghost.Team == victim.Team) return;
             if (Now < victim.ImmuneUntil) return;
-            ghost.Catches++;
-            victim.Caught++;
             if (IsHunt)
             {
                 ghost.Kills++;
@@ -1013,8 +1011,21 @@ namespace PhotonStub.Server
         /// <summary>The account level after the match: a human's exp and result reach the account once (MatchServer.AccountExp).</summary>
         int LevelAfter(MatchPlayer p, int ae)
         {
-            if (!p.IsAI && !p.Credited && MatchServer.AccountExp != null) { p.Credited = true; p.Level = Math.Max(p.Level, MatchServer.AccountExp(p.PlayerId, ae, IsHunt ? "hunt" : IsTeam ? "team" : "single", p.Rank, p.Kills)); }
+            if (!p.IsAI && !p.Credited && MatchServer.AccountExp != null)
+            {
+                p.Credited = true;
+                int[] account = MatchServer.AccountExp(p.PlayerId, ae, IsHunt ? "hunt" : IsTeam ? "team" : "single", p.Rank, p.Kills);
+                p.Level = Math.Max(p.Level, account[0]);
+                p.Coins = account[1];
+            }
             return p.Level;
+        }
+
+        /// <summary>The result's cc: the account's coins after the match (its ac, the coins the match adds, is 0: no table gives any).</summary>
+        int CoinsAfter(MatchPlayer p, int ae)
+        {
+            LevelAfter(p, ae);
+            return p.Coins;
         }
 
         void SendSingleResult(MatchPlayer p)
@@ -1023,7 +1034,7 @@ namespace PhotonStub.Server
             int stars = p.Rank == 1 ? 1 : 0;
             object[] row = new object[]
             {
-                p.PlayerId, p.Caught, p.Catches, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, p.Rank,
+                p.PlayerId, CoinsAfter(p, ae), 0, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, p.Rank,
                 playingSince >= 0 ? Now - playingSince : 0f, p.Hp, p.Rank == 1, p.BeGhostTimes, EndRank(), p.Country, p.Region, p.Name, p.RoleId, players.Count,
                 p.Team, ae, LevelAfter(p, ae), p.BeGhostTimes, p.LadderId, p.LadderStars, stars, p.LadderId, p.LadderStars + stars,
                 p.Skills[0], p.Skills[1], p.Skills[2], 0, 0
@@ -1050,7 +1061,7 @@ namespace PhotonStub.Server
                 p.Rank = win ? 1 : 2;
                 rows.Add(new object[]
                 {
-                    p.PlayerId, p.Caught, p.Catches, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, p.Rank,
+                    p.PlayerId, CoinsAfter(p, AddedExp(p, win)), 0, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, p.Rank,
                     time, p.Hp, win, p.BeGhostTimes, EndRank(), p.Country, p.Region, p.Name, p.RoleId, players.Count, p.Team, AddedExp(p, win), LevelAfter(p, AddedExp(p, win)), p.BeGhostTimes,
                     p.PhotonId, p.Skills[0], p.Skills[1], p.Skills[2], 0, 0, p.LadderId, p.LadderStars, stars, p.LadderId, p.LadderStars + stars
                 });
@@ -1072,7 +1083,7 @@ namespace PhotonStub.Server
             int stars = win ? 1 : 0;
             return new object[]
             {
-                p.PlayerId, p.Caught, p.Catches, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, rank,
+                p.PlayerId, CoinsAfter(p, AddedExp(p, win)), 0, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, rank,
                 playingSince >= 0 ? Now - playingSince : 0f, p.Hp, win, p.BeGhostTimes, EndRank(), p.Country, p.Region, p.Name, p.RoleId, players.Count, p.Team,
                 AddedExp(p, win), LevelAfter(p, AddedExp(p, win)), p.BeGhostTimes, p.PhotonId, p.Kills, players.Sum(x => x.Kills), 1, p.Skills[0], p.Skills[1], p.Skills[2], 0, 0,
                 (float)(p.Kills * 10 + p.PropsEaten), p.LadderId, p.LadderStars, stars, p.LadderId, p.LadderStars + stars, p.GhostMarks

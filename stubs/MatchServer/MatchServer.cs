@@ -55,9 +55,9 @@ public static class MatchServer
     public static float GameSpeed = 1f;
 
     /// <summary>Passes a human's match result to the account (player id, exp, mode "single" / "team" / "hunt", place, kills)
-    /// and returns the account level after it; set by the game server stand-in when it runs in this process (null: the
-    /// results carry the level the player joined with).</summary>
-    public static Func<int, int, string, int, int, int> AccountExp;
+    /// and returns the account's level and coins after it; set by the game server stand-in when it runs in this process (null:
+    /// the results carry the level the player joined with).</summary>
+    public static Func<int, int, string, int, int, int[]> AccountExp;
 
     /// <summary>Folder of the map files (default: PEEKABOO_MAPS, else data/maps found upward from the working directory).</summary>
     public static string MapFolder;

@@ -33,7 +33,6 @@ namespace UnityEngine
             try
             {
                 mainThreadId = Environment.CurrentManagedThreadId;
-                RunPosted();
                 Time.Advance(FixedStep);
                 UnityEngine.SceneManagement.SceneManager.ProcessPendingLoad();
                 RunTimedDestroys();
@@ -50,6 +49,9 @@ namespace UnityEngine
                     Time.inFixedTimeStep = false;
                 }
 
+                // what other threads posted (PUN's dispatch, answers) runs in the Update phase, as PhotonHandler.Update dispatches
+                RunPosted();
+                RunStarts();
                 RunFrameMessage("Update");
                 RunCoroutines(false);
                 RunInvokes();
