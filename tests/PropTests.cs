@@ -61,11 +61,12 @@ public class PropTests
 
     static Tuple<string, float, float> At(LiveHost h, KeyValuePair<string, int> me) { return Where(h, me.Key)[me.Value]; }
 
-    // walks to the nearest of the items (other than self) with the joystick; returns it
+    // walks to the nearest of the items (other than self) with the joystick; returns it (null: none there)
     static Tuple<string, float, float> WalkToNearest(LiveHost h, KeyValuePair<string, int> me, string items)
     {
         Tuple<string, float, float> self = At(h, me);
-        Tuple<string, float, float> target = Where(h, items).Where(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3) > 0.05f).OrderBy(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3)).First();
+        Tuple<string, float, float> target = Where(h, items).Where(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3) > 0.05f).OrderBy(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3)).FirstOrDefault();
+        if (target == null) return null;   // none there now
         for (int i = 0; i < 400; i++)
         {
             self = At(h, me);
@@ -114,7 +115,7 @@ public class PropTests
                 string shown = "";
                 for (int i = 0; i < 6 && !shown.Contains("Text_Ghost \"trapper\""); i++)   // a player born on a mark may have taken it
                 {
-                    WalkToNearest(h, me, "Ghosts/*");
+                    if (WalkToNearest(h, me, "Ghosts/*") == null) System.Threading.Thread.Sleep(3000);   // all taken: they come back
                     shown = h.Send("wait 3", "show");
                 }
                 Assert.Contains("Text_PlayerIdentifyTips \"你变成恶魔了,快去抓人!\"", shown);
