@@ -150,7 +150,7 @@ public class PropTests
                 // another player took it first)
                 for (int tries = 0; tries < 4 && !shown.Contains("你变成天使了"); tries++)
                 {
-                    for (int t = 0; t < 60 && Where(h, "Angels/*").Count == 0; t++) h.Send("wait 1");
+                    for (int t = 0; t < 60 && Where(h, "Angels/*").Count == 0; t++) { h.Send("wait 1"); System.Threading.Thread.Sleep(200); }   // the server's timers run in real time
                     if (Where(h, "Angels/*").Count > 0) WalkToNearest(h, me, "Angels/*");
                     shown = h.Send("wait 3", "show " + Hud);
                 }
