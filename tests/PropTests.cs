@@ -130,6 +130,7 @@ public class PropTests
                 for (int i = 0; i < 3 && !Regex.IsMatch(empirs, "  Empir\\(Clone\\)\\n(?!    PropBoxSprite)"); i++)
                 {
                     WalkToNearest(h, me, "Empirs/*");
+                    System.Threading.Thread.Sleep(1500);   // the server's GetExpPotionTime runs in real time
                     empirs = h.Send("wait 3", "show Empirs");
                 }
                 Assert.Matches("  Empir\\(Clone\\)\\n(?!    PropBoxSprite)", empirs);
