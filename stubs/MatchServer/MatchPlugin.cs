@@ -1059,10 +1059,11 @@ namespace PhotonStub.Server
                 bool win = winner != 0 && p.Team == winner;
                 int stars = win ? 1 : 0;
                 p.Rank = win ? 1 : 2;
+                int ae = AddedExp(p, win);
                 rows.Add(new object[]
                 {
-                    p.PlayerId, CoinsAfter(p, AddedExp(p, win)), 0, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, p.Rank,
-                    time, p.Hp, win, p.BeGhostTimes, EndRank(), p.Country, p.Region, p.Name, p.RoleId, players.Count, p.Team, AddedExp(p, win), LevelAfter(p, AddedExp(p, win)), p.BeGhostTimes,
+                    p.PlayerId, CoinsAfter(p, ae), 0, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, p.Rank,
+                    time, p.Hp, win, p.BeGhostTimes, EndRank(), p.Country, p.Region, p.Name, p.RoleId, players.Count, p.Team, ae, LevelAfter(p, ae), p.BeGhostTimes,
                     p.PhotonId, p.Skills[0], p.Skills[1], p.Skills[2], 0, 0, p.LadderId, p.LadderStars, stars, p.LadderId, p.LadderStars + stars
                 });
             }
@@ -1081,11 +1082,12 @@ namespace PhotonStub.Server
             int rank = players.OrderByDescending(x => x.Kills).ThenByDescending(x => x.Hp).ToList().IndexOf(p) + 1;
             bool win = rank <= Math.Max(1, players.Count / 3);
             int stars = win ? 1 : 0;
+            int ae = AddedExp(p, win);
             return new object[]
             {
-                p.PlayerId, CoinsAfter(p, AddedExp(p, win)), 0, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, rank,
+                p.PlayerId, CoinsAfter(p, ae), 0, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, rank,
                 playingSince >= 0 ? Now - playingSince : 0f, p.Hp, win, p.BeGhostTimes, EndRank(), p.Country, p.Region, p.Name, p.RoleId, players.Count, p.Team,
-                AddedExp(p, win), LevelAfter(p, AddedExp(p, win)), p.BeGhostTimes, p.PhotonId, p.Kills, players.Sum(x => x.Kills), 1, p.Skills[0], p.Skills[1], p.Skills[2], 0, 0,
+                ae, LevelAfter(p, ae), p.BeGhostTimes, p.PhotonId, p.Kills, players.Sum(x => x.Kills), 1, p.Skills[0], p.Skills[1], p.Skills[2], 0, 0,
                 (float)(p.Kills * 10 + p.PropsEaten), p.LadderId, p.LadderStars, stars, p.LadderId, p.LadderStars + stars, p.GhostMarks
             };
         }
