@@ -61,11 +61,12 @@ public class PropTests
 
     static Tuple<string, float, float> At(LiveHost h, KeyValuePair<string, int> me) { return Where(h, me.Key)[me.Value]; }
 
-    // walks to the nearest of the items (other than self) with the joystick; returns it (null: none there)
+    // walks to the nearest of the items (other than self, or one reached already: a box that another player was opening when
+    // self came is not opened again by standing on it) with the joystick; returns it (null: none there)
     static Tuple<string, float, float> WalkToNearest(LiveHost h, KeyValuePair<string, int> me, string items)
     {
         Tuple<string, float, float> self = At(h, me);
-        Tuple<string, float, float> target = Where(h, items).Where(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3) > 0.05f).OrderBy(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3)).FirstOrDefault();
+        Tuple<string, float, float> target = Where(h, items).Where(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3) > 0.75f).OrderBy(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3)).FirstOrDefault();
         if (target == null) return null;   // none there now
         for (int i = 0; i < 400; i++)
         {
@@ -92,7 +93,12 @@ public class PropTests
                 for (int t = 0; t < 16 && Where(h, "Props/*").Any(b => b.Equals(box)); t++) h.Send("wait 0.25");
                 string shown = h.Send("wait 0.2", "show");
                 // a held prop (assist type): the prop button uses it
-                if (Held.Contains(box.Item1)) shown = h.Send("click " + Hud + "/CurrentProp", "wait 0.5", "show");
+                if (Held.Contains(box.Item1))
+                {
+                    h.Send("click " + Hud + "/CurrentProp");
+                    System.Threading.Thread.Sleep(500);   // the match server's answer (the prop used) comes in real time
+                    shown = h.Send("wait 0.5", "show");
+                }
                 Assert.Contains(Effects[box.Item1], shown);
             }
             Assert.DoesNotContain("[Exception]", h.Output);
@@ -102,7 +108,7 @@ public class PropTests
     [Fact]
     public void HuntGhostMarkWithNightFogExpPotionThenAngel()
     {
-        MatchServer.GameSpeed = 3f;
+        MatchServer.GameSpeed = 1.5f;   // the server runs in real time: self's ghost time (BasicGhostTime) outlasts the chase on a busy machine
         try
         {
             using (LiveHost h = StartHunt("trapper"))
@@ -122,9 +128,12 @@ public class PropTests
                 Assert.Contains("Text_Ghost \"trapper\"", shown);
                 Assert.Contains("Image_Night", shown);
                 Assert.Contains("FogOfWar_Image", shown);
-                // the ghost catches the nearest player, who stays a ghost: the night goes on after self's ghost time
-                WalkToNearest(h, me, me.Key);
-                h.Send("wait 1");
+                // the ghost catches the nearest player (chased while it runs), who stays a ghost: the night goes on after self's ghost time
+                for (int i = 0; i < 8 && !shown.Contains("恶魔出现了"); i++)
+                {
+                    WalkToNearest(h, me, me.Key);
+                    shown = h.Send("wait 0.5", "show " + Hud);
+                }
                 // an exp potion (ghosts take them too): taken after GetExpPotionTime, its sprite goes
                 string empirs = "";
                 for (int i = 0; i < 3 && !Regex.IsMatch(empirs, "  Empir\\(Clone\\)\\n(?!    PropBoxSprite)"); i++)
