@@ -256,6 +256,7 @@ public class Matching_InGame : UIBaseWindow
         ClearCountDown();
         AudioManager.instance.PlayEffect(SoundType.Button);
         PhotonNetwork.LeaveRoom();
+        GamePlayData.GetInstance().ClearmatchingPlayersInfo();
         closeBtn.GetComponent<Button>().enabled = false;
         if (UIGameController.GetInstance() != null)//等待过程中被邀请好友，被踢出大厅
         {

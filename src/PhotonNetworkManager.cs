@@ -67,6 +67,7 @@ public class PhotonNetworkManager
             PhotonNetwork.LeaveRoom();
             LoadingOnce.pnmpbInstance.enabled = false;
             PlayerManager.getInstance().Clear();
+            GamePlayData.GetInstance().ClearmatchingPlayersInfo();
         });
 
     }

@@ -41,11 +41,15 @@ public class MatchTests
             shown = GameRun.Play(GameRun.NewDevice(), Then("waiter",
                 "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Single", "wait 3",
                 "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 32", "show UI/UIRootFront",
-                "click UI/UIRootFront/TipPanel/Tip/Button-Sure", "wait 5", "show UI/UIRootFront"));
+                "click UI/UIRootFront/TipPanel/Tip/Button-Sure", "wait 5", "show UI/UIRootFront",
+                "click UI/UIRootFront/MainInterfacePanel/MainInterface/Button-Survival", "wait 3",
+                "click UI/UIRootFront/GameRuleHelpPanel/GameRuleHelp/Button-StartGame", "wait 15", "show GameUIHunt(Clone)/HuntGameModePanel"));
         }
         finally { MatchServer.MatchWaitSeconds = -1; }
         Assert.Contains("Text-Tip \"网络连接失败\"", shown);
         Assert.Matches("UIRootFront\\s+MainInterfacePanel", shown);
+        // the left matching's players are cleared: a hunt then loads with all 10 players
+        Assert.Equal(10, System.Text.RegularExpressions.Regex.Matches(shown, "\n +HuntRankItem\\(Clone\\)").Count);
     }
 
     [Fact]
