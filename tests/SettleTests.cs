@@ -154,6 +154,8 @@ public class SettleTests
         Assert.Contains("KillNumDesTxt", shown);
         Assert.Contains("PlayerRankInfoItemHunt_Self", shown);
         Assert.Equal(10, System.Text.RegularExpressions.Regex.Matches(shown, "\n +PlayerRankInfoItemHunt\\(Clone\\)").Count);
+        // the in-match levels: 18 turns of AddExpPerTurn 10 bring the living past level 1's 100 exp
+        Assert.Matches("GameLevel \"([2-9]|10)\"", shown);
         // back in the lobby: the tutorial's next step (after the first hunt match) over it
         Assert.Contains("Guidancedialog6Panel", shown.Substring(shown.LastIndexOf("\nUIRootFront\n")));
     }

@@ -1087,7 +1087,7 @@ namespace PhotonStub.Server
             {
                 p.PlayerId, CoinsAfter(p, ae), 0, p.PropsEaten, p.PropsUsed, p.FlashEaten, 0, p.PropsEaten, p.PowerNum, p.FlashEaten, p.Revives, p.Deaths, rank,
                 playingSince >= 0 ? Now - playingSince : 0f, p.Hp, win, p.BeGhostTimes, EndRank(), p.Country, p.Region, p.Name, p.RoleId, players.Count, p.Team,
-                ae, LevelAfter(p, ae), p.BeGhostTimes, p.PhotonId, p.Kills, players.Sum(x => x.Kills), 1, p.Skills[0], p.Skills[1], p.Skills[2], 0, 0,
+                ae, LevelAfter(p, ae), p.BeGhostTimes, p.PhotonId, p.Kills, players.Sum(x => x.Kills), p.HuntLevel, p.Skills[0], p.Skills[1], p.Skills[2], 0, 0,
                 (float)(p.Kills * 10 + p.PropsEaten), p.LadderId, p.LadderStars, stars, p.LadderId, p.LadderStars + stars, p.GhostMarks
             };
         }
