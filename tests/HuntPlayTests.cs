@@ -1,7 +1,7 @@
 using Xunit;
 
 // Match play in hunt mode (issue 12): the match clock runs (sped up), the living earn exp each turn (level and exp on
-// the HUD), and the match ends on time and goes to the settlement.
+// the HUD), and the match ends on time (a new guest's: the guide's first hunt, 180 s) and goes to the settlement.
 [Collection("MatchServer.GameSpeed")]
 public class HuntPlayTests
 {
@@ -28,9 +28,9 @@ public class HuntPlayTests
         }
         finally { MatchServer.GameSpeed = 1f; }
         // a minute in: turns of AddExpPerTurn 10 toward the 100 of level 1
-        Assert.Matches("Text_GameTime \"0[34]:\\d\\d\"", shown);
+        Assert.Matches("Text_GameTime \"0[12]:\\d\\d\"", shown);
         Assert.Matches("Text_PlayerInGameLevel_Slider \"[1-9]\\d*/100\"", shown);
-        // on time (300 s): the hunt settlement
+        // on time (180 s): the hunt settlement
         Assert.Contains("SettlementRoleParent_Hunt", shown);
     }
 }

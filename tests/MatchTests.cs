@@ -82,7 +82,8 @@ public class MatchTests
             "wait 12",
             "show"));
         Assert.Contains("GameUIHunt(Clone)", shown);
-        Assert.Matches("Text_GameTime \"0[45]:", shown);
+        // a new guest's first hunt is the guide's first: it runs for its Beginning row's 180 s, not the hunt's 300 s
+        Assert.Matches("Text_GameTime \"02:", shown);
         Assert.Contains("Text_PlayerInGameLevel \"Lv.1\"", shown);
     }
 }

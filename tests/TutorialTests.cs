@@ -1,20 +1,21 @@
+using System.Linq;
 using Xunit;
 
 // The tutorial (issue 12): a new player's first login shows guide dialog 1 and highlights the hunt button, whose rules
 // start the first guided hunt; back in the lobby dialog 6 follows, the second guided hunt ends with dialog 7 and the
-// guide at its last step (sped up).
+// guide at its last step (sped up). Each guided hunt runs for its Beginning row's time.
 [Collection("MatchServer.GameSpeed")]
 public class TutorialTests
 {
     const string Front = "UI/UIRootFront/";
     const string Settle = Front + "SettlementPanel/Settlement/";
 
-    // a guided hunt on time (300 s) to the settlement, then back to the lobby
+    // a guided hunt on time (180 s, then 240 s) to the settlement, then back to the lobby
     static string HuntToLobby(LiveHost h, params string[] start)
     {
         h.Send(start);
-        // the hunt's 300 s from its start (the matching and loading before it take a while)
-        for (int i = 0; i < 20 && !h.Send(i == 0 ? "wait 300" : "wait 5", "show " + Settle).Contains("SettleAddExpPanel(Clone)"); i++) { }
+        // the hunt's time from its start (the matching and loading before it take a while)
+        for (int i = 0; i < 20 && !h.Send(i == 0 ? "wait 180" : "wait 5", "show " + Settle).Contains("SettleAddExpPanel(Clone)"); i++) { }
         h.Send("click " + Settle + "SettleAddExpPanel(Clone)/Confirm", "wait 10",
             "click " + Front + "LadderPanel/Ladder/Button_Sure", "wait 3");
         // the host idles in real time until the game has left the match server, as a device does behind the lobby's
@@ -51,6 +52,8 @@ public class TutorialTests
                 Assert.Contains("Guidancedialog7Panel", shown);
                 Assert.DoesNotContain("GuidanceHunt", shown);
                 Assert.Contains("[Analytics] GuidanceBegin 9", h.Output);
+                // self's result rows: the Beginning rows' 180 s and 240 s, not the hunt's GameTime (300 s)
+                Assert.Equal(new[] { "18", "24" }, System.Text.RegularExpressions.Regex.Matches(h.Output, "ickName:\ttutee\t[\\s\\S]*?gameTime:\t(\\d\\d)\\d\\.").Select(m => m.Groups[1].Value));
             }
         }
         finally { MatchServer.GameSpeed = 1f; }

@@ -52,6 +52,7 @@ namespace PhotonStub.Server
         public int Coins, PropsEaten, PropsUsed, FlashEaten, PowerNum, Revives, Deaths, BeGhostTimes, Kills, GhostMarks;
         public float ImmuneUntil;
         public int HuntLevel = 1, HuntExp;  // the level and exp inside a hunt match
+        public int GuideStep;               // the tutorial's step (9 and on: the guide is done)
         public bool Credited;               // the match exp has reached the account
     }
 
@@ -285,6 +286,7 @@ namespace PhotonStub.Server
             p.RoleLevel = Int(c, 13);
             p.LadderId = Int(c, 14);
             p.LadderStars = Int(c, 15);
+            p.GuideStep = Int(c, 16);
             if (!rejoin) p.Hp = rules["MaxHp"];
 
             // the hunt friend room waits for its host's start (FriendsHuntStart)
@@ -888,15 +890,18 @@ namespace PhotonStub.Server
         }
 
         /// <summary>A column of the HuntingLevel table of the game data for the level (the default when absent).</summary>
-        float HuntLevelRow(int level, string column, float fallback)
+        float HuntLevelRow(int level, string column, float fallback) { return DataValue("HuntingLevel", "level", level, column, fallback); }
+
+        /// <summary>A column of a game data table's row whose key column holds the id (the default when absent).</summary>
+        float DataValue(string table, string key, int id, string column, float fallback)
         {
             string folder = MatchServer.DataFolderResolved(Core.Maps);
             if (folder == null) return fallback;
-            foreach (Dictionary<string, string> row in SqlTables.Load(folder).Rows("HuntingLevel"))
+            foreach (Dictionary<string, string> row in SqlTables.Load(folder).Rows(table))
             {
                 string l, v;
                 float f;
-                if (row.TryGetValue("level", out l) && l == level.ToString() && row.TryGetValue(column, out v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f)) return f;
+                if (row.TryGetValue(key, out l) && l == id.ToString() && row.TryGetValue(column, out v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f)) return f;
             }
             return fallback;
         }
@@ -986,6 +991,9 @@ namespace PhotonStub.Server
             else if (IsHunt)
             {
                 float limit = rules["GameTime"] > 0 ? rules["GameTime"] : 300f;
+                // a hunt that a player in the guide plays runs for its Beginning row's time (battle 1 to step 6, then battle 2), as the client's clock starts
+                MatchPlayer guided = Humans.FirstOrDefault(x => x.GuideStep < 9);
+                if (guided != null) limit = DataValue("Beginning", "battle_num", guided.GuideStep <= 6 ? 1 : 2, "game_time", limit);
                 float remaining = Math.Max(0f, limit - elapsed);
                 Send(EV.HuntTime, new object[] { remaining }, StartedActors);
                 // every 10 s (a turn) the living earn AddExpPerTurn
