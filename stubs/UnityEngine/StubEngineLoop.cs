@@ -25,7 +25,8 @@ namespace UnityEngine
         public static bool IsMainThread { get { return mainThreadId == -1 || mainThreadId == Environment.CurrentManagedThreadId; } }
 
         /// <summary>Runs one frame: posted actions, time, pending scene load, Start, FixedUpdate, Update, coroutines,
-        /// Invoke timers, FrameUpdate, LateUpdate, Physics2D trigger messages, OnGUI, end of frame, destroys.</summary>
+        /// Invoke timers, FrameUpdate, LateUpdate, Start of objects made this frame, Physics2D trigger messages, OnGUI,
+        /// end of frame, destroys.</summary>
         public static void Tick()
         {
             if (inTick) throw new InvalidOperationException("StubEngine.Tick called from inside a frame");
@@ -57,6 +58,7 @@ namespace UnityEngine
                 RunInvokes();
                 RaiseFrameUpdate();
                 RunFrameMessage("LateUpdate");
+                RunStarts();
                 StubPhysics.Step();
                 StubGUI.BeginPass();
                 RunFrameMessage("OnGUI");
