@@ -40,12 +40,13 @@ public class FindTargerManager : MonoBehaviour
         MapUtils.MapPos e = MapUtils.convertWorldPos2TiledPos(target.transform.position);
         if (source.seeker != null)
         {
-            source.seeker.StartPath(new Vector3(s.x, 0, s.y), new Vector3(e.x, 0, e.y)
+            Path path = source.seeker.StartPath(new Vector3(s.x, 0, s.y), new Vector3(e.x, 0, e.y)
             , (p) =>
             {
                 distance = p.path.Count;
             }
             );
+            AstarPath.WaitForPath(path);
         }
         return distance;
     }
@@ -73,6 +74,7 @@ public class FindTargerManager : MonoBehaviour
         if (MapUtils.seeker != null)
         {
             Path p = MapUtils.seeker.StartPath(new Vector3(s.x, 0, s.y), new Vector3(e.x, 0, e.y));
+            AstarPath.WaitForPath(p);
             distance = p.path.Count;
         }
         return distance;
@@ -194,9 +196,9 @@ public class FindTargerManager : MonoBehaviour
     {
         MapUtils.MapPos playerPos = MapUtils.calculatePlayerTiledMapPosition(player);
         
-        for (int i = -around; i < around; i++)
+        for (int i = -around; i <= around; i++)
         {
-            for (int j = -around; j < around; j++)
+            for (int j = -around; j <= around; j++)
             {
                 MapUtils.MapPos findPos = new MapUtils.MapPos() { x = playerPos.x + i, y = playerPos.y + j };
 
@@ -437,9 +439,9 @@ public class FindTargerManager : MonoBehaviour
     public static System.Object findpower(Player player, int around)
     {//找to的周围八格
         MapUtils.MapPos playerPos = MapUtils.calculatePlayerTiledMapPosition(player);
-        for (int i = -around; i < around; i++)
+        for (int i = -around; i <= around; i++)
         {
-            for (int j = -around; j < around; j++)
+            for (int j = -around; j <= around; j++)
             {
                 MapUtils.MapPos trunMapPos = new MapUtils.MapPos() { x = playerPos.x + i, y = playerPos.y + j };
                 int walk = MapUtils.tilePos2Index(trunMapPos);

@@ -1,5 +1,6 @@
 // Stand-in for the A* Pathfinding Project (Pathfinding.*, AstarPath; plug-in not available): grid graphs with walkable
-// nodes and a real A* search between them, queued by Seeker.StartPath and answered on the next frame.
+// nodes and a real A* search between them, queued by Seeker.StartPath and answered on the next frame (or at once by
+// AstarPath.WaitForPath).
 //
 // How a graph is built (as with the real library from code):
 //   AstarPath astar = someGameObject.AddComponent<AstarPath>();          // AstarPath.active is set in its Awake
@@ -205,6 +206,14 @@ public class AstarPath : MonoBehaviour
         StubEngine.FrameUpdate -= ProcessQueue;   // keep exactly one subscription (also after StubEngine.Reset)
         StubEngine.FrameUpdate += ProcessQueue;
         queue.Add(p);
+    }
+
+    // Searches a path that is still queued now and returns it to its seeker (A* 3.x blocks until it is calculated).
+    public static void WaitForPath(Pathfinding.Path p)
+    {
+        if (!queue.Remove(p)) return;
+        Pathfinding.PathSearch.Compute(p);
+        if (p.seeker != null) p.seeker.Returned(p);
     }
 
     internal static void Cancel(Pathfinding.Path p)
