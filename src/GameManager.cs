@@ -150,7 +150,7 @@ public class GameManager : MonoBehaviour {
             {
                 showArrowFindAngel();                
             }
-            else
+            else if (!showFindGhost)
             {
                 cleanAllArrow();
             }
@@ -170,7 +170,7 @@ public class GameManager : MonoBehaviour {
             {
                 showArrowFindAngel();                
             }
-            else
+            else if (!(isHadShowGhostSkill && showFindGhost))
             {
                 cleanAllArrow();
             }
