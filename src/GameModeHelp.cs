@@ -164,6 +164,11 @@ public class GameModeHelp : UIBaseWindow {
             webObj = new GameObject("WebView");
             webObj.transform.parent = transform;
         }
+        if (webview != null)
+        {
+            webview.OnLoadComplete -= OnLoadQuestionCompelete;
+            Destroy(webview);
+        }
         webview = webObj.AddComponent<UniWebView>();
 
         webview.CleanCache();
