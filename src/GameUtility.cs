@@ -13,6 +13,7 @@ public class GameUtility : MonoBehaviour
     private static GameUtility ist;
     private static VersionCode versionCode;
     public List<Sprite> allListSprite = new List<Sprite>();
+    private List<Coroutine> changeSkinCoroutines = new List<Coroutine>();
 
     public static GameUtility GetInstance()
     {
@@ -47,11 +48,19 @@ public class GameUtility : MonoBehaviour
     public void stopAllDelayTimeChangeSkin()
     {
         StopCoroutine("DelayTimechangeSkinCoroutine");
+        foreach (var co in changeSkinCoroutines)
+        {
+            if (co != null)
+            {
+                StopCoroutine(co);
+            }
+        }
+        changeSkinCoroutines.Clear();
     }
 
     public void DelayTimeChangeSkin(float time, System.Action callBack)
     {
-        StartCoroutine(DelayTimechangeSkinCoroutine(time, callBack));
+        changeSkinCoroutines.Add(StartCoroutine(DelayTimechangeSkinCoroutine(time, callBack)));
     }
 
     public static VersionCode VersionCode
