@@ -355,6 +355,7 @@ public class HuntGameModePanel : MonoBehaviour
 			if (nowlevel < nowLevel || (nowlevel == nowLevel && nowexp < nowExp))
 			{
 				isOldState = true;
+				StopCoroutine("DynamicsAddGameExp");
 				nowLevel = nowlevel;
 				nowExp = nowexp;
 				//经验状态的改变
