@@ -76,7 +76,9 @@ public class InMainRoleSkillSplot : MonoBehaviour
         }
         else if (skillType == SkillType.None)
         {
-            skillSplot.gameObject.SetActive(false);
+            skillSplot.gameObject.SetActive(true);
+            skillSplot.transform.GetChild(0).gameObject.SetActive(false);
+            skillSplot.transform.GetChild(1).gameObject.SetActive(false);
         }
         else
         {

@@ -77,8 +77,12 @@ public class RolesTests
         Assert.Contains("Text-Tips \"金币不足\"", refused);
         Assert.Contains("Toggle-Coin [on]", refused);                   // sent to the shop's coin tab
         Assert.Matches("AssetCoin\\s+(Button-Add\\s+)?Text-Number \"2000\"\\s+AssetDiamond\\s+(Button-Add\\s+)?Text-Number \"0\"", refused);
-        // the skill book with a levelled role: all 12 skills with their unlock roles
-        shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, "click " + Main + "Button-Skill", "wait 1", "show UI/UIRootFront/RoleSkillPanel"));
+        // the selected role's empty skill slot opens the skill choice; the skill book with a levelled role: all 12 skills
+        // with their unlock roles
+        shown = GameRun.Play(device, GameRun.Cmds(GameRun.Relogin, "click " + Main + "InMainRoleSkillSplot/SkillSplot1", "wait 1",
+            "show UI/UIRootFront/EquipSkillPanel", "click UI/UIRootFront/EquipSkillPanel/EquipSkill/Button_Close", "wait 1",
+            "click " + Main + "Button-Skill", "wait 1", "show UI/UIRootFront/RoleSkillPanel"));
+        Assert.Contains("EquipSkill\n    UnLockSkillsLayOutGroup", shown);
         Assert.Equal(12, shown.Split("RoleSkillItem(Clone)").Length - 1);
         Assert.Equal(36, shown.Split("Text_Rolename").Length - 1);
         Assert.DoesNotContain("Exception", shown);
