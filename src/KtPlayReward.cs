@@ -26,6 +26,7 @@ public class KtPlayReward : UIBaseWindow
     ArrayList extroleList;
     bool isExtroleList;
     bool isAddRoleList;
+    bool isAddRoleRunesShown;
     List<GameObject> rewardShowItem = new List<GameObject>();
     private void Awake()
     {
@@ -98,6 +99,7 @@ public class KtPlayReward : UIBaseWindow
             return;
         }
         UIMainController.GetInstance().Pop();
+        isAddRoleRunesShown = false;
         if (extroleList!=null)
         {
             foreach (var item in extroleList)
@@ -134,6 +136,11 @@ public class KtPlayReward : UIBaseWindow
     }
     void showAddRoleRunes()
     {
+        if (isAddRoleRunesShown)
+        {
+            return;
+        }
+        isAddRoleRunesShown = true;
         foreach (var item in addRoleList)
         {
             int roleId = item;
