@@ -213,6 +213,7 @@ public class LoadResourceUtils
 
         voiceChat = Resources.Load<GameObject>("Game/VoiceChat/VoiceChat");
         loadUI();
+        LoadKillDesAndSprite();
     }
 
     /// <summary>
