@@ -35,6 +35,7 @@ public class Loading : MonoBehaviour {
         currentStep = 0;
         HttpHelper.isLoad = false;
         LoadingOnce.isFirstIn = true;
+        StopCoroutine("LoadingStep");
         StartCoroutine("LoadingStep");
         GamePlayData.GetInstance().IsLogin = true;
     }
