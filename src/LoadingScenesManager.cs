@@ -34,7 +34,10 @@ public class LoadingScenesManager
 
         Debug.LogError("加载下一个场景");
         newao.allowSceneActivation = false;
-        yield return newao;
+        while (newao.progress < 0.9f)
+        {
+            yield return null;
+        }
         newao.allowSceneActivation = true;
     }
 
