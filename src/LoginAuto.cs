@@ -147,7 +147,8 @@ public class LoginAuto : UIBaseWindow
                 {
                     HttpHelper.LoadGameData((isLoad) => {
 
-                        GuidanceManager.checkGuidance();
+                        if (isLoad)
+                            GuidanceManager.checkGuidance();
                     });
                 }
                 else {
