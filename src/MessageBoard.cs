@@ -101,6 +101,7 @@ public class MessageBoard : UIBaseWindow
 		}
        
 		for (int e = 0; e < allMessageData.Count; e++) {
+			allBoardDataItemList [e].gameObject.SetActive (true);
 			allBoardDataItemList [e].Init (allMessageData [e]);
 		}
          gld.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(this.transform.GetComponent<RectTransform>().sizeDelta.x, Mathf.Max(gld.cellSize.y * allMessageData.Count+ 30+ gld.spacing.y * allMessageData.Count,GameUtility.GetRectTransformSize(gld.transform.parent).y));
