@@ -1160,8 +1160,8 @@ namespace Peekaboo
             if (isSelf || gamemode == GameMode.team || gamemode == GameMode.teamFriend)
             {
                 particle.transform.SetParent(this.transform, false);
-                particles.gameObject.GetComponent<Renderer>().sortingOrder = 9995;
-                foreach (Transform child in particles.transform)
+                particle.gameObject.GetComponent<Renderer>().sortingOrder = 9995;
+                foreach (Transform child in particle.transform)
                 {
                     if (child.name.ToLower().Contains("text_image"))
                     {
@@ -1190,11 +1190,12 @@ namespace Peekaboo
                     particle.transform.position = this.transform.position;
                 }
             }
+            GameObject spawnedParticle = particle;
             GameUtility.GetInstance().DelayTime(particle.transform.GetChild(0).GetComponent<ParticleSystem>().duration, () =>
             {
                 if (callBack != null)
                     callBack();
-                GameManager.getInstance().getSpawnPool().Despawn(particle.gameObject.transform);
+                GameManager.getInstance().getSpawnPool().Despawn(spawnedParticle.transform);
             });
         }
 
@@ -3519,6 +3520,7 @@ namespace Peekaboo
         public void AISpeedUp(int time)
         {
             speedUpTime = time;
+            speedUpTimeTemp = 0;
             AIisSpeedUp = true;
             ShowSpeedUpSprites();
             InvokeRepeating("reductEnergy", 0.1f, 0.1f);
