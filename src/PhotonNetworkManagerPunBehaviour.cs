@@ -2318,7 +2318,7 @@ public class PhotonNetworkManagerPunBehaviour : Photon.PunBehaviour
         }
 
 
-		if (GamePlayData.GetInstance ().GetRoleItembyId (GamePlayData.GetInstance ().SelectedPlayerID).roleInfo.skillList.Contains (SkillType.daozei)) {
+		if (player != null && GamePlayData.GetInstance ().GetRoleItembyId (player.getPlayerInfo().selectedPlayerID).roleInfo.skillList.Contains (SkillType.daozei)) {
 			player.addEnergy (GamePlayData.GetInstance ().SkillDic [8].value2);
 		}
     }
