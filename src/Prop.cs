@@ -157,9 +157,9 @@ public class Prop : MonoBehaviour,ICloneable {
                 foreach (Player player in targetPlayer)
                 {
                     player.setEnergy(player.getEnergy() + prop.value1);
-                    if (player.getEnergy() >= gameData.MaxEnergy + GamePlayData.GetInstance().AllRoleInfoDic[PlayerManager.getInstance().GetSelfPlayer().getPlayerInfo().selectedPlayerID].addInitalEnergy[PlayerManager.getInstance().GetSelfPlayer().getPlayerInfo().selectedRoleLevel])
+                    if (player.getEnergy() >= gameData.MaxEnergy + GamePlayData.GetInstance().AllRoleInfoDic[player.getPlayerInfo().selectedPlayerID].addInitalEnergy[player.getPlayerInfo().selectedRoleLevel])
                     {
-                        player.setEnergy(GamePlayData.GetInstance().gameData[gameMode].MaxEnergy + GamePlayData.GetInstance().AllRoleInfoDic[PlayerManager.getInstance().GetSelfPlayer().getPlayerInfo().selectedPlayerID].addInitalEnergy[PlayerManager.getInstance().GetSelfPlayer().getPlayerInfo().selectedRoleLevel]);
+                        player.setEnergy(GamePlayData.GetInstance().gameData[gameMode].MaxEnergy + GamePlayData.GetInstance().AllRoleInfoDic[player.getPlayerInfo().selectedPlayerID].addInitalEnergy[player.getPlayerInfo().selectedRoleLevel]);
                     }
                     player.showHintHub(propData[3], "能量增加");
                 }
