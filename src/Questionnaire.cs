@@ -11,6 +11,8 @@ public class Questionnaire : UIBaseWindow
 
     bool isLoad;
 
+    bool isShowing;
+
     GameObject webViewOBJ;
 
     GameObject androidNavigationBar;
@@ -107,7 +109,8 @@ public class Questionnaire : UIBaseWindow
         {
             GameUtility.GetInstance().DelayTime(0.2f,()=> {
                 loading.gameObject.SetActive(false);
-                webview.Show(false, UniWebViewTransitionEdge.None, 0.4f);
+                if (isShowing)
+                    webview.Show(false, UniWebViewTransitionEdge.None, 0.4f);
             });
         }
         else
@@ -130,6 +133,7 @@ public class Questionnaire : UIBaseWindow
 
     public override void OnWindowEnable()
     {
+        isShowing = true;
         if (!isLoad)
         {
             GameUtility.GetInstance().DelayTime(0.03f, () => {
@@ -151,11 +155,13 @@ public class Questionnaire : UIBaseWindow
 
     public override void OnWindwoDisable()
     {
+        isShowing = false;
         webview.Hide(false, UniWebViewTransitionEdge.None, 0.4f);
     }
 
     public override void OnWindowExit()
     {
+        isShowing = false;
         webview.Hide(false, UniWebViewTransitionEdge.None, 0.4f);
     }
 
