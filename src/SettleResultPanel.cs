@@ -303,14 +303,14 @@ public class SettleResultPanel : MonoBehaviour
             int i = 1;
             while (i <= resultDataList.Count)
             {
-                foreach (var iter in resultDataList)
+                foreach (var iter in resultDataList.OrderBy(r => r.Value.rank))
                 {
                     if (iter.Value.integral > integral0)
                     {
                         integral0 = iter.Value.integral;
                         gameResultData0 = iter.Value;
                     }
-                    if (iter.Value.rank == i)
+                    if (i <= resultDataList.Count)
                     {
                         GameObject temp = GameObject.Instantiate(LoadResourceUtils.PlayerRankInfoItem);
                         temp.transform.SetParent(SingleRank.transform, false);
