@@ -67,7 +67,12 @@ public class SettlementPlayerInfo_Old : MonoBehaviour {
             places = players.getPlayerInfo().region;
         }
         placeTxt.text = places;
-        countryImg.sprite = Resources.Load<GameObject>("Game/ensign/" + GamePlayData.GetInstance().getEnsignDict()[players.getPlayerInfo().country]).GetComponent<SpriteRenderer>().sprite;
+        string country = players.getPlayerInfo().country;
+        if (country == null || !GamePlayData.GetInstance().getEnsignDict().ContainsKey(country))
+        {
+            country = "中国";
+        }
+        countryImg.sprite = Resources.Load<GameObject>("Game/ensign/" + GamePlayData.GetInstance().getEnsignDict()[country]).GetComponent<SpriteRenderer>().sprite;
 
 
         nameTxt.color = chooseColor;
