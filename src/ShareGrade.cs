@@ -40,7 +40,7 @@ public class ShareGrade : UIBaseWindow
         byte[] imageBytes = System.Convert.FromBase64String(Qrstring);
         var texture = new Texture2D(300,300);
         texture.LoadImage(imageBytes);
-        Qr.material.mainTexture = texture;
+        Qr.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
 
         EventTriggerListener.Get(Close).onClick = delegate (GameObject go, int pos) 
         {
