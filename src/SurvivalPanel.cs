@@ -234,10 +234,13 @@ public class SurvivalPanel : MonoBehaviour
             }
         }
         playerSurvivalDataList.Sort((smd1, smd2) =>
-        smd2.killPeopleNum.CompareTo(smd1.killPeopleNum) * 10
-     - smd2.deadNum.CompareTo(smd1.deadNum) * 8 + smd2.nowHp.CompareTo(smd1.nowHp) * 5 +
-     smd2.nickName.CompareTo(smd1.nickName) * 2
-        );
+        {
+            int result = smd2.killPeopleNum.CompareTo(smd1.killPeopleNum);
+            if (result == 0) result = smd1.deadNum.CompareTo(smd2.deadNum);
+            if (result == 0) result = smd2.nowHp.CompareTo(smd1.nowHp);
+            if (result == 0) result = smd2.nickName.CompareTo(smd1.nickName);
+            return result;
+        });
 
         UpdateSurvivalModePlayerData(playerSurvivalDataList);
     }
@@ -336,7 +339,11 @@ public class SurvivalPanel : MonoBehaviour
                     Image_DayAndNightEffect.enabled = false;
                     if (this.TargetPhotonId != 0)
                     {
-                        PlayerManager.getInstance().GetPlayerForPhotonId(this.TargetPhotonId).SetFaction(Faction.pursuer, 0, 0);
+                        var targetPlayer = PlayerManager.getInstance().GetPlayerForPhotonId(this.TargetPhotonId);
+                        if (targetPlayer != null)
+                        {
+                            targetPlayer.SetFaction(Faction.pursuer, 0, 0);
+                        }
                         this.TargetPhotonId = 0;
                     }
                 });
