@@ -31,7 +31,12 @@ public class VideoBtnTimer : MonoBehaviour
         if (watchTimes < 4)
         {
             //获取到本地存储的信息  如果本地存储忘了时间 将本地存储的时间增加 up主刷新了时间
-            int watchT = GetRealCanWatchTimes() + watchTimes;
+            int regenT = GetRealCanWatchTimes();
+            int watchT = regenT + watchTimes;
+            if (regenT > 0)
+            {
+                PlayerPrefs.SetInt(GamePlayData.GetInstance().PlayerID + "LastTime", GetLastWatchTimes() + regenT * allAdsBtnTime);
+            }
             if (watchT > 4)
             {
                 SetWatchTimes(4);
@@ -176,7 +181,7 @@ public class VideoBtnTimer : MonoBehaviour
         if (isFocus)
         {
             Debug.Log("------返回到游戏 刷新用户数据");
-            watchTimes = GetWathchTime() + GetRealCanWatchTimes();
+            watchTimes = Mathf.Min(4, GetWathchTime() + GetRealCanWatchTimes());
             if (watchTimes < 1)
             {
                 if (MainInterface.instance != null)
