@@ -84,7 +84,8 @@ public class NickName : UIBaseWindow
                     {
                         Debug.Log("修改成功");
                         HttpHelper.LoadGameData(isLoad =>  {
-                            GuidanceManager.checkGuidance();
+                            if (isLoad)
+                                GuidanceManager.checkGuidance();
 
                         });
                     }
