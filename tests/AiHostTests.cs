@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// The AI players in a match from the lobby (issue 13): their trees come from the tree data (data/aitrees) and run on
+// The AI players in a match from the lobby: their trees come from the tree data (data/aitrees) and run on
 // the match's master client, so the AIs walk about.
 public class AiHostTests
 {

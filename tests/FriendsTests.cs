@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-// Issue 10: friends and the chat socket (FriendsManager, KFSocketIOManager over the game server stand-in), two players on
+// Friends and the chat socket (FriendsManager, KFSocketIOManager over the game server stand-in), two players on
 // one server; the world message board.
 public class FriendsTests
 {

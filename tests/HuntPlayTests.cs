@@ -1,6 +1,6 @@
 using Xunit;
 
-// Match play in hunt mode (issue 12): the match clock runs (sped up), the living earn exp each turn (level and exp on
+// Match play in hunt mode: the match clock runs (sped up), the living earn exp each turn (level and exp on
 // the HUD), and the match ends on time (a new guest's: the guide's first hunt, 180 s) and goes to the settlement.
 [Collection("MatchServer.GameSpeed")]
 public class HuntPlayTests

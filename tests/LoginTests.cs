@@ -1,7 +1,7 @@
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 7: the start-to-lobby path through the game's login windows and the game server stand-in.
+// The start-to-lobby path through the game's login windows and the game server stand-in.
 public class LoginTests
 {
     const string Login = "UI/UIRootFront/LoginPanel/Login/";

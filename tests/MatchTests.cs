@@ -1,6 +1,6 @@
 using Xunit;
 
-// Matching from the lobby (issue 11) and the start of the match in the Game scene (issue 12): a new guest's first
+// Matching from the lobby and the start of the match in the Game scene: a new guest's first
 // single-mode and hunt matches against the match server stand-in, the room filled up with AI players.
 public class MatchTests
 {

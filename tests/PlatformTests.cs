@@ -1,4 +1,4 @@
-// Issue 15: version check and update, server closed, invites, account lock, quit; and the data helpers' rules in-process.
+// Version check and update, server closed, invites, account lock, quit; and the data helpers' rules in-process.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 using Xunit;
 
-// Match play (issue 12): dying in hunt and the revive choice (a lossless revive with a card, buying a card with
+// Match play: dying in hunt and the revive choice (a lossless revive with a card, buying a card with
 // diamonds, back to the lobby), and team mode's tombstone.
 [Collection("MatchServer.GameSpeed")]
 public class PlayMoreTests

@@ -1,6 +1,6 @@
 using Xunit;
 
-// Match play (issue 12) in a single-mode random match from the lobby: the joystick moves the self player (its arrow shows
+// Match play in a single-mode random match from the lobby: the joystick moves the self player (its arrow shows
 // while held) and the sprint key drains the energy bar.
 public class PlayTests
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Match play (issue 12) in hunt matches from the lobby: the self player walks with the joystick (`where` tells where
+// Match play in hunt matches from the lobby: the self player walks with the joystick (`where` tells where
 // things are) to prop boxes and gets their props, each with its effect (held ones used with the prop button); takes a
 // ghost mark (night and its fog of war), an exp potion and then an angel; the map edge stops it.
 [Collection("MatchServer.GameSpeed")]

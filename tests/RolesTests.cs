@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-// Issue 9: lobby roles and skills, profile and nickname, announcements, rank, settings and help, invites.
+// Lobby roles and skills, profile and nickname, announcements, rank, settings and help, invites.
 public class RolesTests
 {
     const string Main = "UI/UIRootFront/MainInterfacePanel/MainInterface/";

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 11: friend rooms (single, team, hunt) with two players, leaving a room, the server dropping the connection, and
+// Friend rooms (single, team, hunt) with two players, leaving a room, the server dropping the connection, and
 // rejoining a hunt match after the game was restarted.
 public class RoomsTests
 {

@@ -1,6 +1,6 @@
 using Xunit;
 
-// Issue 14: the settlement at the end of a single, a hunt and a team match played from the lobby (sped up): the podium,
+// The settlement at the end of a single, a hunt and a team match played from the lobby (sped up): the podium,
 // the exp summary (and the share of a hunt place), the achievement (when MVP) and the ladder, the final ranking table, a
 // friend request from a row, and leaving to the lobby; watching the match once eliminated; the hunt kill feed.
 [Collection("MatchServer.GameSpeed")]

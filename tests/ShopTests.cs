@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-// Issue 8: the lobby's shop, knapsack, boxes, runes, lucky wheel, gifts, sign-in and level-up rewards, through the game's
+// The lobby's shop, knapsack, boxes, runes, lucky wheel, gifts, sign-in and level-up rewards, through the game's
 // windows and the game server stand-in (a new guest has 2000 coins, 100 diamonds, a small horn and a resurrection card).
 public class ShopTests
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Match play in team mode (issue 12), for a player past level 3: the team match from the lobby runs its clock (sped up)
+// Match play in team mode, for a player past level 3: the team match from the lobby runs its clock (sped up)
 // and ends on time in the settlement; a knocked-down teammate is revived by standing on its tombstone.
 [Collection("MatchServer.GameSpeed")]
 public class TeamPlayTests

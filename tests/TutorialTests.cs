@@ -1,7 +1,7 @@
 using System.Linq;
 using Xunit;
 
-// The tutorial (issue 12): a new player's first login shows guide dialog 1 and highlights the hunt button, whose rules
+// The tutorial: a new player's first login shows guide dialog 1 and highlights the hunt button, whose rules
 // start the first guided hunt; back in the lobby dialog 6 follows, the second guided hunt ends with dialog 7 and the
 // guide at its last step (sped up). Each guided hunt runs for its Beginning row's time.
 [Collection("MatchServer.GameSpeed")]

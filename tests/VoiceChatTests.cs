@@ -2,7 +2,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 10: voice chat in a match (VoiceChatControl over the game's VoiceChat and the voice stand-in).
+// Voice chat in a match (VoiceChatControl over the game's VoiceChat and the voice stand-in).
 public class VoiceChatTests
 {
     [Fact]
