@@ -69,8 +69,8 @@ public class FindTargerManager : MonoBehaviour
     public static int countDistance( Vector3 source,  Vector3 target)
     {
         int distance = 0;
-        MapUtils.MapPos s = MapUtils.convertWorldPos2TiledPos((Vector3)source);
-        MapUtils.MapPos e = MapUtils.convertWorldPos2TiledPos((Vector3)target);
+        MapUtils.MapPos s = MapUtils.convertWorldPos2TiledPos(source);
+        MapUtils.MapPos e = MapUtils.convertWorldPos2TiledPos(target);
         if (MapUtils.seeker != null)
         {
             Path p = MapUtils.seeker.StartPath(new Vector3(s.x, 0, s.y), new Vector3(e.x, 0, e.y));
