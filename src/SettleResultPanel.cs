@@ -300,24 +300,16 @@ public class SettleResultPanel : MonoBehaviour
         }
         else
         {
-            int i = 1;
-            while (i <= resultDataList.Count)
+            foreach (var iter in resultDataList.OrderBy(r => r.Value.rank))
             {
-                foreach (var iter in resultDataList.OrderBy(r => r.Value.rank))
+                if (iter.Value.integral > integral0)
                 {
-                    if (iter.Value.integral > integral0)
-                    {
-                        integral0 = iter.Value.integral;
-                        gameResultData0 = iter.Value;
-                    }
-                    if (i <= resultDataList.Count)
-                    {
-                        GameObject temp = GameObject.Instantiate(LoadResourceUtils.PlayerRankInfoItem);
-                        temp.transform.SetParent(SingleRank.transform, false);
-                        temp.GetComponent<PlayerRankInfoItem>().initInfo(iter.Value, true);
-                        i++;
-                    }
+                    integral0 = iter.Value.integral;
+                    gameResultData0 = iter.Value;
                 }
+                GameObject temp = GameObject.Instantiate(LoadResourceUtils.PlayerRankInfoItem);
+                temp.transform.SetParent(SingleRank.transform, false);
+                temp.GetComponent<PlayerRankInfoItem>().initInfo(iter.Value, true);
             }
 
         }
