@@ -11,8 +11,6 @@ public class Questionnaire : UIBaseWindow
 
     bool isLoad;
 
-    bool isShowing;
-
     GameObject webViewOBJ;
 
     GameObject androidNavigationBar;
@@ -109,7 +107,7 @@ public class Questionnaire : UIBaseWindow
         {
             GameUtility.GetInstance().DelayTime(0.2f,()=> {
                 loading.gameObject.SetActive(false);
-                if (isShowing)
+                if (gameObject.activeSelf)
                     webview.Show(false, UniWebViewTransitionEdge.None, 0.4f);
             });
         }
@@ -133,7 +131,6 @@ public class Questionnaire : UIBaseWindow
 
     public override void OnWindowEnable()
     {
-        isShowing = true;
         if (!isLoad)
         {
             GameUtility.GetInstance().DelayTime(0.03f, () => {
@@ -155,13 +152,11 @@ public class Questionnaire : UIBaseWindow
 
     public override void OnWindwoDisable()
     {
-        isShowing = false;
         webview.Hide(false, UniWebViewTransitionEdge.None, 0.4f);
     }
 
     public override void OnWindowExit()
     {
-        isShowing = false;
         webview.Hide(false, UniWebViewTransitionEdge.None, 0.4f);
     }
 
