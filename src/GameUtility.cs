@@ -13,7 +13,7 @@ public class GameUtility : MonoBehaviour
     private static GameUtility ist;
     private static VersionCode versionCode;
     public List<Sprite> allListSprite = new List<Sprite>();
-    private List<Coroutine> changeSkinCoroutines = new List<Coroutine>();
+    private int changeSkinStops;
 
     public static GameUtility GetInstance()
     {
@@ -48,19 +48,12 @@ public class GameUtility : MonoBehaviour
     public void stopAllDelayTimeChangeSkin()
     {
         StopCoroutine("DelayTimechangeSkinCoroutine");
-        foreach (var co in changeSkinCoroutines)
-        {
-            if (co != null)
-            {
-                StopCoroutine(co);
-            }
-        }
-        changeSkinCoroutines.Clear();
+        changeSkinStops++;
     }
 
     public void DelayTimeChangeSkin(float time, System.Action callBack)
     {
-        changeSkinCoroutines.Add(StartCoroutine(DelayTimechangeSkinCoroutine(time, callBack)));
+        StartCoroutine(DelayTimechangeSkinCoroutine(time, callBack));
     }
 
     public static VersionCode VersionCode
@@ -73,9 +66,10 @@ public class GameUtility : MonoBehaviour
 
     private IEnumerator DelayTimechangeSkinCoroutine(float time, System.Action callBack)
     {
+        int stops = changeSkinStops;
         yield return new WaitForSeconds(time);
 
-        if (callBack != null)
+        if (callBack != null && stops == changeSkinStops)
         {
             callBack();
         }
