@@ -17,6 +17,7 @@ public class TutorialTests
         // the hunt's time from its start (the matching and loading before it take a while)
         for (int i = 0; i < 20 && !h.Send(i == 0 ? "wait 180" : "wait 5", "show " + Settle).Contains("SettleAddExpPanel(Clone)"); i++) { }
         h.Send("click " + Settle + "SettleAddExpPanel(Clone)/Confirm", "wait 10",
+            "click " + Front + "AchievementPanel/Achievement/Button-Sure", "wait 10",   // self the match's best (if so)
             "click " + Front + "LadderPanel/Ladder/Button_Sure", "wait 3");
         // the host idles in real time until the game has left the match server, as a device does behind the lobby's
         // loading screen (a sped-up wait would load the lobby first)
