@@ -3175,15 +3175,15 @@ public class GamePlayData {
 	//添加留言板消息
 	public void AddMessageBoardData(MessageBoardData mbd) {
 		Debug.Log("AddMessageBoardData");
-		//--检验消息条数
-		if (boardDataList.Count > 40) {
-			boardDataList.Remove(boardDataList[40]);
-		}
-
 		if (boardDataList.Count > 2) {
 			boardDataList.Sort((MessageBoardData mbd1, MessageBoardData mbd2) => {
 				return mbd2.oldTime.CompareTo(mbd1.oldTime);
 			});
+		}
+
+		//--检验消息条数
+		if (boardDataList.Count > 40) {
+			boardDataList.Remove(boardDataList[40]);
 		}
 
 		boardDataList.Add(mbd);

@@ -190,6 +190,27 @@ public class FriendsTests
         Assert.Contains("Text_message \"" + text + "\"", shown);
     }
 
+    // a full board (41) that gets two newer messages in one poll, the board closed, keeps both and drops the oldest
+    [Fact]
+    public void AFullBoardKeepsTheNewestMessages()
+    {
+        Player a = NewPlayer("bf");
+        Assert.True(GameServer.Give(a.Nick, 102, 42));
+        string tag = Guid.NewGuid().ToString("N").Substring(0, 6), shown;
+        using (LiveHost h = GameRun.Start(a.Device))
+        {
+            h.Send(GameRun.Cmds(GameRun.Relogin, "click " + Main + "Button-BoardMessage", "wait 2",
+                Enumerable.Range(1, 40).SelectMany(i => new[] { "type " + Board + "InputField_SendMessage " + tag + "old" + i, "click " + Board + "Button_Send" }).ToArray(), "wait 2"));
+            System.Threading.Thread.Sleep(1500); // the server's clock (seconds) moves on
+            h.Send("type " + Board + "InputField_SendMessage " + tag + "new1", "click " + Board + "Button_Send",
+                "type " + Board + "InputField_SendMessage " + tag + "new2", "click " + Board + "Button_Send", "click " + Board + "Button_Close");
+            System.Threading.Thread.Sleep(3000);
+            shown = h.Send("click " + Main + "Button-BoardMessage", "wait 1", "show " + Board);
+        }
+        Assert.Contains("Text_message \"" + tag + "new1\"", shown);
+        Assert.Contains("Text_message \"" + tag + "new2\"", shown);
+    }
+
     [Fact]
     public void BoardPostNeedsTextAndASmallHorn()
     {
