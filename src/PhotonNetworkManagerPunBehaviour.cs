@@ -3351,7 +3351,7 @@ public class PhotonNetworkManagerPunBehaviour : Photon.PunBehaviour
                 }
             }
         }
-        GameUtility.GetInstance().DelayTime(m_gameData.GhostCatchLowSpeed, delegate()
+        GameUtility.GetInstance().DelayTime(m_gameData.GhostCatchLowSpeedTime, delegate()
         {
             OnPurserCatchLamsterEnd(recieveObj);
         });
