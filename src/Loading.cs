@@ -90,6 +90,9 @@ public class Loading : MonoBehaviour {
         {
             if ((bool) data.data["mt"])
             {
+                loadingUIRootSpt.Push(UIType.ServerClose, true);
+                ServerClose Scspt = UIWindowManager.GetInstance().GetWindow(UIType.ServerClose).GetComponent<ServerClose>();
+                Scspt.SetContent((string) data.data["mta"]);
             }
             else
             {
