@@ -116,8 +116,6 @@ public class Settlement_Survival : UIBaseWindow {
         closeBtn.gameObject.SetActive(false);
         InitSuvivalInfo();
 
-        fireWorkList.Clear();
-
         if (fireWorkList.Count > 0) {
             foreach (Transform childFireWorkPanel in fireWorkParent.transform) {
                 foreach (Transform childFireWork in childFireWorkPanel) {
@@ -125,6 +123,8 @@ public class Settlement_Survival : UIBaseWindow {
                 }
             }
         }
+
+        fireWorkList.Clear();
         BackMusicControl();
     }
 
