@@ -62,11 +62,14 @@ public class PropTests
     static Tuple<string, float, float> At(LiveHost h, KeyValuePair<string, int> me) { return Where(h, me.Key)[me.Value]; }
 
     // walks to the nearest of the items (other than self, or one reached already: a box that another player was opening when
-    // self came is not opened again by standing on it) with the joystick; returns it (null: none there)
-    static Tuple<string, float, float> WalkToNearest(LiveHost h, KeyValuePair<string, int> me, string items)
+    // self came is not opened again by standing on it) with the joystick; returns it (null: none there). free: none that another
+    // player stands at or beside (a still AI player there opens the box, or treads on the trap it gives)
+    static Tuple<string, float, float> WalkToNearest(LiveHost h, KeyValuePair<string, int> me, string items, bool free = false)
     {
-        Tuple<string, float, float> self = At(h, me);
-        Tuple<string, float, float> target = Where(h, items).Where(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3) > 0.75f).OrderBy(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3)).FirstOrDefault();
+        List<Tuple<string, float, float>> players = Where(h, me.Key);
+        Tuple<string, float, float> self = players[me.Value];
+        Tuple<string, float, float> target = Where(h, items).Where(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3) > 0.75f
+            && (!free || players.All(p => p == self || Math.Abs(t.Item2 - p.Item2) + Math.Abs(t.Item3 - p.Item3) > 2.5f))).OrderBy(t => Math.Abs(t.Item2 - self.Item2) + Math.Abs(t.Item3 - self.Item3)).FirstOrDefault();
         if (target == null) return null;   // none there now
         for (int i = 0; i < 400; i++)
         {
@@ -88,12 +91,19 @@ public class PropTests
             // the two nearest boxes one after the other (their props are the boxes' random content)
             for (int i = 0; i < 2; i++)
             {
-                Tuple<string, float, float> box = WalkToNearest(h, me, "Props/*");
+                Tuple<string, float, float> box = WalkToNearest(h, me, "Props/*", true);
                 // the bar (OpenBoxTime 2 s), then the box goes and its prop shows its effect
                 for (int t = 0; t < 16 && Where(h, "Props/*").Any(b => b.Equals(box)); t++) h.Send("wait 0.25");
                 string shown = h.Send("wait 0.2", "show");
-                // a held prop (assist type): the prop button uses it
-                if (Held.Contains(box.Item1))
+                // a prop used at once: its effect comes with the match server's answer, in real time
+                for (int t = 0; t < 10 && !Held.Contains(box.Item1) && !shown.Contains(Effects[box.Item1]); t++)
+                {
+                    System.Threading.Thread.Sleep(200);
+                    shown = h.Send("wait 0.05", "show");
+                }
+                // a held prop (assist type): the prop button uses it (not while self is a ghost, from a mark on the way: again
+                // until the ghost time ends)
+                for (int t = 0; Held.Contains(box.Item1) && (t == 0 || t < 40 && !shown.Contains(Effects[box.Item1])); t++)
                 {
                     h.Send("click " + Hud + "/CurrentProp");
                     System.Threading.Thread.Sleep(500);   // the match server's answer (the prop used) comes in real time
